@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Text;
+using System.Text.Json;
 
 namespace PopsApi
 {
@@ -21,11 +22,11 @@ namespace PopsApi
         {
             StringBuilder jsonString = new StringBuilder();
 
-            // Items are appended with no separator, so two items give "[{a:1}{b:\"x\"}]", not a
-            // valid JSON array.
+            // Items are separated by commas, so two items give "[{\"a\":1},{\"b\":\"x\"}]".
             jsonString.Append("[");
             foreach (FeedItem item in Items)
             {
+                if (jsonString.Length > 1) jsonString.Append(",");
                 jsonString.Append(item.ToString());
             }
             jsonString.Append("]");
@@ -45,9 +46,9 @@ namespace PopsApi
 
         public override string ToString()
         {
-            // Key is not quoted and Value is formatted with the current culture, so 1.5 may render
-            // as "1,5".
-            return "{" + Key + ":" + Value + "}";
+            // Key is quoted and escaped and Value is formatted in the invariant culture, so 1.5 renders
+            // as 1.5.
+            return "{" + JsonSerializer.Serialize(Key) + ":" + JsonSerializer.Serialize(Value) + "}";
         }
     }
 
@@ -57,8 +58,8 @@ namespace PopsApi
 
         public override string ToString()
         {
-            // Quotes inside Value are not escaped, so such a value ends the string early.
-            return "{" + Key + ":\"" + Value + "\"}";
+            // Quotes inside Key and Value are escaped, so such a value stays one string.
+            return "{" + JsonSerializer.Serialize(Key) + ":" + JsonSerializer.Serialize(Value) + "}";
         }
     }
 }

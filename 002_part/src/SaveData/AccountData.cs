@@ -1,0 +1,14 @@
+using ProtoBuf;
+
+namespace SaveData
+{
+	/// <summary>
+	/// An online account, kept encrypted in PlayerPrefs.
+	/// </summary>
+	[ProtoContract]
+	public class AccountData
+	{
+		[ProtoMember(1)] public string Email;
+		[ProtoMember(2)] public string AuthToken;
+	}
+}

@@ -1,0 +1,13 @@
+using ProtoBuf;
+
+namespace SaveData
+{
+	/// <summary>
+	/// The config file: settings kept apart from the saves.
+	/// </summary>
+	[ProtoContract]
+	public class Config
+	{
+		[ProtoMember(1)] public string Language;
+	}
+}

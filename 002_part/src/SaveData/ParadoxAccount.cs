@@ -1,0 +1,10 @@
+using ProtoBuf;
+
+namespace SaveData
+{
+	[ProtoContract]
+	public class ParadoxAccount
+	{
+		[ProtoMember(1)] public bool AccountSet;
+	}
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+/// <summary>
+/// The objects the game's first scene holds, built in code as the engine would load them.
+/// </summary>
+public static class MainScene
+{
+	public static GameObject Build()
+	{
+		var managers = new GameObject("Managers");
+		managers.AddComponent<SaveManager>();
+		return managers;
+	}
+}
