@@ -18,7 +18,7 @@ public static class Program
 		{
 			Debug.Log("input: " + line);
 			Engine.Advance(1f);
-			foreach (var label in Object.FindObjectsOfType<UILabel>())
+			foreach (var label in UnityEngine.Object.FindObjectsOfType<UILabel>())
 				if (!string.IsNullOrEmpty(label.text))
 					Console.WriteLine(label.text);
 		}

@@ -34,7 +34,10 @@ public class SaveManager : MonoBehaviour
 		{
 			CampaignSave = new Campaign { fileName = "campaign" + campaignSlot + ".bin", SlotNumber = campaignSlot };
 			SharedSave.SaveGameNames[campaignSlot] = CampaignSave.fileName;
+			SaveSharedToDisk();
+			SaveCampaignToDisk();
 		}
+		Debug.Log("Shared save: " + FileFunctions.FilePath(SharedFileName) + ", campaign: " + CampaignSave.fileName);
 	}
 
 	public Campaign GetCampaignSave(int slot)
