@@ -1,0 +1,17 @@
+using System;
+using UnityEngine;
+
+public class BattleManager : MonoBehaviour
+{
+	public static BattleManager Instance;
+
+	/// <summary>
+	/// Raised with each character the battle brings back to life.
+	/// </summary>
+	public event Action<Character> ResurrectCharacter = delegate { };
+
+	void Awake()
+	{
+		Instance = this;
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class ChatManager : MonoBehaviour
+{
+	public static ChatManager Instance;
+
+	void Awake()
+	{
+		Instance = this;
+	}
+}

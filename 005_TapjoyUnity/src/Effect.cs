@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class Effect : MonoBehaviour
+{
+	public Vector3 offset;
+	public bool MarkedAsCanDestroy;
+}

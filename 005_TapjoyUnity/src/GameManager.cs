@@ -1,0 +1,83 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// The running game: the party, its items, the campaign, the place and the quest under way.
+/// </summary>
+public class GameManager : MonoBehaviour
+{
+	public static GameManager Instance;
+
+	public CampaignInfo currentCampaign;
+	public Place placeGO;
+	public Quest CurrentQuest;
+	// Seated party by seat index; allPlayers also holds the characters not at the table.
+	public Dictionary<int, Character> players = new Dictionary<int, Character>();
+	public List<PlayerCharacter> allPlayers = new List<PlayerCharacter>();
+	public Dictionary<Item, int> itemInventory = new Dictionary<Item, int>();
+	public Dictionary<Item, int> itemStash = new Dictionary<Item, int>();
+
+	void Awake()
+	{
+		Instance = this;
+	}
+
+	public void GainGold(int amount)
+	{
+		SaveManager.Instance.SharedSave.Gold += amount;
+	}
+
+	public void GainHardCurrency(int amount)
+	{
+		SaveManager.Instance.SharedSave.HardCurrency += amount;
+	}
+
+	public void AddItemToInventory(Item item, int amount = 1)
+	{
+		int held;
+		itemInventory.TryGetValue(item, out held);
+		itemInventory[item] = held + amount;
+	}
+
+	public int DeadPlayers()
+	{
+		int dead = 0;
+		foreach (Character player in players.Values)
+			if (player.isDead)
+				dead++;
+		return dead;
+	}
+
+	public bool IsQuestCompleted(string quest)
+	{
+		return SaveManager.Instance.CampaignSave.CompletedQuests.Contains(quest);
+	}
+
+	public void AddQuestCompleted(string quest)
+	{
+		if (!IsQuestCompleted(quest))
+			SaveManager.Instance.CampaignSave.CompletedQuests.Add(quest);
+	}
+
+	public void RemoveQuestCompleted(string quest)
+	{
+		SaveManager.Instance.CampaignSave.CompletedQuests.Remove(quest);
+	}
+
+	public void AddRecipeUnlocked(string recipe)
+	{
+		if (!SaveManager.Instance.CampaignSave.UnlockedRecipes.Contains(recipe))
+			SaveManager.Instance.CampaignSave.UnlockedRecipes.Add(recipe);
+	}
+
+	public bool IsMagazineContentUnlocked(string id)
+	{
+		return SaveManager.Instance.SharedSave.MagazineContentUnlocked.Contains(id);
+	}
+
+	public void AddMagazineContentUnlocked(string id)
+	{
+		if (!IsMagazineContentUnlocked(id))
+			SaveManager.Instance.SharedSave.MagazineContentUnlocked.Add(id);
+	}
+}

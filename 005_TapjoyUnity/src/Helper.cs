@@ -1,0 +1,51 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Game-wide constants and flags, and the extension methods the screens use on engine objects.
+/// </summary>
+public static class Helper
+{
+	// The sprite of an empty slot or icon.
+	public const string EmptySprite = "empty";
+
+	public static bool PurchaseStarted;
+
+	/// <summary>
+	/// A copy of the prefab under parent at localPosition, returned as its component T.
+	/// </summary>
+	public static T Instantiate<T>(this GameObject prefab, Transform parent, Vector3 localPosition) where T : Component
+	{
+		GameObject go = Object.Instantiate(prefab, parent);
+		go.transform.localPosition = localPosition;
+		return go.GetComponent<T>();
+	}
+
+	public static void DestroyAllChildren(this Transform transform)
+	{
+		foreach (Transform child in transform)
+			Object.Destroy(child.gameObject);
+	}
+
+	public static void SetParentKeepingLocalScale(this Transform transform, Transform parent)
+	{
+		Vector3 scale = transform.localScale;
+		transform.parent = parent;
+		transform.localScale = scale;
+	}
+
+	public static void SetLocalX(this Transform transform, float x)
+	{
+		transform.localPosition = new Vector3(x, transform.localPosition.y, transform.localPosition.z);
+	}
+
+	public static void SetLocalY(this Transform transform, float y)
+	{
+		transform.localPosition = new Vector3(transform.localPosition.x, y, transform.localPosition.z);
+	}
+
+	public static T GetRandomItem<T>(this List<T> list)
+	{
+		return list[Random.Range(0, list.Count)];
+	}
+}

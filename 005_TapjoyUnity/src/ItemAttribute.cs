@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class ItemAttribute
+{
+	public ItemAttributeType type;
+	public float value;
+}

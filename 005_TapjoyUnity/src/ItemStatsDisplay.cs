@@ -1,0 +1,26 @@
+using UnityEngine;
+
+/// <summary>
+/// Shows one item, or a special reward, with its icon, name and description.
+/// </summary>
+public class ItemStatsDisplay : MonoBehaviour
+{
+	public UISprite icon;
+	public UILabel itemName;
+	public UILabel description;
+
+	public void ShowItem(Item item)
+	{
+		string stats = string.Empty;
+		foreach (ItemAttribute attribute in item.Attributes)
+			stats += attribute.type + " " + attribute.value + "\n";
+		ShowSpecialInfo(item.SpriteName, item.ItemName(), stats.TrimEnd('\n'));
+	}
+
+	public void ShowSpecialInfo(string spriteName, string title, string text)
+	{
+		icon.spriteName = spriteName;
+		itemName.text = title;
+		description.text = text;
+	}
+}

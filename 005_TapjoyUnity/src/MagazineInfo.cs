@@ -1,0 +1,21 @@
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// One magazine of unlockable content; content lists the ids it unlocks.
+/// </summary>
+[Serializable]
+public class MagazineInfo
+{
+	[Serializable]
+	public class Article
+	{
+		public enum ContentType { CharacterClass }
+
+		public ContentType contentType;
+		public List<string> content = new List<string>();
+	}
+
+	public string id;
+	public List<string> content = new List<string>();
+}

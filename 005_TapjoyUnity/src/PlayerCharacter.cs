@@ -1,0 +1,5 @@
+public class PlayerCharacter : Character
+{
+	public bool isFemaleCharacter;
+	public bool usedItem;
+}
