@@ -9,6 +9,13 @@ public static class MainScene
 	{
 		var managers = new GameObject("Managers");
 		managers.AddComponent<SaveManager>();
+		managers.AddComponent<GameManager>();
+		managers.AddComponent<MasterManager>();
+		managers.AddComponent<GameLibrary>();
+		managers.AddComponent<MediaLibrary>();
+		managers.AddComponent<JalririaInputManager>();
+		managers.AddComponent<ChatManager>();
+		new GameObject("Screens").AddComponent<ScreenHelper>();
 		return managers;
 	}
 }

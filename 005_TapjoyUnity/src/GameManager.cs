@@ -20,6 +20,7 @@ public class GameManager : MonoBehaviour
 	void Awake()
 	{
 		Instance = this;
+		GameResources.Register();
 	}
 
 	public void GainGold(int amount)

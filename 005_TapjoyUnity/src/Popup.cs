@@ -75,6 +75,8 @@ public class Popup : MonoBehaviour
 	}
 
 	public GameObject _buttonBg;
+	public JalririaSimpleButton _okButton;
+	public JalririaSimpleButton _cancelButton;
 	public AsyncValue<Response> Result = new AsyncValue<Response>();
 	protected Options options;
 
@@ -91,6 +93,9 @@ public class Popup : MonoBehaviour
 	protected void Initialize(Options options)
 	{
 		this.options = options;
+		_okButton.SetClickDelegate("Ok", this);
+		_cancelButton.SetClickDelegate("Cancel", this);
+		_cancelButton.gameObject.SetActive(options.cancelButton);
 	}
 
 	public virtual void OnControllerChange()
