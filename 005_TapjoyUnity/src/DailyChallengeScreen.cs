@@ -30,7 +30,7 @@ public class DailyChallengeScreen : MonoBehaviour
 	const int MaxChallenges = 4;
 
 	// Use this for initialization
-	void Awake2()
+	void Awake()
 	{
 		// Create the list box and the item stats display
 		listBox = listBoxPrefab.Instantiate<ListBox>(transform, listBoxPosition);
@@ -53,7 +53,7 @@ public class DailyChallengeScreen : MonoBehaviour
 
 	void OnEnable()
 	{
-
+		UpdateChallenges();
 	}
 
 	void UpdateChallenges()

@@ -11,6 +11,7 @@ public class GameManager : MonoBehaviour
 	public CampaignInfo currentCampaign;
 	public Place placeGO;
 	public Quest CurrentQuest;
+	public MonsterManager monsterManager;
 	// Seated party by seat index; allPlayers also holds the characters not at the table.
 	public Dictionary<int, Character> players = new Dictionary<int, Character>();
 	public List<PlayerCharacter> allPlayers = new List<PlayerCharacter>();
@@ -33,7 +34,7 @@ public class GameManager : MonoBehaviour
 		SaveManager.Instance.SharedSave.HardCurrency += amount;
 	}
 
-	public void AddItemToInventory(Item item, int amount = 1)
+	public void AddItemToInventory(Item item, int amount = 1, bool showNotification = true)
 	{
 		int held;
 		itemInventory.TryGetValue(item, out held);

@@ -19,6 +19,20 @@ public class Item : MonoBehaviour
 	public bool IsCrafted;
 	public List<ItemAttribute> Attributes = new List<ItemAttribute>();
 
+	/// <summary>
+	/// Heals the target by the item's Heal, brings it back if the item resurrects, and takes one
+	/// from the inventory when asked.
+	/// </summary>
+	public void UseItem(Character user, Character target, bool fromInventory)
+	{
+		if (GetIntAttribute(ItemAttributeType.Resurrect) > 0)
+			target.isDead = false;
+		target.hpTarget = Mathf.Min(target.maxHP, target.hpTarget + GetIntAttribute(ItemAttributeType.Heal));
+		if (fromInventory && --GameManager.Instance.itemInventory[this] <= 0)
+			GameManager.Instance.itemInventory.Remove(this);
+		StatsCenter.UsedConsumable(this);
+	}
+
 	public string ItemName(int count = 1)
 	{
 		return Language.Get(name, "Items");

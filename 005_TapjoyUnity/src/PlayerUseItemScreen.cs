@@ -254,7 +254,7 @@ public class PlayerUseItemScreen : MonoBehaviour, IFullInputListener {
 				yield return null;
 		}
 		
-		if(selectedItem.TargetType == ItemTargetType.TargetNone) {
+		if(selectedItem.TargetType == ItemTargetType.None) {
 			target = null;
 			
 		} else if(selectedItem.TargetType == ItemTargetType.TargetSelf || !MasterManager.Instance.IsInBattleMode) 

@@ -9,4 +9,5 @@ public class SlotRefHelper : MonoBehaviour
 	public UISprite foreground;
 	public UISprite unique;
 	public UILabel label;
+	public PlayerStash.SlotType StashSlotType;
 }

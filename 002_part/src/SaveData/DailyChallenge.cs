@@ -13,5 +13,6 @@ namespace SaveData
 		[ProtoMember(3)] public RewardType rewardType;
 		[ProtoMember(4)] public int completedSoFar;
 		[ProtoMember(5)] public int totalRequired;
+		[ProtoMember(6)] public string rewardItemId;
 	}
 }

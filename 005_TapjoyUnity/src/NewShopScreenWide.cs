@@ -1,0 +1,21 @@
+using UnityEngine;
+
+/// <summary>
+/// The wide shop screen; it keeps the stash slot the pointer is over.
+/// </summary>
+public class NewShopScreenWide : MonoBehaviour
+{
+	public PlayerStash.SlotType highlightedType;
+	public int highlightedIndex = -1;
+
+	public void HighlighMouseOver(PlayerStash.SlotType type, int index)
+	{
+		highlightedType = type;
+		highlightedIndex = index;
+	}
+
+	public void RemoveStashHighlight()
+	{
+		highlightedIndex = -1;
+	}
+}

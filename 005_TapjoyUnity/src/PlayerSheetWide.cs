@@ -1,0 +1,21 @@
+using UnityEngine;
+
+/// <summary>
+/// The wide character sheet; it keeps the inventory slot the pointer is over.
+/// </summary>
+public class PlayerSheetWide : MonoBehaviour
+{
+	public PlayerStash.SlotType highlightedType;
+	public int highlightedIndex = -1;
+
+	public void HighlighMouseOver(PlayerStash.SlotType type, int index)
+	{
+		highlightedType = type;
+		highlightedIndex = index;
+	}
+
+	public void RemoveHighlight()
+	{
+		highlightedIndex = -1;
+	}
+}
