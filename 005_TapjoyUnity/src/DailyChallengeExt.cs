@@ -36,7 +36,7 @@ public static class DailyChallengeExt
 
 	public static string Description(this DailyChallenge challenge)
 	{
-		return Language.GetWithParams("DailyChallenge_" + challenge.type + "_Short", challenge.totalRequired);
+		return Language.Get("DailyChallenge_" + challenge.type);
 	}
 
 	public static int RewardGold(this DailyChallenge challenge)

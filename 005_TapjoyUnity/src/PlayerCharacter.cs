@@ -4,11 +4,13 @@ public class PlayerCharacter : Character
 	public bool usedItem;
 
 	/// <summary>
-	/// Opens the use-item screen for this player's seat.
+	/// Opens the use-item screen for this player's seat and waits there for the item's use.
 	/// </summary>
 	public void StartUseItem()
 	{
-		ScreenHelper.Instance.GetScreen<PlayerUseItemScreen>("Panel-PlayerUseItem").playerIndex = Position;
+		PlayerUseItemScreen screen = ScreenHelper.Instance.GetScreen<PlayerUseItemScreen>("Panel-PlayerUseItem");
+		screen.playerIndex = Position;
 		ScreenHelper.Instance.Trigger(PanelStates.UseItem);
+		screen.StartCoroutine(screen.UseItem());
 	}
 }
