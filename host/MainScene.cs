@@ -15,6 +15,15 @@ public static class MainScene
 		managers.AddComponent<MediaLibrary>();
 		managers.AddComponent<JalririaInputManager>();
 		managers.AddComponent<ChatManager>();
+		managers.AddComponent<SteamManager>();
+		Steamworks.SteamUserStats.leaderboards.Add("Monsters Killed");
+		foreach (var name in new[] { "Barbarian", "Ninja", "Monk", "Knight", "Warlock", "Druid", "Psion" })
+		{
+			var playerClass = new GameObject("Class" + name).AddComponent<PlayerClass>();
+			playerClass.className = name;
+			playerClass.transform.parent = managers.transform;
+			managers.GetComponent<GameLibrary>().playersClass.Add(playerClass);
+		}
 		new GameObject("Screens").AddComponent<ScreenHelper>();
 		return managers;
 	}

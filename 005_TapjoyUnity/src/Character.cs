@@ -14,6 +14,7 @@ public class Character : MonoBehaviour
 	public int skillPoints;
 	public List<Skill> skills = new List<Skill>();
 	public Skill SelectedSkill;
+	public Equipment Equipment = new Equipment();
 
 	public int UsedSkillPoints
 	{

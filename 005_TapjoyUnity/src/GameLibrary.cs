@@ -11,6 +11,7 @@ public class GameLibrary : MonoBehaviour
 	public List<Place> places = new List<Place>();
 	public List<Item> items = new List<Item>();
 	public List<MonsterCharacter> monstersTypes = new List<MonsterCharacter>();
+	public List<PlayerClass> playersClass = new List<PlayerClass>();
 	public List<ItemBundle> StarterBundles = new List<ItemBundle>();
 	public List<IapRestoreConversion> oldIapConversion = new List<IapRestoreConversion>();
 

@@ -23,6 +23,13 @@ public class GameManager : MonoBehaviour
 		GameResources.Register();
 	}
 
+	void Start()
+	{
+		KoPP2Achievements.Init();
+		if (SteamManager.Initialized)
+			SteamSocialPlatform.Activate();
+	}
+
 	public void GainGold(int amount)
 	{
 		SaveManager.Instance.SharedSave.Gold += amount;

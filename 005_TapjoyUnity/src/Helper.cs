@@ -48,4 +48,22 @@ public static class Helper
 	{
 		return list[Random.Range(0, list.Count)];
 	}
+
+	public static void AddOrIncrement<T>(this Dictionary<T, int> dict, T key, int amount)
+	{
+		int held;
+		dict.TryGetValue(key, out held);
+		dict[key] = held + amount;
+	}
+
+	// The desktop builds run on Steam.
+	public static PlatformHelper GetPlatform()
+	{
+		switch (Application.platform)
+		{
+			case RuntimePlatform.IPhonePlayer: return PlatformHelper.iOS;
+			case RuntimePlatform.Android: return PlatformHelper.GooglePlay;
+			default: return PlatformHelper.Steam;
+		}
+	}
 }

@@ -135,9 +135,8 @@ public static class StatsCenter
 	}
 
 	/// <summary>
-	/// Sends the event only when the shared save holds no limit named "AdjustEvent_" plus the key.
-	/// Nothing here adds that entry, so a call repeats the send unless the limit is recorded
-	/// elsewhere.
+	/// Sends the event only when the shared save holds no limit named "AdjustEvent_" plus the key,
+	/// and records that limit when it sends, so each key goes out once.
 	/// </summary>
 	public static void SendLimitedAdjustEvent(string eventKey)
 	{
@@ -145,6 +144,7 @@ public static class StatsCenter
 		{
 			AdjustEvent evt = new AdjustEvent(eventKey);
 			Adjust.trackEvent(evt);
+			SaveManager.Instance.SharedSave.Limits.Add("AdjustEvent_" + eventKey);
 		}
 	}
 

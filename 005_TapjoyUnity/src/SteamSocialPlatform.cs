@@ -168,13 +168,13 @@ public class SteamSocialPlatform : ISocialPlatform {
     }
 
     /// <summary>
-    /// ok here is the second argument from the call result, which Steam names ioFailure, so the
-    /// upload condition is true when that flag is true. KeepBest keeps the higher of the old and
-    /// new scores, and the score is narrowed to int.
+    /// ioFailure is the second argument from the call result; the score is uploaded only when the
+    /// lookup did not fail and found the board. KeepBest keeps the higher of the old and new
+    /// scores, and the score is narrowed to int.
     /// </summary>
-    private void OnLeaderboardFindResult(Steamworks.LeaderboardFindResult_t result, bool ok, long score)
+    private void OnLeaderboardFindResult(Steamworks.LeaderboardFindResult_t result, bool ioFailure, long score)
     {
-        if (ok && result.m_bLeaderboardFound != 0)
+        if (!ioFailure && result.m_bLeaderboardFound != 0)
         {
             Steamworks.SteamUserStats.UploadLeaderboardScore(result.m_hSteamLeaderboard, Steamworks.ELeaderboardUploadScoreMethod.k_ELeaderboardUploadScoreMethodKeepBest, (int)score, null, 0);
         }

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class CharacterRace : MonoBehaviour
+{
+	public string raceName;
+}
