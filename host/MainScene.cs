@@ -14,8 +14,33 @@ public static class MainScene
 		managers.AddComponent<GameLibrary>();
 		managers.AddComponent<MediaLibrary>();
 		managers.AddComponent<JalririaInputManager>();
-		managers.AddComponent<ChatManager>();
-		new GameObject("Screens").AddComponent<ScreenHelper>();
+		var chat = managers.AddComponent<ChatManager>();
+		managers.AddComponent<ControllerSelector>();
+		managers.AddComponent<PopsTelemetry>();
+		var screens = new GameObject("Screens").AddComponent<ScreenHelper>().gameObject;
+
+		var cursor = new GameObject("MouseCursor").AddComponent<KoPP.MouseCursor>();
+		var toolTip = cursor.toolTip = GameResources.Child<ToolTip>(cursor.gameObject, "ToolTip");
+		toolTip._bg = GameResources.Child<UISprite>(toolTip.gameObject, "Background");
+		toolTip._title = GameResources.Child<UILabel>(toolTip._bg.gameObject, "Title");
+		toolTip._text = GameResources.Child<UILabel>(toolTip._bg.gameObject, "Text");
+		toolTip._bg.gameObject.SetActive(false);
+
+		chat.chatBox = GameResources.Child<GoToNextChat>(screens, "ChatBox").gameObject;
+		chat.chatLabel = GameResources.Child<UILabel>(chat.chatBox, "Text");
+		GameResources.Child<UISprite>(chat.chatBox, "Button");
+		chat.chatBox.SetActive(false);
+
+		// Its Awake hides the panels, so they are set before it wakes.
+		var accountScreen = new GameObject("Account");
+		accountScreen.SetActive(false);
+		accountScreen.transform.SetParent(screens.transform);
+		var account = accountScreen.AddComponent<AccountHelper>();
+		account.privacy = GameResources.Child<UIPanel>(account.gameObject, "Privacy").gameObject;
+		account.loginOptions = GameResources.Child<UIPanel>(account.gameObject, "LoginOptions").gameObject;
+		account.login = GameResources.Child<UIPanel>(account.gameObject, "Login").gameObject;
+		account.register = GameResources.Child<UIPanel>(account.gameObject, "Register").gameObject;
+		account.gameObject.SetActive(true);
 		return managers;
 	}
 }

@@ -1,3 +1,4 @@
+using System.Reflection;
 using UnityEngine;
 
 /// <summary>
@@ -18,6 +19,27 @@ public static class GameResources
 		question._textLabel = Child<UILabel>(question.gameObject, "Text");
 		question._buttonOkText = question._okButton.Label;
 		question._buttonCancelText = question._cancelButton.Label;
+
+		var newGame = Popup<PopupNewGameQuestion>("Panel-NewGameQuestion");
+		newGame._titleLabel = Child<UILabel>(newGame.gameObject, "Title");
+		newGame._subtitleLabel = Child<UILabel>(newGame.gameObject, "Subtitle");
+		newGame._textLabel = Child<UILabel>(newGame.gameObject, "Text");
+		newGame._listLabel = Child<UILabel>(newGame.gameObject, "List");
+		newGame._buttonOk = newGame._okButton.gameObject;
+		newGame._buttonOkText = newGame._okButton.Label;
+		newGame._buttonOkTextController = Child<UILabel>(newGame._buttonOk, "ControllerLabel");
+		newGame._buttonCancel = newGame._cancelButton.gameObject;
+		newGame._buttonCancelText = newGame._cancelButton.Label;
+		newGame._buttonCancelTextController = Child<UILabel>(newGame._buttonCancel, "ControllerLabel");
+		newGame.buttonsBG = newGame._buttonBg;
+		newGame.controllerBG = Child<UISprite>(newGame.gameObject, "ControllerBg").gameObject;
+
+		// The font asset: each of its fonts, reference or replacement, is a font object of the field's name.
+		var fonts = ScriptableObject.CreateInstance<LanguageSupport>();
+		fonts.name = "LanguageSupport";
+		foreach (FieldInfo field in typeof(LanguageSupport).GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			field.SetValue(fonts, new GameObject(field.Name).AddComponent<UIFont>());
+		Resources.Register("LanguageSupport", fonts);
 	}
 
 	/// <summary>

@@ -61,6 +61,14 @@ public class ScreenHelper : MonoBehaviour
 		SetPanelActive(state, true);
 	}
 
+	/// <summary>
+	/// Asks whether to quit; yes quits the game.
+	/// </summary>
+	public void ShowQuitConfirmation()
+	{
+		PopupQuestion.Show(new Popup.QuestionOptions { callback = yes => { if (yes) Application.Quit(); } }.Title(Language.Get("Quit_Title")).Message(Language.Get("Quit_Message")));
+	}
+
 	void SetPanelActive(PanelStates state, bool active)
 	{
 		Panel panel = panels.Find(X => X.state == state);

@@ -1,5 +1,4 @@
 using UnityEngine;
-using MeltaTra;
 
 //Summary: This script controls the behaviour of the terrain description panel
 public class TerrainEffectDescription : MonoBehaviour, IInputKeyListener
