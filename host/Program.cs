@@ -4,7 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// The engine's part: sets the data folder, builds the first scene, runs the frame loop, hands each
-/// typed line to the game and prints the text of the active labels, until the end of input.
+/// typed line to the cheat console's code field and presses Accept, prints the text of the popups it
+/// opens and closes them, until the end of input.
 /// </summary>
 public static class Program
 {
@@ -13,14 +14,22 @@ public static class Program
 		Environment.SetEnvironmentVariable("GAME_DATA_PATH", args.Length > 0 ? Path.GetFullPath(args[0]) : Path.Combine(Path.GetTempPath(), "game-data"));
 		MainScene.Build();
 		Engine.Step();
+		ScreenHelper.Instance.Trigger(PanelStates.Cheats);
+		var cheats = ScreenHelper.Instance.GetScreen<CheatsScreen>("Panel-Cheats");
 		string line;
 		while ((line = Console.ReadLine()) != null)
 		{
 			Debug.Log("input: " + line);
+			cheats.codeField.value = line;
+			Input.Press(KeyCode.Return);
 			Engine.Advance(1f);
-			foreach (var label in UnityEngine.Object.FindObjectsOfType<UILabel>())
-				if (!string.IsNullOrEmpty(label.text))
-					Console.WriteLine(label.text);
+			foreach (var popup in UnityEngine.Object.FindObjectsOfType<PopupAlert>())
+			{
+				foreach (var label in popup.GetComponentsInChildren<UILabel>())
+					if (!string.IsNullOrEmpty(label.text))
+						Console.WriteLine(label.text);
+				popup.Ok();
+			}
 		}
 	}
 }

@@ -908,6 +908,22 @@ namespace PopsApi
 
     #region BeginFileStorageDelete
 
+    [DllImport("pops_api", CallingConvention = CallingConvention.Cdecl)]
+    private static extern void POPS_FileStorageDelete(IntPtr ctx, [MarshalAs(UnmanagedType.LPStr)] string fileName, IntPtr userData, FileStorageDeleteCallback callback);
+
+    public IAsyncResult BeginFileStorageDelete(string fileName)
+    {
+      var operation = new PopsApiAsyncResult();
+      var taskId = PushTask(operation);
+      POPS_FileStorageDelete(ctx, fileName, taskId, _FileStorageDeleteCallback);
+      return operation;
+    }
+
+    public bool EndFileStorageDelete(IAsyncResult res)
+    {
+      return EndGenericAsyncCall<bool>(res);
+    }
+
     [MonoPInvokeCallback(typeof(FileStorageDeleteCallback))]
     static void FileStorageDeleteCallbackImpl(IntPtr ctx, IntPtr taskId, ref POPS_SFileStorageResult result)
     {

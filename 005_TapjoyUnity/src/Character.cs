@@ -6,6 +6,8 @@ public class Character : MonoBehaviour
 	public int Level;
 	public int maxHP;
 	public int maxMP;
+	public int HP;
+	public int MP;
 	public int hpTarget;
 	public bool isDead;
 	public bool isFeared;
@@ -14,6 +16,25 @@ public class Character : MonoBehaviour
 	public int skillPoints;
 	public List<Skill> skills = new List<Skill>();
 	public Skill SelectedSkill;
+
+	public string CharacterName(int count = 1)
+	{
+		return Language.Get(name, "Characters");
+	}
+
+	/// <summary>
+	/// Health within 0 and maxHP, or any value when ignoreLimits; the health bar's target follows.
+	/// </summary>
+	public void SetHealth(int hp, bool ignoreLimits = false)
+	{
+		HP = ignoreLimits ? hp : Mathf.Clamp(hp, 0, maxHP);
+		hpTarget = HP;
+	}
+
+	public void SetMana(int mp, bool ignoreLimits = false)
+	{
+		MP = ignoreLimits ? mp : Mathf.Clamp(mp, 0, maxMP);
+	}
 
 	public int UsedSkillPoints
 	{

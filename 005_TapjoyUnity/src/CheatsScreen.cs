@@ -456,12 +456,11 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
     }
 
     /// <summary>
-    /// With no argument, the code is empty. SplitCheat rejects an empty code, so the result is None
-    /// and the failure alert is shown.
+    /// With no argument, the code typed into codeField is redeemed.
     /// </summary>
     public void RedeemCode(string redeemcode = "")
     {
-        string assembledcode = String.Empty;
+        string assembledcode = codeField.value;
         if(!string.IsNullOrEmpty(redeemcode))
         {
             assembledcode = redeemcode;

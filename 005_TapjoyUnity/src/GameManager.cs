@@ -16,6 +16,8 @@ public class GameManager : MonoBehaviour
 	public List<PlayerCharacter> allPlayers = new List<PlayerCharacter>();
 	public Dictionary<Item, int> itemInventory = new Dictionary<Item, int>();
 	public Dictionary<Item, int> itemStash = new Dictionary<Item, int>();
+	// The table's seats by seat index.
+	public List<GameObject> chairs = new List<GameObject>();
 
 	void Awake()
 	{
@@ -38,6 +40,31 @@ public class GameManager : MonoBehaviour
 		int held;
 		itemInventory.TryGetValue(item, out held);
 		itemInventory[item] = held + amount;
+	}
+
+	/// <summary>
+	/// Moves the party to the library's place of that name; a visit is counted in the campaign save.
+	/// </summary>
+	public void ChangePlace(string placeName, bool countVisit, bool save)
+	{
+		placeGO = GameLibrary.Instance.places.Find(X => X.name == placeName);
+		if (countVisit)
+		{
+			int visits;
+			SaveManager.Instance.CampaignSave.PlacesVisited.TryGetValue(placeName, out visits);
+			SaveManager.Instance.CampaignSave.PlacesVisited[placeName] = visits + 1;
+		}
+		if (save)
+			SaveManager.Instance.SaveCampaignToDisk();
+	}
+
+	/// <summary>
+	/// Shows the seats no player sits on, so a new character can take one; hides them all when false.
+	/// </summary>
+	public void EnableAvailableChairs(bool enable)
+	{
+		for (int i = 0; i < chairs.Count; i++)
+			chairs[i].SetActive(enable && !players.ContainsKey(i));
 	}
 
 	public int DeadPlayers()

@@ -34,7 +34,7 @@ public static class GameResources
 		return popup;
 	}
 
-	static JalririaSimpleButton Button(GameObject parent, string name)
+	public static JalririaSimpleButton Button(GameObject parent, string name)
 	{
 		var button = Child<JalririaSimpleButton>(parent, name);
 		button.ButtonSprite = button.gameObject.AddComponent<UISprite>();

@@ -11,6 +11,25 @@ public static class Helper
 
 	public static bool PurchaseStarted;
 
+	// When the expansion reminder was last shown, in PlayerPrefs.
+	public const string LastExpPopupKey = "lastExpPopup";
+
+	/// <summary>
+	/// Shows the reminder of the expansions and notes when it was shown.
+	/// </summary>
+	public static void RemindForDlc()
+	{
+		PopupAlert.Show(new Popup.AlertOptions().Title(Language.Get("Dlc_Reminder_Title", "Interface")).Message(Language.Get("Dlc_Reminder_Message", "Interface")));
+		PlayerPrefs.SetString(LastExpPopupKey, System.DateTime.UtcNow.ToString("o"));
+		PlayerPrefs.Save();
+	}
+
+	public static void ResetLastExpPopup()
+	{
+		PlayerPrefs.DeleteKey(LastExpPopupKey);
+		PlayerPrefs.Save();
+	}
+
 	/// <summary>
 	/// A copy of the prefab under parent at localPosition, returned as its component T.
 	/// </summary>

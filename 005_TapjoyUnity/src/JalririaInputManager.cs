@@ -2,11 +2,20 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Keeps the objects that currently listen to input.
+/// Keeps the objects that currently listen to input and hands them each key pressed on the
+/// engine's Input, by its InputEvents name.
 /// </summary>
 public class JalririaInputManager : MonoBehaviour
 {
 	public static List<IInputListener> listeners = new List<IInputListener>();
+
+	public static readonly Dictionary<KeyCode, string> keys = new Dictionary<KeyCode, string>
+	{
+		{ KeyCode.Escape, InputEvents.Close }, { KeyCode.Return, InputEvents.Confirm }, { KeyCode.KeypadEnter, InputEvents.Confirm },
+		{ KeyCode.UpArrow, InputEvents.MoveUp }, { KeyCode.DownArrow, InputEvents.MoveDown },
+		{ KeyCode.LeftArrow, InputEvents.MoveLeft }, { KeyCode.RightArrow, InputEvents.MoveRight },
+		{ KeyCode.PageUp, InputEvents.ScrollUp }, { KeyCode.PageDown, InputEvents.ScrollDown },
+	};
 
 	public static void RegisterListener(IInputListener listener)
 	{
@@ -17,5 +26,15 @@ public class JalririaInputManager : MonoBehaviour
 	public static void UnregisterListener(IInputListener listener)
 	{
 		listeners.Remove(listener);
+	}
+
+	void Update()
+	{
+		listeners.RemoveAll(X => X as Object == null);
+		foreach (var key in keys)
+			if (Input.GetKeyDown(key.Key))
+				foreach (var listener in listeners.ToArray())
+					if (listener is IInputKeyListener && listeners.Contains(listener))
+						((IInputKeyListener)listener).OnKeyPress(key.Value, true);
 	}
 }

@@ -18,4 +18,14 @@ public class MagazineInfo
 
 	public string id;
 	public List<string> content = new List<string>();
+
+	/// <summary>
+	/// Once unlocked, its content is provisioned to the campaign.
+	/// </summary>
+	public void Unlocked()
+	{
+		foreach (string id in content)
+			if (!SaveManager.Instance.CampaignSave.MagazineContentProvisioned.Contains(id))
+				SaveManager.Instance.CampaignSave.MagazineContentProvisioned.Add(id);
+	}
 }

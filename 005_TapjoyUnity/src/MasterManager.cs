@@ -18,4 +18,15 @@ public class MasterManager : MonoBehaviour
 	{
 		Instance = this;
 	}
+
+	/// <summary>
+	/// Ends the running quest unfinished and drops it.
+	/// </summary>
+	public void AbandonQuest()
+	{
+		Quest quest = GameManager.Instance.CurrentQuest;
+		GameManager.Instance.CurrentQuest = null;
+		StatsCenter.EndedQuest(quest, "abandoned");
+		Destroy(quest.gameObject);
+	}
 }

@@ -2,4 +2,24 @@ public class PlayerCharacter : Character
 {
 	public bool isFemaleCharacter;
 	public bool usedItem;
+	public int Exp;
+
+	public int ExpToNextLevel
+	{
+		get { return Level * 100; }
+	}
+
+	/// <summary>
+	/// Adds experience; each time it reaches the next level's need, the character levels up.
+	/// </summary>
+	public void GainExp(int amount)
+	{
+		Exp += amount;
+		while (Exp >= ExpToNextLevel)
+		{
+			Exp -= ExpToNextLevel;
+			Level++;
+			StatsCenter.CharacterLeveled(this);
+		}
+	}
 }

@@ -7,4 +7,9 @@ public class Quest : MonoBehaviour
 	public List<Quest> preRequisites = new List<Quest>();
 	public Quest previousQuest;
 	public Quest followUp;
+
+	public void Startup()
+	{
+		StatsCenter.StartedQuest(this);
+	}
 }

@@ -20,6 +20,7 @@ public class SaveManager : MonoBehaviour
 
 	public const string SharedFileName = "shared.bin";
 	public int campaignSlot = 0;
+	public int saveSlots = 3;
 
 	public General SharedSave;
 	public Campaign CampaignSave;
@@ -59,8 +60,43 @@ public class SaveManager : MonoBehaviour
 			CampaignSave.SaveToDisk();
 	}
 
+	/// <summary>
+	/// Writes the party's levels into the campaign save and saves it.
+	/// </summary>
 	public void SaveCharacters()
 	{
+		foreach (Character character in GameManager.Instance.players.Values)
+			CampaignSave.CharacterLevels[character.name] = character.Level;
 		SaveCampaignToDisk();
+	}
+
+	/// <summary>
+	/// The library item of an item code "itemId" or "itemId:count" (count 1 when left out), or null.
+	/// </summary>
+	public Item StringToItem(string code, out int amount)
+	{
+		string[] parts = code.Split(':');
+		if (parts.Length < 2 || !int.TryParse(parts[1], out amount))
+			amount = 1;
+		return GameLibrary.Instance.items.Find(X => X.itemId == parts[0]);
+	}
+
+	/// <summary>
+	/// Copies the current campaign into every free slot up to saveSlots, for testing the save list.
+	/// </summary>
+	public void CreateFalseSaves()
+	{
+		SaveCampaignToDisk();
+		for (int slot = 0; slot < saveSlots; slot++)
+		{
+			if (SharedSave.SaveGameNames.ContainsKey(slot))
+				continue;
+			Campaign copy = FileFunctions.ReadFromFile<Campaign>(CampaignSave.fileName);
+			copy.fileName = "campaign" + slot + ".bin";
+			copy.SlotNumber = slot;
+			copy.SaveToDisk();
+			SharedSave.SaveGameNames[slot] = copy.fileName;
+		}
+		SaveSharedToDisk();
 	}
 }

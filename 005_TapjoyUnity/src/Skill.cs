@@ -7,6 +7,7 @@ public class Skill : MonoBehaviour
 	public bool isSpell;
 	public bool PermanentEffect;
 	public float CallbackDamageDelay;
+	public GameObject permanentVisualEffect;
 
 	/// <summary>
 	/// Raised by the battle each time the skill deals a strike.
@@ -16,5 +17,23 @@ public class Skill : MonoBehaviour
 	public int Level
 	{
 		get { return level; }
+	}
+
+	/// <summary>
+	/// The lasting visual of a permanent skill, shown under the skill's character.
+	/// </summary>
+	public void CreatePermanentVisualEffect()
+	{
+		if (permanentVisualEffect != null)
+			return;
+		permanentVisualEffect = new GameObject(name + "_PermanentEffect");
+		permanentVisualEffect.transform.SetParent(transform);
+	}
+
+	public void RemovePermanentVisualEffect()
+	{
+		if (permanentVisualEffect != null)
+			Destroy(permanentVisualEffect);
+		permanentVisualEffect = null;
 	}
 }

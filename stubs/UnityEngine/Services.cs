@@ -24,6 +24,12 @@ namespace UnityEngine
 
 	public enum RuntimePlatform { OSXPlayer, WindowsPlayer, LinuxPlayer, IPhonePlayer, Android }
 
+	// The window's size in pixels; the host or a test may set it.
+	public static class Screen
+	{
+		public static int width = 1280, height = 720;
+	}
+
 	public static class Application
 	{
 		public static string persistentDataPath

@@ -33,7 +33,7 @@ typedef struct {
 } POPS_SCreateAccountDesc;
 typedef struct { char DeviceId[N], IdType[N], SourceService[N]; } POPS_SCreateShadowAccountDesc;
 typedef struct { char Key[128], Value[128]; } POPS_STelemetryData;
-typedef struct { const char *message; unsigned char success; } POPS_SResult;
+typedef struct { const char *message; unsigned char success; const char *etag; } POPS_SResult;
 typedef struct { const char *url, *raw, *version, *message; unsigned char success; } POPS_SFetchLegalDocumentResult;
 typedef void (*ResultFn)(void *ctx, void *userData, const POPS_SResult *result);
 typedef void (*LegalFn)(void *ctx, void *userData, const POPS_SFetchLegalDocumentResult *result);
@@ -183,7 +183,7 @@ void POPS_RunCallbacks(Ctx *c)
 	c->tail = &c->head;
 	pthread_mutex_unlock(&c->lock);
 	for (; p; p = next, n++) {
-		POPS_SResult r = { p->msg, p->ok };
+		POPS_SResult r = { p->msg, p->ok, NULL };
 		POPS_SFetchLegalDocumentResult d = { p->url, p->raw, p->ver, p->msg, p->ok };
 		next = p->next;
 		if (p->legal) p->legal(c, p->ud, &d);
@@ -295,4 +295,18 @@ void POPS_TelemetrySend(Ctx *c, const char *eventName, const POPS_STelemetryData
 	for (int i = 0; i < count && len < (int)sizeof line; i++)
 		len += snprintf(line + len, sizeof line - len, "%s %s=%s", i ? "," : ":", data[i].Key, data[i].Value);
 	say(c, "%s", line);
+}
+
+/* The logged-in account's cloud files live in the data folder under cloud/<account guid>/. */
+void POPS_FileStorageDelete(Ctx *c, const char *name, void *ud, ResultFn fn)
+{
+	char file[4096 + 2 * N];
+	const char *slash = strrchr(c->path, '/');
+	say(c, "POPS_FileStorageDelete: %s", S(name));
+	if (c->session < 0) {
+		enqueue(c, result(ud, 0, "Not logged in"), fn);
+		return;
+	}
+	snprintf(file, sizeof file, "%.*scloud/%s/%s", slash ? (int)(slash - c->path + 1) : 0, c->path, c->acc[c->session].guid, S(name));
+	enqueue(c, remove(file) ? result(ud, 0, "No cloud file %s", S(name)) : result(ud, 1, "Cloud file %s deleted", S(name)), fn);
 }

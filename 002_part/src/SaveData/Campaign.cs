@@ -22,5 +22,7 @@ namespace SaveData
 		[ProtoMember(28)] public Achievements Achievements = new Achievements();
 		[ProtoMember(31)] public string LastFunnelStage;
 		[ProtoMember(33)] public List<string> ItemBundles = new List<string>();
+		[ProtoMember(34)] public Dictionary<string, int> CharacterLevels = new Dictionary<string, int>();
+		[ProtoMember(35)] public Dictionary<string, int> MonsterKills = new Dictionary<string, int>();
 	}
 }
