@@ -1,0 +1,86 @@
+using System.Linq;
+using SaveData;
+using UnityEngine;
+using Xunit;
+
+public class CheatsTests
+{
+	static void Start()
+	{
+		TestScene.NewDataFolder();
+		TestScene.Start();
+		ScreenHelper.Instance.Trigger(PanelStates.Cheats);
+	}
+
+	// Types the code into the console, presses Accept and returns the popup's title and text, closing it.
+	static string Redeem(string code)
+	{
+		ScreenHelper.Instance.GetScreen<CheatsScreen>("Panel-Cheats").codeField.value = code;
+		Input.Press(KeyCode.Return);
+		Engine.Step(2);
+		var popup = Object.FindObjectsOfType<PopupAlert>().SingleOrDefault();
+		if (popup == null)
+			return null;
+		popup.Ok();
+		Engine.Step();
+		return popup._titleLabel.text + ": " + popup._textLabel.text;
+	}
+
+	[Fact]
+	public void GoldSetsTheTotalAndItemAddsTheCountedItem()
+	{
+		Start();
+		SaveManager.Instance.SharedSave.Gold = 120;
+		Assert.Equal("Code redeemed: You now have 500 gold.", Redeem("gold=500"));
+		Assert.Equal(500, SaveManager.Instance.SharedSave.Gold);
+
+		Assert.Equal("Code redeemed: Your cheat has been used, enjoy.", Redeem("item=sw=3"));
+		Assert.Equal(3, GameManager.Instance.itemInventory[GameLibrary.Instance.items.Find(X => X.name == "Sword")]);
+	}
+
+	[Fact]
+	public void LevelSetsEveryPlayerAndSaves()
+	{
+		Start();
+		Redeem("level=7");
+		Assert.All(GameManager.Instance.players.Values, X => Assert.Equal(7, X.Level));
+		var saved = FileFunctions.ReadFromFile<Campaign>(SaveManager.Instance.CampaignSave.fileName);
+		Assert.Equal(new[] { 7, 7 }, saved.CharacterLevels.Values);
+	}
+
+	[Fact]
+	public void DoneMainMarksTheCampaignQuestsAndUndoneWalksPreviousQuest()
+	{
+		Start();
+		var completed = SaveManager.Instance.CampaignSave.CompletedQuests;
+		Redeem("done=main");
+		Assert.Equal(new[] { "MQ01_Arrival", "MQ02_Forest", "MQ03_Finale" }, completed.OrderBy(X => X));
+
+		Redeem("undone=MQ02");
+		Assert.Equal(new[] { "MQ03_Finale" }, completed);
+	}
+
+	[Fact]
+	public void MonsterManualIncrementAndDecrementCountKills()
+	{
+		Start();
+		Redeem("monstermanual=increment=Wolf=5");
+		Redeem("monstermanual=decrement=Wolf=2");
+		Assert.Equal(3, FileFunctions.ReadFromFile<Campaign>(SaveManager.Instance.CampaignSave.fileName).MonsterKills["Wolf"]);
+	}
+
+	[Fact]
+	public void UnknownKeywordIsAParameterErrorAndACodeWithoutEqualsIsInvalid()
+	{
+		Start();
+		Assert.Equal("Error: Cheat has incorrent parameter(s)", Redeem("teleport=1"));
+		Assert.Equal("Code not redeemed: The code you entered was invalid, please try again.", Redeem("gold"));
+	}
+
+	[Fact]
+	public void DlcPopupShowsItsReminderAndNoResultPopup()
+	{
+		Start();
+		Assert.Equal("Expansions: New adventures await in the expansions: find them in the shop.", Redeem("dlcpopup=1"));
+	}
+}
