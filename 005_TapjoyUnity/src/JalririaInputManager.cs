@@ -2,27 +2,20 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Keeps the objects that currently listen to input and sends them the keys pressed, by InputEvents name.
+/// Keeps the objects that currently listen to input and hands them each key pressed on the
+/// engine's Input, by its InputEvents name.
 /// </summary>
 public class JalririaInputManager : MonoBehaviour
 {
 	public static List<IInputListener> listeners = new List<IInputListener>();
-	public static Dictionary<KeyCode, string> keys = new Dictionary<KeyCode, string> { { KeyCode.Return, InputEvents.Confirm }, { KeyCode.Escape, InputEvents.Close } };
 
-	void Awake()
+	public static readonly Dictionary<KeyCode, string> keys = new Dictionary<KeyCode, string>
 	{
-		// A new scene starts with no listeners of the one before.
-		listeners.Clear();
-	}
-
-	void Update()
-	{
-		foreach (var key in keys)
-			if (Input.GetKeyDown(key.Key))
-				foreach (var listener in listeners.ToArray())
-					if (listener is IInputKeyListener keyListener)
-						keyListener.OnKeyPress(key.Value, true);
-	}
+		{ KeyCode.Escape, InputEvents.Close }, { KeyCode.Return, InputEvents.Confirm }, { KeyCode.KeypadEnter, InputEvents.Confirm },
+		{ KeyCode.UpArrow, InputEvents.MoveUp }, { KeyCode.DownArrow, InputEvents.MoveDown },
+		{ KeyCode.LeftArrow, InputEvents.MoveLeft }, { KeyCode.RightArrow, InputEvents.MoveRight },
+		{ KeyCode.PageUp, InputEvents.ScrollUp }, { KeyCode.PageDown, InputEvents.ScrollDown },
+	};
 
 	public static void RegisterListener(IInputListener listener)
 	{
@@ -33,5 +26,15 @@ public class JalririaInputManager : MonoBehaviour
 	public static void UnregisterListener(IInputListener listener)
 	{
 		listeners.Remove(listener);
+	}
+
+	void Update()
+	{
+		listeners.RemoveAll(X => X as Object == null);
+		foreach (var key in keys)
+			if (Input.GetKeyDown(key.Key))
+				foreach (var listener in listeners.ToArray())
+					if (listener is IInputKeyListener && listeners.Contains(listener))
+						((IInputKeyListener)listener).OnKeyPress(key.Value, true);
 	}
 }
