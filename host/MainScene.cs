@@ -15,6 +15,9 @@ public static class MainScene
 		managers.AddComponent<MediaLibrary>();
 		managers.AddComponent<JalririaInputManager>();
 		managers.AddComponent<ChatManager>();
+		managers.AddComponent<BattleManager>();
+		managers.GetComponent<GameManager>().monsterManager = managers.AddComponent<MonsterManager>();
+		managers.AddComponent<TapjoyUnity.Internal.TapjoyUnityInit>();
 		new GameObject("Screens").AddComponent<ScreenHelper>();
 		return managers;
 	}

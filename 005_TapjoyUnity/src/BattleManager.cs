@@ -14,4 +14,12 @@ public class BattleManager : MonoBehaviour
 	{
 		Instance = this;
 	}
+
+	/// <summary>
+	/// The battle brings the character back to life; null when the battle ends.
+	/// </summary>
+	public void OnResurrectCharacter(Character character)
+	{
+		ResurrectCharacter(character);
+	}
 }

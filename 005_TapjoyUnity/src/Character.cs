@@ -25,4 +25,20 @@ public class Character : MonoBehaviour
 			return used;
 		}
 	}
+
+	public void EnableSprites(bool enable)
+	{
+		foreach (UISprite sprite in GetComponentsInChildren<UISprite>(true))
+			sprite.enabled = enable;
+	}
+
+	/// <summary>
+	/// Back to life with that percent of its maximum HP, and shown again.
+	/// </summary>
+	public void Resurrect(float percent)
+	{
+		isDead = false;
+		hpTarget = Mathf.RoundToInt(maxHP * percent / 100f);
+		EnableSprites(true);
+	}
 }

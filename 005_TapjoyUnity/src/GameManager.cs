@@ -11,6 +11,7 @@ public class GameManager : MonoBehaviour
 	public CampaignInfo currentCampaign;
 	public Place placeGO;
 	public Quest CurrentQuest;
+	public MonsterManager monsterManager;
 	// Seated party by seat index; allPlayers also holds the characters not at the table.
 	public Dictionary<int, Character> players = new Dictionary<int, Character>();
 	public List<PlayerCharacter> allPlayers = new List<PlayerCharacter>();

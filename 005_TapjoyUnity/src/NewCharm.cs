@@ -1,4 +1,3 @@
-using PopsLoaderNamespace;
 using UnityEngine;
 using SaveData;
 

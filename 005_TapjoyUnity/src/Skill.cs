@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 public class Skill : MonoBehaviour
@@ -7,6 +9,7 @@ public class Skill : MonoBehaviour
 	public bool isSpell;
 	public bool PermanentEffect;
 	public float CallbackDamageDelay;
+	public List<ChildSkill> childskills = new List<ChildSkill>();
 
 	/// <summary>
 	/// Raised by the battle each time the skill deals a strike.
@@ -16,5 +19,15 @@ public class Skill : MonoBehaviour
 	public int Level
 	{
 		get { return level; }
+	}
+
+	/// <summary>
+	/// A strike on the target: CallbackDamageDelay seconds later its damage lands and DamageDealt is raised.
+	/// </summary>
+	public IEnumerator Strike(Character target, int damage)
+	{
+		yield return new WaitForSeconds(CallbackDamageDelay);
+		target.hpTarget -= damage;
+		DamageDealt();
 	}
 }

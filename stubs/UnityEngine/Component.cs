@@ -36,6 +36,8 @@ namespace UnityEngine
 
 	public class Collider : Behaviour { }
 
+	public class BoxCollider : Collider { public Vector3 size; }
+
 	public class MonoBehaviour : Behaviour
 	{
 		internal bool started;

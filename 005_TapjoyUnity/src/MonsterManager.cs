@@ -1,0 +1,37 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// The monsters of the battle, each standing at the slot of its Position.
+/// </summary>
+public class MonsterManager : MonoBehaviour
+{
+	public List<MonsterCharacter> monsters = new List<MonsterCharacter>();
+	public List<Transform> monsterSlots = new List<Transform>();
+	public float flyHeight = 40f;
+
+	/// <summary>
+	/// A big monster stands between its slot and the next; a flying one hovers flyHeight above its slot.
+	/// </summary>
+	public Vector3 GetMonsterPos(int position, bool big, bool flying)
+	{
+		Vector3 pos = monsterSlots[position].position;
+		if (big)
+			pos = (pos + monsterSlots[position + 1].position) / 2f;
+		if (flying)
+			pos += Vector3.up * flyHeight;
+		return pos;
+	}
+
+	/// <summary>
+	/// A living monster can be clicked over its sprite; a dead one not at all.
+	/// </summary>
+	public void ResizeColliders()
+	{
+		foreach (MonsterCharacter monster in monsters)
+		{
+			UISprite sprite = monster.GetComponentInChildren<UISprite>(true);
+			monster.GetComponent<BoxCollider>().size = monster.isDead ? Vector3.zero : new Vector3(sprite.width, sprite.height);
+		}
+	}
+}
