@@ -55,6 +55,9 @@ public static class MainScene
 		account.login = GameResources.Child<UIPanel>(account.gameObject, "Login").gameObject;
 		account.register = GameResources.Child<UIPanel>(account.gameObject, "Register").gameObject;
 		account.gameObject.SetActive(true);
+		managers.AddComponent<BattleManager>();
+		managers.GetComponent<GameManager>().monsterManager = managers.AddComponent<MonsterManager>();
+		managers.AddComponent<TapjoyUnity.Internal.TapjoyUnityInit>();
 		return managers;
 	}
 

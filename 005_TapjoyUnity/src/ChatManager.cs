@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -7,20 +6,12 @@ using UnityEngine;
 /// </summary>
 public class ChatManager : MonoBehaviour
 {
-	[Serializable]
-	public class ChatLines
-	{
-		public ChatCategory category;
-		public List<string> lines = new List<string>();
-	}
-
 	public static ChatManager Instance;
 
 	public GameObject chatBox;
 	public UILabel chatLabel;
 	// The lines still to come after the one in the chat box.
 	public List<string> chats = new List<string>();
-	public List<ChatLines> randomChats = new List<ChatLines>();
 
 	void Awake()
 	{
@@ -42,11 +33,18 @@ public class ChatManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A random line of the category, or an empty string when it has none.
+	/// One of the category's lines ("[Chat]" keys Category1, Category2, ...), or empty when it has none.
 	/// </summary>
 	public string GetRandomChatString(ChatCategory category)
 	{
-		ChatLines chat = randomChats.Find(X => X.category == category);
-		return chat == null || chat.lines.Count == 0 ? string.Empty : chat.lines.GetRandomItem();
+		List<string> lines = new List<string>();
+		for (int i = 1; ; i++)
+		{
+			string key = category.ToString() + i, line = Language.Get(key, "Chat");
+			if (line == key)
+				break;
+			lines.Add(line);
+		}
+		return lines.Count == 0 ? string.Empty : lines.GetRandomItem();
 	}
 }
