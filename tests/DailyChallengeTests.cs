@@ -50,7 +50,6 @@ public class DailyChallengeTests
 	{
 		TestScene.NewDataFolder();
 		TestScene.Start();
-		GameManager.Instance.currentCampaign = new GameObject("Campaign").AddComponent<CampaignInfo>();
 		var save = SaveManager.Instance.SharedSave;
 		var screen = Open();
 		var kill = save.ActiveDailyChallenges[0];

@@ -6,7 +6,7 @@ public class UseItemTests
 {
 	static PlayerUseItemScreen screen;
 
-	// Two seated players at 10 of 100 hp, two potions and a feather, then player 0 opens item use.
+	// Two seated players at 10 of 100 hp, two tonics and a feather, then player 0 opens item use.
 	static List<UseItemListPrefab> Open(bool inBattle)
 	{
 		TestScene.NewDataFolder();
@@ -21,7 +21,7 @@ public class UseItemTests
 			GameManager.Instance.players[i] = player;
 		}
 		var library = GameLibrary.Instance.items;
-		GameManager.Instance.AddItemToInventory(library.Find(X => X.itemId == "Potion"), 2);
+		GameManager.Instance.AddItemToInventory(library.Find(X => X.itemId == "Tonic"), 2);
 		GameManager.Instance.AddItemToInventory(library.Find(X => X.itemId == "Feather"), 1);
 		screen = ScreenHelper.Instance.GetScreen<PlayerUseItemScreen>("Panel-PlayerUseItem");
 		((PlayerCharacter)GameManager.Instance.players[0]).StartUseItem();
@@ -49,13 +49,13 @@ public class UseItemTests
 	public void OutsideBattleTheQuestionConfirmsAndTheItemHealsTheUser()
 	{
 		var rows = Open(false);
-		Assert.Equal("Potion x2", rows[0].label.text);
+		Assert.Equal("Tonic x2", rows[0].label.text);
 		Assert.Equal(Color.gray, rows[1].icon.color);
 		Assert.Null(rows[1].GetComponent<UIEventListener>());
 
 		Click(rows[0].gameObject);
 		var question = ScreenHelper.Instance.GetScreen<PopupQuestion>("Panel-Question(Clone)");
-		Assert.Equal("Use Potion?", question._textLabel.text);
+		Assert.Equal("Use Tonic?", question._textLabel.text);
 		Click(question._okButton.gameObject);
 
 		var player = (PlayerCharacter)GameManager.Instance.players[0];

@@ -11,6 +11,25 @@ public static class Helper
 
 	public static bool PurchaseStarted;
 
+	// When the expansion reminder was last shown, in PlayerPrefs.
+	public const string LastExpPopupKey = "lastExpPopup";
+
+	/// <summary>
+	/// Shows the reminder of the expansions and notes when it was shown.
+	/// </summary>
+	public static void RemindForDlc()
+	{
+		PopupAlert.Show(new Popup.AlertOptions().Title(Language.Get("Dlc_Reminder_Title", "Interface")).Message(Language.Get("Dlc_Reminder_Message", "Interface")));
+		PlayerPrefs.SetString(LastExpPopupKey, System.DateTime.UtcNow.ToString("o"));
+		PlayerPrefs.Save();
+	}
+
+	public static void ResetLastExpPopup()
+	{
+		PlayerPrefs.DeleteKey(LastExpPopupKey);
+		PlayerPrefs.Save();
+	}
+
 	/// <summary>
 	/// A copy of the prefab under parent at localPosition, returned as its component T.
 	/// </summary>
@@ -47,5 +66,23 @@ public static class Helper
 	public static T GetRandomItem<T>(this List<T> list)
 	{
 		return list[Random.Range(0, list.Count)];
+	}
+
+	public static void AddOrIncrement<T>(this Dictionary<T, int> dict, T key, int amount)
+	{
+		int held;
+		dict.TryGetValue(key, out held);
+		dict[key] = held + amount;
+	}
+
+	// The desktop builds run on Steam.
+	public static PlatformHelper GetPlatform()
+	{
+		switch (Application.platform)
+		{
+			case RuntimePlatform.IPhonePlayer: return PlatformHelper.iOS;
+			case RuntimePlatform.Android: return PlatformHelper.GooglePlay;
+			default: return PlatformHelper.Steam;
+		}
 	}
 }

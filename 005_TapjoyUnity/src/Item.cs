@@ -20,14 +20,14 @@ public class Item : MonoBehaviour
 	public List<ItemAttribute> Attributes = new List<ItemAttribute>();
 
 	/// <summary>
-	/// Heals the target by the item's Heal, brings it back if the item resurrects, and takes one
-	/// from the inventory when asked.
+	/// Brings the target back with the item's Resurrect percent of its health, heals it by its
+	/// Heal, and takes one from the inventory when asked.
 	/// </summary>
 	public void UseItem(Character user, Character target, bool fromInventory)
 	{
 		if (GetIntAttribute(ItemAttributeType.Resurrect) > 0)
-			target.isDead = false;
-		target.hpTarget = Mathf.Min(target.maxHP, target.hpTarget + GetIntAttribute(ItemAttributeType.Heal));
+			target.Resurrect(GetIntAttribute(ItemAttributeType.Resurrect));
+		target.SetHealth(target.hpTarget + GetIntAttribute(ItemAttributeType.Heal));
 		if (fromInventory && --GameManager.Instance.itemInventory[this] <= 0)
 			GameManager.Instance.itemInventory.Remove(this);
 		StatsCenter.UsedConsumable(this);
