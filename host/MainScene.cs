@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -15,7 +17,103 @@ public static class MainScene
 		managers.AddComponent<MediaLibrary>();
 		managers.AddComponent<JalririaInputManager>();
 		managers.AddComponent<ChatManager>();
-		new GameObject("Screens").AddComponent<ScreenHelper>();
+		managers.AddComponent<GameSparksManager>();
+		managers.AddComponent<GoodieManager>();
+		new GameObject("AppsFlyerTrackerCallbacks").AddComponent<AppsFlyerTrackerCallbacks>();
+		var screens = new GameObject("Screens").AddComponent<ScreenHelper>();
+		Store(screens, managers);
 		return managers;
+	}
+
+	// The store with its tabs and button prefabs, the magazines it sells, its bundle with the bundle's
+	// item and furniture, the loading indicator and the bundle offer's timer.
+	static void Store(ScreenHelper screens, GameObject managers)
+	{
+		var magazines = Screen<MagazineScreen>(screens, "Panel-Magazine", PanelStates.Magazine);
+		for (int i = 1; i <= 3; i++)
+			magazines.magazines.Add(new MagazineInfo { id = "magazine_expansion00" + i, content = { "expansion00" + i }, Price = 25000 });
+		var potion = GameResources.Child<Item>(managers, "Potion");
+		potion.itemId = "potion";
+		GameLibrary.Instance.items.Add(potion);
+		GoodieManager.Instance.goodies.Add(GameResources.Child<Goodie>(managers, "furniture_banner"));
+		GameLibrary.Instance.StarterBundles.Add(new ItemBundle { itemBundleID = "starter_bundle_03", diamondAmount = 50, goldAmount = 20000,
+			items = { new ItemBundle.BundledItem { itemId = "potion", howMany = 5 } }, furnitures = { "furniture_banner" } });
+
+		var loading = GameResources.Child<UILabel>(screens.gameObject, "Panel-LoadingIndicator");
+		loading.text = "Loading...";
+		loading.gameObject.SetActive(false);
+
+		var store = Screen<GetGoldScreen>(screens, "Panel-GetGold", PanelStates.GetGold);
+		var go = store.gameObject;
+		store.background = GameResources.Child<UISprite>(go, "Background");
+		store.background.height = 300;
+		store.buttonsWidget = GameResources.Child<UIWidget>(go, "Buttons");
+		store.buttonsWidget.topAnchor.absolute = -40;
+		store.buttonNest = store.buttonsWidget.transform;
+		store.vipItemsContainer = GameResources.Child<UIWidget>(go, "VIP");
+		store.vipItemsContainer.height = 60;
+		store.vipItems = store.vipItemsContainer.gameObject.AddComponent<VIPItems>();
+		store.vipItems.tokensLabel = GameResources.Child<UILabel>(store.vipItems.gameObject, "Tokens");
+		store.vipMoreInfoLabel = GameResources.Child<UILabel>(store.vipItems.gameObject, "MoreInfo");
+		UIEventListener.Get(store.vipMoreInfoLabel.gameObject).onClick = _ => store.MoreInfoPressed();
+		var restore = GameResources.Child<UILabel>(go, "Restore");
+		restore.text = "Restore purchases";
+		store.restoreButton = restore.gameObject;
+		UIEventListener.Get(store.restoreButton).onClick = _ => store.RestorePurchases();
+		store.tabs = new List<UISprite>();
+		Action[] tabClicks = { store.SetDLC, store.SetGold, store.SetOther };
+		string[] tabNames = { "DLC", "Gold", "Other" };
+		for (int i = 0; i < 3; i++)
+		{
+			var tab = GameResources.Child<UISprite>(go, "Tab" + tabNames[i]);
+			GameResources.Child<UILabel>(tab.gameObject, "Label").text = tabNames[i];
+			var click = tabClicks[i];
+			UIEventListener.Get(tab.gameObject).onClick = _ => click();
+			store.tabs.Add(tab);
+		}
+		var prefabs = new GameObject("Prefabs");
+		prefabs.SetActive(false);
+		prefabs.transform.SetParent(go.transform);
+		store.goldButtonPrefab = StoreButton<GetGoldButton>(prefabs, "GoldButton", 100).gameObject;
+		store.dlcButtonPrefab = StoreButton<GetGoldButton>(prefabs, "DLCButton", 200).gameObject;
+		var bundle = StoreButton<GetItemBundleButton>(prefabs, "BundleButton", 200);
+		bundle.slashedPrice = GameResources.Child<UILabel>(bundle.gameObject, "SlashedPrice");
+		bundle.salePrecent = GameResources.Child<UILabel>(GameResources.Child<UISprite>(bundle.gameObject, "Sale").gameObject, "Percent");
+		store.itemBundleButtonPrefab = bundle.gameObject;
+
+		var timerObject = new GameObject("BundleTimer");
+		timerObject.SetActive(false);
+		timerObject.transform.SetParent(screens.transform);
+		var timer = timerObject.AddComponent<UpdateTimer>();
+		timer.text = GameResources.Child<UILabel>(timerObject, "Countdown");
+		timer.root = timer.text.gameObject;
+		var offer = GameResources.Child<UILabel>(timerObject, "Offer");
+		offer.text = "Starter bundle on sale";
+		timer.noTimerRoot = offer.gameObject;
+		timerObject.SetActive(true);
+	}
+
+	static T Screen<T>(ScreenHelper screens, string name, PanelStates state) where T : Component
+	{
+		var go = new GameObject(name);
+		go.SetActive(false);
+		go.transform.SetParent(screens.transform);
+		screens.panels.Add(new ScreenHelper.Panel { state = state, screen = go });
+		return go.AddComponent<T>();
+	}
+
+	static T StoreButton<T>(GameObject prefabs, string name, int width) where T : GetGoldButton
+	{
+		var button = GameResources.Child<T>(prefabs, name);
+		button.background = button.gameObject.AddComponent<UISprite>();
+		button.background.width = width;
+		button.background.height = 60;
+		button.icon = GameResources.Child<UISprite>(button.gameObject, "Icon");
+		button.productName = GameResources.Child<UILabel>(button.gameObject, "Name");
+		button.productPrice = GameResources.Child<UILabel>(button.gameObject, "Price");
+		button.moreinfo = GameResources.Child<UISprite>(button.gameObject, "MoreInfo").gameObject;
+		button.vipTokens = GameResources.Child<UISprite>(button.gameObject, "VIPTokens").gameObject;
+		button.vipTokensLabel = GameResources.Child<UILabel>(button.vipTokens, "Label");
+		return button;
 	}
 }

@@ -21,6 +21,7 @@ public class GameManager : MonoBehaviour
 	{
 		Instance = this;
 		GameResources.Register();
+		Unibiller.Initialise(new JalririaUnibillCustomStorage());
 	}
 
 	public void GainGold(int amount)
@@ -80,5 +81,19 @@ public class GameManager : MonoBehaviour
 	{
 		if (!IsMagazineContentUnlocked(id))
 			SaveManager.Instance.SharedSave.MagazineContentUnlocked.Add(id);
+	}
+
+	/// <summary>
+	/// Unlocks the magazine whose first content is the expansion's product id, and saves.
+	/// </summary>
+	public void UnlockExpansion(string productId)
+	{
+		MagazineInfo magazine = ScreenHelper.Instance.GetScreen<MagazineScreen>("Panel-Magazine").GetMagazines().Find(X => X.content[0] == productId);
+		if (magazine == null)
+			return;
+		AddMagazineContentUnlocked(magazine.id);
+		magazine.Unlocked();
+		SaveManager.Instance.SaveSharedToDisk();
+		SaveManager.Instance.SaveCampaignToDisk();
 	}
 }

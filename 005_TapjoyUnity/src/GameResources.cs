@@ -18,6 +18,34 @@ public static class GameResources
 		question._textLabel = Child<UILabel>(question.gameObject, "Text");
 		question._buttonOkText = question._okButton.Label;
 		question._buttonCancelText = question._cancelButton.Label;
+
+		var row = new GameObject("ItemStatsRow");
+		Resources.Register(row.name, row);
+		var stats = row.AddComponent<ItemStatsDisplay>();
+		stats.icon = Child<UISprite>(row, "Icon");
+		stats.itemName = Child<UILabel>(row, "Name");
+		stats.description = Child<UILabel>(row, "Description");
+		ChestPopup<PopupChestItem>("Panel-GachaChest_Popup", row);
+		ChestPopup<PopupItemBundle>("Panel-ItemBundle_Popup", row);
+	}
+
+	static void ChestPopup<T>(string name, GameObject row) where T : PopupChestItem
+	{
+		var chest = Popup<T>(name);
+		var go = chest.gameObject;
+		chest._titleLabel = Child<UILabel>(go, "Title");
+		chest._subtitleLabel = Child<UILabel>(go, "Subtitle");
+		chest._textLabel = Child<UILabel>(go, "Text");
+		chest._buttonOk = chest._okButton.gameObject;
+		chest._buttonOkText = chest._okButton.Label;
+		chest._buttonOkTextController = Child<UILabel>(go, "OkController");
+		chest._buttonCancel = chest._cancelButton.gameObject;
+		chest._buttonCancelText = chest._cancelButton.Label;
+		chest._buttonCancelTextController = Child<UILabel>(go, "CancelController");
+		chest.controllerBG = Child<UISprite>(go, "ControllerBg").gameObject;
+		chest.buttonsBG = Child<UISprite>(go, "ButtonsBg").gameObject;
+		chest.itemStatRoot = Child<UIWidget>(go, "Items").gameObject;
+		chest.itemStatPrefab = row;
 	}
 
 	/// <summary>

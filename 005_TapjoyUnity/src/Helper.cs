@@ -23,8 +23,12 @@ public static class Helper
 
 	public static void DestroyAllChildren(this Transform transform)
 	{
+		// Detached first, as the toolkit does, so a rebuild in the same frame no longer finds them.
 		foreach (Transform child in transform)
+		{
+			child.parent = null;
 			Object.Destroy(child.gameObject);
+		}
 	}
 
 	public static void SetParentKeepingLocalScale(this Transform transform, Transform parent)
@@ -42,6 +46,18 @@ public static class Helper
 	public static void SetLocalY(this Transform transform, float y)
 	{
 		transform.localPosition = new Vector3(transform.localPosition.x, y, transform.localPosition.z);
+	}
+
+	/// <summary>
+	/// 1500 as "1.5K", 2000000 as "2M".
+	/// </summary>
+	public static string NumberToHuman(int number)
+	{
+		if (number >= 1000000)
+			return (number / 1000000f).ToString("0.#", System.Globalization.CultureInfo.InvariantCulture) + "M";
+		if (number >= 1000)
+			return (number / 1000f).ToString("0.#", System.Globalization.CultureInfo.InvariantCulture) + "K";
+		return number.ToString();
 	}
 
 	public static T GetRandomItem<T>(this List<T> list)

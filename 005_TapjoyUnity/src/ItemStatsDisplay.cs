@@ -17,6 +17,16 @@ public class ItemStatsDisplay : MonoBehaviour
 		ShowSpecialInfo(item.SpriteName, item.ItemName(), stats.TrimEnd('\n'));
 	}
 
+	public void ShowFurniture(Goodie furniture)
+	{
+		ShowSpecialInfo(furniture.name, Language.Get(furniture.name, "Goodies"), Language.Get("Furniture", "Interface"));
+	}
+
+	public void ShowBuff(TimedGlobalBuff buff, bool showDuration)
+	{
+		ShowSpecialInfo(buff.spriteName, Language.Get(buff.id, "Buffs"), showDuration ? Language.GetWithParams("Buff_Duration", "Interface", buff.minutes) : string.Empty);
+	}
+
 	public void ShowSpecialInfo(string spriteName, string title, string text)
 	{
 		icon.spriteName = spriteName;

@@ -18,4 +18,15 @@ public class MagazineInfo
 
 	public string id;
 	public List<string> content = new List<string>();
+	public int Price;
+
+	/// <summary>
+	/// Provisions the magazine's content into the campaign.
+	/// </summary>
+	public void Unlocked()
+	{
+		foreach (string unlocked in content)
+			if (!SaveManager.Instance.CampaignSave.MagazineContentProvisioned.Contains(unlocked))
+				SaveManager.Instance.CampaignSave.MagazineContentProvisioned.Add(unlocked);
+	}
 }

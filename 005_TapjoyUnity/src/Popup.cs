@@ -45,6 +45,7 @@ public class Popup : MonoBehaviour
 		public List<Item> itemList = new List<Item>();
 		public List<Goodie> furnitureList = new List<Goodie>();
 		public List<ItemBundle.BundledItem> bundleditems = new List<ItemBundle.BundledItem>();
+		public List<TimedGlobalBuff> buffs = new List<TimedGlobalBuff>();
 		public bool overrideBgPos;
 		public Vector3 bgPostion;
 

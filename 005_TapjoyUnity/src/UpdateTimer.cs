@@ -1,5 +1,4 @@
 using System.Collections;
-using Helper;
 using UnityEngine;
 
 /// <summary>

@@ -14,7 +14,7 @@ public class testersc : MonoBehaviour
         // Skips the first five characters before decoding; a value shorter than five throws
         // ArgumentOutOfRangeException.
         aaa = aaa.Substring(5, aaa.Length - 5);
-        Dictionary<string, object> dict = (Dictionary<string, object>)MiniJSON.jsonDecode(aaa);
+        Dictionary<string, object> dict = (Dictionary<string, object>)Unibill.Impl.MiniJSON.jsonDecode(aaa);
         // A missing "campaign" key throws KeyNotFoundException before the empty check is reached.
         string campaign = (string)dict["campaign"];
 

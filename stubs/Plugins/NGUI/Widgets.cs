@@ -5,6 +5,17 @@ using UnityEngine;
 public abstract class UIRect : MonoBehaviour
 {
 	public abstract float alpha { get; set; }
+
+	// The nearest rect above this one.
+	public UIRect parent
+	{
+		get
+		{
+			for (Transform t = transform.parent; t != null; t = t.parent)
+				if (t.GetComponent<UIRect>() != null) return t.GetComponent<UIRect>();
+			return null;
+		}
+	}
 }
 
 [Serializable]
