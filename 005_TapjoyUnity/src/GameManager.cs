@@ -24,6 +24,13 @@ public class GameManager : MonoBehaviour
 		Unibiller.Initialise(new JalririaUnibillCustomStorage());
 	}
 
+	void Start()
+	{
+		KoPP2Achievements.Init();
+		if (SteamManager.Initialized)
+			SteamSocialPlatform.Activate();
+	}
+
 	public void GainGold(int amount)
 	{
 		SaveManager.Instance.SharedSave.Gold += amount;
