@@ -9,7 +9,7 @@ using UnityEngine;
 /// </summary>
 public class GameSparksManager : MonoBehaviour
 {
-	static GSData config = new GSData(new System.Collections.Generic.Dictionary<string, System.Text.Json.JsonElement>());
+	static GSData config = GS.GetPropertySet();
 	public static bool showTimer;
 
 	void Awake()
