@@ -18,14 +18,15 @@ public class MagazineInfo
 
 	public string id;
 	public List<string> content = new List<string>();
+	public int Price;
 
 	/// <summary>
-	/// Once unlocked, its content is provisioned to the campaign.
+	/// Provisions the magazine's content into the campaign.
 	/// </summary>
 	public void Unlocked()
 	{
-		foreach (string id in content)
-			if (!SaveManager.Instance.CampaignSave.MagazineContentProvisioned.Contains(id))
-				SaveManager.Instance.CampaignSave.MagazineContentProvisioned.Add(id);
+		foreach (string unlocked in content)
+			if (!SaveManager.Instance.CampaignSave.MagazineContentProvisioned.Contains(unlocked))
+				SaveManager.Instance.CampaignSave.MagazineContentProvisioned.Add(unlocked);
 	}
 }
