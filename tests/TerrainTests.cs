@@ -10,7 +10,7 @@ public class TerrainTests
 		TestScene.NewDataFolder();
 		TestScene.Start();
 		var hud = new GameObject("TerrainHud").AddComponent<TerrainEffectHud>();
-		hud.terrainEffect = new GameObject("Sand Storm").AddComponent<TerrainEffect>();
+		hud.terrainEffect = Object.Instantiate(new GameObject("Sand Storm").AddComponent<TerrainEffect>());
 		hud.icon = GameResources.Child<UISprite>(hud.gameObject, "Icon");
 		hud.descriptionContainer = new GameObject("Description");
 		hud.descriptionContainer.SetActive(false);

@@ -31,17 +31,17 @@ public class TerrainEffect : MonoBehaviour
     {
         get
         {
-            // Keys are built from the GameObject name with "Clone()" removed, so a spawned copy
+            // Keys are built from the GameObject name with "(Clone)" removed, so a spawned copy
             // looks up the same "Places" entry as its prefab. The name must match the localization
             // key suffix.
-            return Language.Get("TerrainEffect_Name_" + gameObject.name.Replace("Clone()", string.Empty), "Places");
+            return Language.Get("TerrainEffect_Name_" + gameObject.name.Replace("(Clone)", string.Empty), "Places");
         }
     }
     public string EffectDescription
     {
         get
         {
-            return Language.Get("TerrainEffect_Description_" + gameObject.name.Replace("Clone()", string.Empty), "Places");
+            return Language.Get("TerrainEffect_Description_" + gameObject.name.Replace("(Clone)", string.Empty), "Places");
         }
     }
     /// <summary>
@@ -52,7 +52,7 @@ public class TerrainEffect : MonoBehaviour
     {
         get
         {
-            return "battle_terrain_" + gameObject.name.Replace("Clone()", string.Empty).Replace(" ", string.Empty).ToLower();
+            return "battle_terrain_" + gameObject.name.Replace("(Clone)", string.Empty).Replace(" ", string.Empty).ToLower();
         }
     }
 
