@@ -1,58 +1,124 @@
 using System;
-using System.IO;
-using System.Text.Json;
+using System.Collections;
+using GameSparks.Core;
 using UnityEngine;
 
 /// <summary>
-/// The game's backend: diamonds, VIP rewards and the remote config. The remote config is the local
-/// JSON file named by the setting GAME_REMOTE_CONFIG (none without it).
+/// The game's backend: the remote config, the player's diamonds and VIP tokens on the server, and
+/// friend code redemption.
 /// </summary>
-public static class GameSparksManager
+public class GameSparksManager : MonoBehaviour
 {
-	public const string VIPRewardPrefix = "vip_reward_";
+	static GSData config = GS.GetPropertySet();
+	public static bool showTimer;
 
+	void Awake()
+	{
+		config = GS.GetPropertySet();
+		TryGetConfigValue("showTimer", out showTimer);
+		VIPLocalCache.Count = (int)GS.GetPlayer().VIPTokens;
+	}
+
+	void Start()
+	{
+		// The starter bundle's offer runs for the seconds its "_lock" value gives.
+		string bundle;
+		int seconds;
+		if (TryGetConfigValue("StarterBundleName", out bundle) && TryGetConfigValue(bundle + "_lock", out seconds))
+		{
+			UpdateTimer.SetTimer(new GamesparksLockTimer(seconds), bundle);
+			UpdateTimer.SetActive(true);
+		}
+	}
+
+	/// <summary>
+	/// A config value as int, string or bool ("1" or "true" is true); false when the key is absent or
+	/// not a number where one is asked.
+	/// </summary>
 	public static bool TryGetConfigValue<T>(string key, out T value)
 	{
 		value = default(T);
-		string path = Environment.GetEnvironmentVariable("GAME_REMOTE_CONFIG");
-		if (string.IsNullOrEmpty(path) || !File.Exists(path))
+		string text = config.GetString(key);
+		if (text == null)
 			return false;
-		using (JsonDocument config = JsonDocument.Parse(File.ReadAllText(path)))
+		object result = text;
+		if (typeof(T) == typeof(bool))
+			result = text == "1" || text.ToLowerInvariant() == "true";
+		else if (typeof(T) == typeof(int))
 		{
-			JsonElement element;
-			if (!config.RootElement.TryGetProperty(key, out element))
+			int number;
+			if (!int.TryParse(text, out number))
 				return false;
-			value = element.Deserialize<T>();
+			result = number;
 		}
+		value = (T)result;
 		return true;
 	}
 
-	public static void GainDiamonds(int amount, string reason, bool showPopup, Action<bool> callback)
+	/// <summary>
+	/// The bonus percent the config ("&lt;id&gt;_bonus") adds to a product, 0 for none.
+	/// </summary>
+	public static int IapBonus(string id)
 	{
-		SaveManager.Instance.SharedSave.HardCurrency += amount;
-		SaveManager.Instance.SaveSharedToDisk();
-		Debug.Log("Diamonds +" + amount + " (" + reason + ")");
+		int bonus;
+		TryGetConfigValue(id + "_bonus", out bonus);
+		return bonus;
+	}
+
+	public static int IapBonusValue(string id, int amount)
+	{
+		return amount * IapBonus(id) / 100;
+	}
+
+	/// <summary>
+	/// The server answers on a later frame; a code counts once per player.
+	/// </summary>
+	public static IEnumerator SendDeepLinkRedeem(string code, bool install)
+	{
+		yield return null;
+		GSPlayer player = GS.GetPlayer();
+		bool redeemed = player.RedeemedCodes.Add(code);
+		GS.SavePlayer(player);
+		StatsCenter.FriendCode(code, null, redeemed, install ? "install" : "deeplink");
+	}
+
+	public static void GainDiamonds(int amount, string reason, bool fromPurchase, Action<bool> callback)
+	{
+		GSPlayer player = GS.GetPlayer();
+		player.Diamonds += amount;
+		SetDiamonds(player);
+		StatsCenter.PartyGainedDiamonds(new GoldEventData(amount, reason, null, null, null));
 		if (callback != null)
 			callback(true);
 	}
 
+	/// <summary>
+	/// Refused (callback false) when the server balance is short.
+	/// </summary>
 	public static void UseDiamonds(int amount, string reason, Action<bool> callback)
 	{
-		bool enough = SaveManager.Instance.SharedSave.HardCurrency >= amount;
+		GSPlayer player = GS.GetPlayer();
+		bool enough = player.Diamonds >= amount;
 		if (enough)
 		{
-			SaveManager.Instance.SharedSave.HardCurrency -= amount;
-			SaveManager.Instance.SaveSharedToDisk();
-			Debug.Log("Diamonds -" + amount + " (" + reason + ")");
+			player.Diamonds -= amount;
+			SetDiamonds(player);
+			StatsCenter.PartyUsedDiamonds(new GoldEventData(amount, reason, null, null, null));
 		}
 		callback(enough);
 	}
 
-	/// <summary>
-	/// Forgets the VIP rewards the player has claimed.
-	/// </summary>
+	static void SetDiamonds(GSPlayer player)
+	{
+		GS.SavePlayer(player);
+		SaveManager.Instance.SharedSave.HardCurrency = (int)player.Diamonds;
+		SaveManager.Instance.SaveSharedToDisk();
+	}
+
 	public static void RemoveVIPRewards()
 	{
-		SaveManager.Instance.SharedSave.Limits.RemoveAll(X => X.StartsWith(VIPRewardPrefix));
+		GSPlayer player = GS.GetPlayer();
+		player.VIPTokens = 0;
+		GS.SavePlayer(player);
 	}
 }
