@@ -44,7 +44,7 @@ public class GameManager : MonoBehaviour
 		SaveManager.Instance.SharedSave.HardCurrency += amount;
 	}
 
-	public void AddItemToInventory(Item item, int amount = 1)
+	public void AddItemToInventory(Item item, int amount = 1, bool showNotification = true)
 	{
 		int held;
 		itemInventory.TryGetValue(item, out held);

@@ -19,6 +19,20 @@ public class Item : MonoBehaviour
 	public bool IsCrafted;
 	public List<ItemAttribute> Attributes = new List<ItemAttribute>();
 
+	/// <summary>
+	/// Brings the target back with the item's Resurrect percent of its health, heals it by its
+	/// Heal, and takes one from the inventory when asked.
+	/// </summary>
+	public void UseItem(Character user, Character target, bool fromInventory)
+	{
+		if (GetIntAttribute(ItemAttributeType.Resurrect) > 0)
+			target.Resurrect(GetIntAttribute(ItemAttributeType.Resurrect));
+		target.SetHealth(target.hpTarget + GetIntAttribute(ItemAttributeType.Heal));
+		if (fromInventory && --GameManager.Instance.itemInventory[this] <= 0)
+			GameManager.Instance.itemInventory.Remove(this);
+		StatsCenter.UsedConsumable(this);
+	}
+
 	public string ItemName(int count = 1)
 	{
 		return Language.Get(name, "Items");

@@ -10,6 +10,11 @@ public class MonsterManager : MonoBehaviour
 	public List<Transform> monsterSlots = new List<Transform>();
 	public float flyHeight = 40f;
 
+	public MonsterCharacter GetMonster(int index)
+	{
+		return monsters[index];
+	}
+
 	/// <summary>
 	/// A big monster stands between its slot and the next; a flying one hovers flyHeight above its slot.
 	/// </summary>
@@ -33,5 +38,15 @@ public class MonsterManager : MonoBehaviour
 			UISprite sprite = monster.GetComponentInChildren<UISprite>(true);
 			monster.GetComponent<BoxCollider>().size = monster.isDead ? Vector3.zero : new Vector3(sprite.width, sprite.height);
 		}
+	}
+
+	/// <summary>
+	/// Greys the monsters' sprites while a target is chosen among them.
+	/// </summary>
+	public void SetMonsterGraphicsDarkening(bool darken)
+	{
+		foreach (MonsterCharacter monster in monsters)
+			foreach (UISprite sprite in monster.GetComponentsInChildren<UISprite>())
+				sprite.color = darken ? Color.gray : Color.white;
 	}
 }

@@ -23,4 +23,15 @@ public class PlayerCharacter : Character
 			StatsCenter.CharacterLeveled(this);
 		}
 	}
+
+	/// <summary>
+	/// Opens the use-item screen for this player's seat and waits there for the item's use.
+	/// </summary>
+	public void StartUseItem()
+	{
+		PlayerUseItemScreen screen = ScreenHelper.Instance.GetScreen<PlayerUseItemScreen>("Panel-PlayerUseItem");
+		screen.playerIndex = Position;
+		ScreenHelper.Instance.Trigger(PanelStates.UseItem);
+		screen.StartCoroutine(screen.UseItem());
+	}
 }
