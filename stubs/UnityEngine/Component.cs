@@ -66,10 +66,6 @@ namespace UnityEngine
 		public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, 0f);
 		public void InvokeRepeating(string methodName, float time, float repeatRate) =>
 			Engine.invokes.Add(new Invocation { owner = this, method = methodName, time = Engine.time + time, rate = repeatRate });
-		public void CancelInvoke() => Engine.invokes.RemoveAll(i => i.owner == this);
-		public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
-		public bool IsInvoking() => Engine.invokes.Exists(i => i.owner == this);
-		public bool IsInvoking(string methodName) => Engine.invokes.Exists(i => i.owner == this && i.method == methodName);
 
 		public static void print(object message) => Debug.Log(message);
 	}
@@ -106,7 +102,6 @@ namespace UnityEngine
 			if (worldPositionStays) position = world;
 		}
 
-		public Transform GetChild(int index) => children[index];
 		public Transform Find(string path)
 		{
 			var t = this;
@@ -119,15 +114,12 @@ namespace UnityEngine
 			for (var t = this; t != null; t = t.p) if (t == parent) return true;
 			return false;
 		}
-		public void DetachChildren() { foreach (var c in children.ToArray()) c.SetParent(null); }
-		public int GetSiblingIndex() => p == null ? 0 : p.children.IndexOf(this);
 		public void SetSiblingIndex(int index)
 		{
 			if (p == null) return;
 			p.children.Remove(this);
 			p.children.Insert(Math.Clamp(index, 0, p.children.Count), this);
 		}
-		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 		public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 	}
 }

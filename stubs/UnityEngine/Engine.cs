@@ -155,7 +155,6 @@ namespace UnityEngine
 	{
 		public static float timeScale = 1f;
 		public static float deltaTime => Engine.FrameTime * timeScale;
-		public static float unscaledDeltaTime => Engine.FrameTime;
 		public static float time => (float)Engine.time;
 		public static float unscaledTime => (float)Engine.unscaledTime;
 		public static float realtimeSinceStartup => (float)Engine.unscaledTime;

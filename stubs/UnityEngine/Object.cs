@@ -29,7 +29,6 @@ namespace UnityEngine
 		public static implicit operator bool(Object o) => o != null;
 
 		public static void Destroy(Object obj, float t = 0f) { if (obj != null) Engine.doomed.Add((obj, Engine.time + t)); }
-		public static void DestroyImmediate(Object obj) => Engine.Kill(obj);
 		public static void DontDestroyOnLoad(Object target) { if (target is GameObject g) g.keep = true; else if (target is Component c) c.gameObject.keep = true; }
 
 		public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();

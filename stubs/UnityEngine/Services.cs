@@ -16,7 +16,6 @@ namespace UnityEngine
 	{
 		static string Text(object message) => message == null ? "Null" : message.ToString().TrimEnd('\n', '\r');
 		public static void Log(object message, Object context = null) => Console.Out.WriteLine(Text(message));
-		public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
 		public static void LogWarning(object message, Object context = null) => Console.Out.WriteLine("Warning: " + Text(message));
 		public static void LogError(object message, Object context = null) => Console.Error.WriteLine("Error: " + Text(message));
 		public static void LogException(Exception exception, Object context = null) => Console.Error.WriteLine(exception);
@@ -75,14 +74,11 @@ namespace UnityEngine
 		}
 
 		public static void SetInt(string key, int value) => Prefs[key] = value;
-		public static void SetFloat(string key, float value) => Prefs[key] = value;
 		public static void SetString(string key, string value) => Prefs[key] = value;
 		public static int GetInt(string key, int defaultValue = 0) => Prefs.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-		public static float GetFloat(string key, float defaultValue = 0f) => Prefs.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
 		public static string GetString(string key, string defaultValue = "") => Prefs.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
 		public static bool HasKey(string key) => Prefs.ContainsKey(key);
 		public static void DeleteKey(string key) => Prefs.Remove(key);
-		public static void DeleteAll() => Prefs.Clear();
 		public static void Save() => File.WriteAllLines(FilePath, Prefs.Select(p => Uri.EscapeDataString(p.Key) + " " + (p.Value is int ? "i" : p.Value is float ? "f" : "s")
 			+ " " + Uri.EscapeDataString(Convert.ToString(p.Value, CultureInfo.InvariantCulture))));
 	}
