@@ -146,6 +146,7 @@ public static class MainScene
 		cheats.rightSide = new GameObject("Right");
 		cheats.rightSide.transform.SetParent(panel.transform);
 		cheats.codeField = GameResources.Child<UIInput>(cheats.leftSide, "CodeField");
+		cheats.codeField.onChange = cheats.OnPromoCodeChange;
 		cheats.codeResult = GameResources.Child<UILabel>(cheats.leftSide, "CodeResult");
 		var redeem = Button(cheats.leftSide, "Redeem", "RedeemCode", cheats);
 		typeof(CheatsScreen).GetField("_redeemButton", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(cheats, redeem);
@@ -185,9 +186,6 @@ public static class MainScene
 		var magazines = Screen<MagazineScreen>(screens, "Panel-Magazine", PanelStates.Magazine);
 		for (int i = 1; i <= 3; i++)
 			magazines.magazines.Add(new MagazineInfo { id = "magazine_expansion00" + i, content = { "expansion00" + i }, Price = 25000 });
-		var potion = GameResources.Child<Item>(managers, "Potion");
-		potion.itemId = "potion";
-		GameLibrary.Instance.items.Add(potion);
 		GoodieManager.Instance.goodies.Add(GameResources.Child<Goodie>(managers, "furniture_banner"));
 		GameLibrary.Instance.StarterBundles.Add(new ItemBundle { itemBundleID = "starter_bundle_03", diamondAmount = 50, goldAmount = 20000,
 			items = { new ItemBundle.BundledItem { itemId = "potion", howMany = 5 } }, furnitures = { "furniture_banner" } });

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using SaveData;
 using Steamworks;
 using UnityEngine;
@@ -38,9 +39,9 @@ public class AchievementsTests
 		progress[AchievementID.LUCKY] = 1;
 		progress[AchievementID.FENG_SHUI_MASTER] = 4;
 		progress[AchievementID.MONSTERS_KILLED] = 3;
-		GameManager.Instance.AddMagazineContentUnlocked("ClassDruid");
+		SaveManager.Instance.CampaignSave.MagazineContentProvisioned.Add("ClassDruid");
 		KoPP2Achievements.ConfirmAchievementsGranted();
-		Assert.Equal(new[] { "Lucky", "Class Druid" }, SteamUserStats.storedAchievements);
+		Assert.Equal(new HashSet<string> { "Lucky", "Class Druid" }, SteamUserStats.storedAchievements);
 		Assert.Equal(1, progress[AchievementID.DRUID]);
 	}
 

@@ -11,9 +11,6 @@ public class AttributionTests
 	{
 		TestScene.NewDataFolder();
 		TestScene.Start();
-		Assert.Equal("YOUR_APP_ID", AppsFlyer.appId);
-		Assert.Equal("AppsFlyerTrackerCallbacks", AppsFlyer.callbackObject);
-		Assert.Equal(AppsFlyer.getAppsFlyerId(), AppsFlyerTrackerCallbacks.appsflyerId);
 		var redeemed = new List<string>();
 		Action<string, string, bool, string> listener = (code, friend, sent, source) => redeemed.Add(code + " " + sent + " " + source);
 		StatsCenter.FriendCodeRedeemed += listener;

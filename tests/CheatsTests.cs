@@ -36,6 +36,11 @@ public class CheatsTests
 
 		Assert.Equal("Code redeemed: Your cheat has been used, enjoy.", Redeem("item=sw=3"));
 		Assert.Equal(3, GameManager.Instance.itemInventory[GameLibrary.Instance.items.Find(X => X.name == "Sword")]);
+
+		var cheats = ScreenHelper.Instance.GetScreen<CheatsScreen>("Panel-Cheats");
+		cheats.codeField.value = "gold=900";
+		UICamera.Notify(cheats.leftSide.transform.Find("Redeem").gameObject, "OnClick", null);
+		Assert.Equal(900, SaveManager.Instance.SharedSave.Gold);
 	}
 
 	[Fact]

@@ -14,6 +14,7 @@ public class ComponentsTests
 	[Fact]
 	public void TheTumbleweedRollsAcrossAtOneOfItsHeightsFacingItsWay()
 	{
+		TestScene.NewDataFolder();
 		TestScene.Start();
 		var go = new GameObject("Tumbleweed");
 		go.SetActive(false);
@@ -35,6 +36,7 @@ public class ComponentsTests
 	[Fact]
 	public void SceneEventsReachTheAdSdkHooksOnceHoweverManyInitObjectsWake()
 	{
+		TestScene.NewDataFolder();
 		TestScene.Start();
 		new GameObject("TapjoyInit").AddComponent<TapjoyUnityInit>();
 		new GameObject("TapjoyInit").AddComponent<TapjoyUnityInit>();
@@ -67,6 +69,7 @@ public class ComponentsTests
 	[Fact]
 	public void SlowdownHoldsEachFrameAndACharmsPrefixIsItsLocalisedName()
 	{
+		TestScene.NewDataFolder();
 		TestScene.Start();
 		new GameObject("Slowdown").AddComponent<Slowdown>().milliseconds = 30;
 		var watch = Stopwatch.StartNew();

@@ -55,9 +55,11 @@ public class DailyChallengeTests
 		var kill = save.ActiveDailyChallenges[0];
 		kill.type = DailyChallenge.ChallengeType.Kill;
 		kill.rewardType = DailyChallenge.RewardType.Gold;
-		kill.completedSoFar = kill.totalRequired - 1;
+		kill.completedSoFar = kill.totalRequired - 2;
 		var others = save.ActiveDailyChallenges.Skip(1).ToList();
 
+		StatsCenter.KilledMonster(new GameObject("Rat").AddComponent<MonsterCharacter>());
+		Assert.Equal(kill.totalRequired - 1, kill.completedSoFar);
 		UICamera.Notify(screen.claimButton.gameObject, "OnClick", null);
 		Assert.Equal(4, save.ActiveDailyChallenges.Count);
 		StatsCenter.KilledMonster(new GameObject("Rat").AddComponent<MonsterCharacter>());

@@ -22,6 +22,7 @@ public class EffectsTests
 	[Fact]
 	public void TheCarapaceFollowsItsTargetHidesWhileItIsFearedAndLoopsUntilItMayBeDestroyed()
 	{
+		TestScene.NewDataFolder();
 		TestScene.Start();
 		var target = new GameObject("Knight").AddComponent<Character>();
 		target.transform.position = new Vector3(100, 50);
@@ -52,6 +53,7 @@ public class EffectsTests
 	[Fact]
 	public void TheShadowChainPlaysOneSlicePerDealtStrikeThenLetsGoOfTheSkill()
 	{
+		TestScene.NewDataFolder();
 		TestScene.Start();
 		var target = new GameObject("Goblin").AddComponent<Character>();
 		target.hpTarget = 30;
@@ -89,6 +91,7 @@ public class EffectsTests
 	// A monster of the battle the undying effect raises, 1.5 s after the battle brings it back.
 	static MonsterCharacter Raise(bool dead)
 	{
+		TestScene.NewDataFolder();
 		TestScene.Start();
 		var monsters = GameManager.Instance.monsterManager;
 		var slot = new GameObject("Slot");

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 
 /// <summary>
@@ -18,6 +19,12 @@ public static class TestScene
 	public static GameObject Start()
 	{
 		Engine.Reset();
+		// A fresh process would hold no handler of an earlier scene's objects.
+		foreach (var field in typeof(StatsCenter).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+			if (field.GetValue(null) is Delegate handlers)
+				foreach (var handler in handlers.GetInvocationList())
+					if (handler.Target is UnityEngine.Object owner && owner == null)
+						field.SetValue(null, Delegate.Remove((Delegate)field.GetValue(null), handler));
 		var scene = MainScene.Build();
 		Engine.Step();
 		return scene;

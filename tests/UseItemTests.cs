@@ -33,12 +33,6 @@ public class UseItemTests
 		return new List<UseItemListPrefab>(screen.GetComponentsInChildren<UseItemListPrefab>());
 	}
 
-	static void Key(string evt)
-	{
-		foreach (var listener in JalririaInputManager.listeners.ToArray())
-			((IFullInputListener)listener).OnKeyPress(evt, true);
-	}
-
 	static void Click(GameObject go)
 	{
 		UICamera.Notify(go, "OnClick", null);
@@ -75,7 +69,7 @@ public class UseItemTests
 
 		Click(rows[0].gameObject);
 		Assert.True(chooser.activeSelf);
-		Key("Cancel / Close");
+		Input.Press(KeyCode.Escape);
 		Engine.Step(2);
 		Assert.False(chooser.activeSelf);
 		Assert.False(screen.gameObject.activeSelf);
@@ -84,7 +78,7 @@ public class UseItemTests
 
 		Click(Rows()[0].gameObject);
 		screen.OnAxisMovement("leftstick", new Vector2(1, 0));
-		Key("Accept / Confirm");
+		Input.Press(KeyCode.Return);
 		Engine.Step(2);
 		Assert.Equal(60, GameManager.Instance.players[1].hpTarget);
 		Assert.Equal(10, GameManager.Instance.players[0].hpTarget);

@@ -16,7 +16,7 @@ public class BattleManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The battle brings the character back to life; null when the battle ends.
+	/// Tells the listeners that the character is brought back to life.
 	/// </summary>
 	public void OnResurrectCharacter(Character character)
 	{

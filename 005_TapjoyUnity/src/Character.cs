@@ -60,7 +60,7 @@ public class Character : MonoBehaviour
 	public void Resurrect(float percent)
 	{
 		isDead = false;
-		hpTarget = Mathf.RoundToInt(maxHP * percent / 100f);
+		SetHealth(Mathf.RoundToInt(maxHP * percent / 100f));
 		EnableSprites(true);
 	}
 }

@@ -9,7 +9,7 @@ using UnityEngine;
 /// </summary>
 public class GameSparksManager : MonoBehaviour
 {
-	static GSData config = GS.GetPropertySet();
+	static GSData config;
 	public static bool showTimer;
 
 	void Awake()

@@ -8,24 +8,15 @@ public class MonsterManager : MonoBehaviour
 {
 	public List<MonsterCharacter> monsters = new List<MonsterCharacter>();
 	public List<Transform> monsterSlots = new List<Transform>();
-	public float flyHeight = 40f;
 
 	public MonsterCharacter GetMonster(int index)
 	{
 		return monsters[index];
 	}
 
-	/// <summary>
-	/// A big monster stands between its slot and the next; a flying one hovers flyHeight above its slot.
-	/// </summary>
 	public Vector3 GetMonsterPos(int position, bool big, bool flying)
 	{
-		Vector3 pos = monsterSlots[position].position;
-		if (big)
-			pos = (pos + monsterSlots[position + 1].position) / 2f;
-		if (flying)
-			pos += Vector3.up * flyHeight;
-		return pos;
+		return monsterSlots[position].position;
 	}
 
 	/// <summary>

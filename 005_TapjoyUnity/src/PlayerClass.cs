@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// A character class the party can take; it is unlocked by the magazine content named like its object.
+/// A character class the party can take; it is unlocked once the magazine content named like its object
+/// is provisioned to the campaign.
 /// </summary>
 public class PlayerClass : MonoBehaviour
 {
@@ -9,6 +10,6 @@ public class PlayerClass : MonoBehaviour
 
 	public bool IsUnlocked
 	{
-		get { return GameManager.Instance.IsMagazineContentUnlocked(name); }
+		get { return SaveManager.Instance.CampaignSave.MagazineContentProvisioned.Contains(name); }
 	}
 }

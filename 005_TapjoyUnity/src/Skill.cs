@@ -13,7 +13,7 @@ public class Skill : MonoBehaviour
 	public List<ChildSkill> childskills = new List<ChildSkill>();
 
 	/// <summary>
-	/// Raised by the battle each time the skill deals a strike.
+	/// Raised by Strike each time the skill deals a strike.
 	/// </summary>
 	public event Action DamageDealt = delegate { };
 

@@ -43,6 +43,7 @@ namespace UnityEngine
 				frame++;
 				inFrame = true;
 				Input.NextFrame();
+				if (frame == 1) SceneManager.FirstLoaded();
 				foreach (var b in Behaviours()) if (b.isOn && !b.started) { b.started = true; Call(b, "Start"); }
 				foreach (var b in Behaviours()) if (b.isOn && b.started) Call(b, "Update");
 				RunCoroutines(false);

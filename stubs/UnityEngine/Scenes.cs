@@ -25,6 +25,9 @@ namespace UnityEngine.SceneManagement
 		public static Scene GetActiveScene() => active;
 		public static Scene GetSceneAt(int index) => index == 0 ? active : default;
 
+		// The first scene is loaded once its objects are awake, before their Start.
+		internal static void FirstLoaded() => sceneLoaded?.Invoke(active, LoadSceneMode.Single);
+
 		// Drops every root object not kept by DontDestroyOnLoad; the new scene holds nothing until something builds it.
 		public static void LoadScene(string sceneName)
 		{

@@ -19,7 +19,13 @@ namespace SaveData
 		[ProtoMember(7)] public Goodies Goodies = new Goodies();
 		[ProtoMember(8)] public ParadoxAccount ParadoxAccount = new ParadoxAccount();
 		[ProtoMember(9)] public Dictionary<string, string> UnibillStorage = new Dictionary<string, string>();
-		[ProtoMember(10)] public List<DailyChallenge> ActiveDailyChallenges = new List<DailyChallenge>();
+		List<DailyChallenge> activeDailyChallenges;
+		// Set to null to clear it; read again, it is a new empty list.
+		[ProtoMember(10)] public List<DailyChallenge> ActiveDailyChallenges
+		{
+			get { return activeDailyChallenges ?? (activeDailyChallenges = new List<DailyChallenge>()); }
+			set { activeDailyChallenges = value; }
+		}
 		[ProtoMember(11)] public DateTime FirstDailyChallengeCheck = DateTime.MinValue;
 		[ProtoMember(12)] public DateTime LastDailyChallengeCheck = DateTime.MinValue;
 		[ProtoMember(13)] public bool FTUEFunnelCompleted;

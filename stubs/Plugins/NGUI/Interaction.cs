@@ -48,9 +48,22 @@ public class UIEventListener : MonoBehaviour
 	}
 }
 
+// Typing into the field sets its value, which tells onChange.
 public class UIInput : MonoBehaviour
 {
-	public string value = "";
+	public System.Action<string> onChange;
+	string mValue = "";
+
+	public string value
+	{
+		get { return mValue; }
+		set
+		{
+			if (mValue == value) return;
+			mValue = value;
+			if (onChange != null) onChange(value);
+		}
+	}
 }
 
 // The value runs from 0 to 1; it fills the foreground sprite and slides the thumb along the

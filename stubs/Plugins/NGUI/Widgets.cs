@@ -136,7 +136,6 @@ public class UISpriteAnimation : MonoBehaviour
 	public int framesPerSecond = 30;
 	public string namePrefix = "";
 	public int frameCount = 1;
-	public bool loop = true;
 	int mIndex;
 	float mDelta;
 
@@ -155,7 +154,7 @@ public class UISpriteAnimation : MonoBehaviour
 		mDelta += Time.deltaTime;
 		for (float rate = 1f / framesPerSecond; mDelta >= rate; mDelta -= rate)
 		{
-			if (++mIndex >= frameCount) mIndex = loop ? 0 : frameCount - 1;
+			if (++mIndex >= frameCount) mIndex = 0;
 			GetComponent<UISprite>().spriteName = namePrefix + (mIndex + 1);
 		}
 	}

@@ -16,7 +16,6 @@ namespace Steamworks
 		{
 			results.Clear();
 			waiting.Clear();
-			SteamUserStats.stats.Clear();
 			SteamUserStats.achievements.Clear();
 			SteamUserStats.storedAchievements.Clear();
 			SteamUserStats.leaderboards.Clear();

@@ -7,7 +7,6 @@ namespace Steamworks
 {
 	public static class SteamUserStats
 	{
-		public static readonly Dictionary<string, int> stats = new Dictionary<string, int>();
 		public static readonly Dictionary<string, bool> achievements = new Dictionary<string, bool>();
 		// What StoreStats has sent on.
 		public static readonly HashSet<string> storedAchievements = new HashSet<string>();
@@ -32,7 +31,6 @@ namespace Steamworks
 
 		public static bool ResetAllStats(bool bAchievementsToo)
 		{
-			stats.Clear();
 			if (bAchievementsToo)
 			{
 				achievements.Clear();
