@@ -9,7 +9,7 @@ public class GoodieShopScreen : MonoBehaviour
 	public GameObject nest;
 
 	/// <summary>
-	/// Drops the listed goodies, so the shop lists them again from the save when next shown.
+	/// Drops the listed goodies.
 	/// </summary>
 	public void ResetWindow()
 	{

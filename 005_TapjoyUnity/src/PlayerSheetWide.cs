@@ -5,12 +5,10 @@ using UnityEngine;
 /// </summary>
 public class PlayerSheetWide : MonoBehaviour
 {
-	public PlayerStash.SlotType highlightedType;
 	public int highlightedIndex = -1;
 
 	public void HighlighMouseOver(PlayerStash.SlotType type, int index)
 	{
-		highlightedType = type;
 		highlightedIndex = index;
 	}
 

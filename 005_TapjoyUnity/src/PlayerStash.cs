@@ -7,12 +7,10 @@ public class PlayerStash : MonoBehaviour
 {
 	public enum SlotType { Inventory, Stash }
 
-	public SlotType highlightedType;
 	public int highlightedIndex = -1;
 
 	public void HighlighMouseOver(SlotType type, int index)
 	{
-		highlightedType = type;
 		highlightedIndex = index;
 	}
 
