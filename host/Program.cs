@@ -11,7 +11,8 @@ public static class Program
 {
 	public static void Main(string[] args)
 	{
-		Environment.SetEnvironmentVariable("GAME_DATA_PATH", args.Length > 0 ? Path.GetFullPath(args[0]) : Path.Combine(Path.GetTempPath(), "game-data"));
+		if (args.Length > 0)
+			Environment.SetEnvironmentVariable("GAME_DATA_PATH", Path.GetFullPath(args[0]));
 		MainScene.Build();
 		Engine.Step();
 		ScreenHelper.Instance.Trigger(PanelStates.Cheats);
@@ -31,5 +32,6 @@ public static class Program
 				popup.Ok();
 			}
 		}
+		Application.Quit();
 	}
 }

@@ -74,14 +74,14 @@ public class SaveTests
 	{
 		TestScene.NewDataFolder();
 		TestScene.Start();
-		FileFunctions.WriteAccount(new AccountData { Email = "a@b.c", AuthToken = "t1" });
-		FileFunctions.WriteShadowAccount(new AccountData { Email = "device" });
+		FileFunctions.WriteAccount(new AccountData { AuthToken = "t1" });
+		FileFunctions.WriteShadowAccount(new AccountData { AuthToken = "device" });
 		new ItemJson { Items = { "{\"id\":\"sword\"}" } }.SaveitemsToDisk();
 		new Config { Language = "English" }.SaveConfigToDisk();
 
 		UnityEngine.Engine.Reset();
 		Assert.Equal("t1", FileFunctions.ReadAccount().AuthToken);
-		Assert.Equal("device", FileFunctions.ReadShadowAccount().Email);
+		Assert.Equal("device", FileFunctions.ReadShadowAccount().AuthToken);
 		Assert.Equal("{\"id\":\"sword\"}", Assert.Single(FileFunctions.ReadItemsFromFile<ItemJson>("items.bin").Items));
 		Assert.Equal("English", FileFunctions.ReadConfigFromFile<Config>().Language);
 	}
@@ -89,17 +89,20 @@ public class SaveTests
 	[Fact]
 	public void SaveFilesAreDeletedAndReadFromAnotherFolder()
 	{
-		var folder = TestScene.NewDataFolder();
+		TestScene.NewDataFolder();
 		TestScene.Start();
 		var campaign = SaveManager.Instance.CampaignSave;
 		campaign.SecretsFound.Add("S1");
 		campaign.SaveToDisk();
+		var other = Directory.CreateTempSubdirectory().FullName;
+		File.Move(FileFunctions.FilePath(campaign.fileName), Path.Combine(other, campaign.fileName));
 
-		Assert.Equal("S1", Assert.Single(FileFunctions.ReadFromWrongPath<Campaign>(campaign.fileName, folder).SecretsFound));
-		campaign.Delete();
 		Assert.Empty(FileFunctions.ReadFromFile<Campaign>(campaign.fileName).SecretsFound);
-		FileFunctions.WriteToFile("other.bin", new General());
-		FileFunctions.DeleteFileWithPath("other.bin", folder);
-		Assert.False(File.Exists(FileFunctions.FilePath("other.bin")));
+		Assert.Equal("S1", Assert.Single(FileFunctions.ReadFromWrongPath<Campaign>(campaign.fileName, other).SecretsFound));
+		FileFunctions.DeleteFileWithPath(campaign.fileName, other);
+		Assert.False(File.Exists(Path.Combine(other, campaign.fileName)));
+		campaign.SaveToDisk();
+		campaign.Delete();
+		Assert.False(File.Exists(FileFunctions.FilePath(campaign.fileName)));
 	}
 }

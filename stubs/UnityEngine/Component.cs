@@ -13,14 +13,9 @@ namespace UnityEngine
 		public GameObject gameObject => go;
 		public Transform transform => go.transform;
 		public override string name { get => go.name; set => go.name = value; }
-		public string tag { get => go.tag; set => go.tag = value; }
 		public T GetComponent<T>() => go.GetComponent<T>();
-		public Component GetComponent(Type type) => go.GetComponent(type);
-		public Component GetComponent(string type) => go.GetComponent(type);
-		public T[] GetComponents<T>() => go.GetComponents<T>();
 		public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
-		public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
 		public void SendMessage(string methodName, object value = null) => go.SendMessage(methodName, value);
 	}
 
@@ -63,9 +58,8 @@ namespace UnityEngine
 		public void StopCoroutine(string methodName) => Stop(c => c.method == methodName);
 		public void StopAllCoroutines() => Stop(c => true);
 
-		public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, 0f);
-		public void InvokeRepeating(string methodName, float time, float repeatRate) =>
-			Engine.invokes.Add(new Invocation { owner = this, method = methodName, time = Engine.time + time, rate = repeatRate });
+		public void Invoke(string methodName, float time) =>
+			Engine.invokes.Add(new Invocation { owner = this, method = methodName, time = Engine.time + time });
 
 		public static void print(object message) => Debug.Log(message);
 	}
@@ -78,14 +72,12 @@ namespace UnityEngine
 		public Vector3 localScale = Vector3.one;
 		public Quaternion localRotation = Quaternion.identity;
 
-		public Quaternion rotation { get => localRotation; set => localRotation = value; }
 		public Vector3 position
 		{
 			get => p == null ? localPosition : p.position + localPosition;
 			set => localPosition = p == null ? value : value - p.position;
 		}
 		public Transform parent { get => p; set => SetParent(value); }
-		public Transform root => p == null ? this : p.root;
 		public int childCount => children.Count;
 
 		public void SetParent(Transform parent, bool worldPositionStays = true)
@@ -113,12 +105,6 @@ namespace UnityEngine
 		{
 			for (var t = this; t != null; t = t.p) if (t == parent) return true;
 			return false;
-		}
-		public void SetSiblingIndex(int index)
-		{
-			if (p == null) return;
-			p.children.Remove(this);
-			p.children.Insert(Math.Clamp(index, 0, p.children.Count), this);
 		}
 		public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 	}

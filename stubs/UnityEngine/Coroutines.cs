@@ -57,6 +57,5 @@ namespace UnityEngine
 		internal MonoBehaviour owner;
 		internal string method;
 		internal double time;
-		internal float rate;
 	}
 }

@@ -50,7 +50,7 @@ namespace UnityEngine
 				foreach (var inv in invokes.ToArray())
 				{
 					if (!invokes.Contains(inv) || time < inv.time - 1e-6) continue;
-					if (inv.rate > 0) inv.time += inv.rate; else invokes.Remove(inv);
+					invokes.Remove(inv);
 					if (!Call(inv.owner, inv.method)) Debug.LogError("Trying to Invoke method: " + inv.owner.GetType().Name + "." + inv.method + " couldn't be called.");
 				}
 				foreach (var b in Behaviours()) if (b.isOn && b.started) Call(b, "LateUpdate");
@@ -157,7 +157,6 @@ namespace UnityEngine
 		public static float timeScale = 1f;
 		public static float deltaTime => Engine.FrameTime * timeScale;
 		public static float time => (float)Engine.time;
-		public static float unscaledTime => (float)Engine.unscaledTime;
 		public static float realtimeSinceStartup => (float)Engine.unscaledTime;
 		public static int frameCount => Engine.frame;
 	}

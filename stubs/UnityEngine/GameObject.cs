@@ -46,8 +46,6 @@ namespace UnityEngine
 		}
 
 		public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
-		public Component GetComponent(Type type) => components.Find(type.IsInstanceOfType);
-		public Component GetComponent(string type) => components.Find(c => c.GetType().Name == type);
 		public T[] GetComponents<T>() => components.OfType<T>().ToArray();
 		public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
@@ -61,12 +59,6 @@ namespace UnityEngine
 			if (!includeInactive && !activeInHierarchy) return;
 			found.AddRange(components.OfType<T>());
 			foreach (var child in transform.children) child.gameObject.Collect(found, includeInactive);
-		}
-		public T GetComponentInParent<T>()
-		{
-			for (var t = transform; t != null; t = t.parent)
-				if (t.gameObject.activeInHierarchy && t.GetComponent<T>() is T c) return c;
-			return default;
 		}
 
 		public void SendMessage(string methodName, object value = null)

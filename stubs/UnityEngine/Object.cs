@@ -58,10 +58,9 @@ namespace UnityEngine
 			var src = original as GameObject ?? ((Component)original).gameObject;
 			var map = new Dictionary<object, object>();
 			var root = Copy(src, map);
-			foreach (var pair in map)
-				for (var t = pair.Key.GetType(); t.Assembly != typeof(Object).Assembly; t = t.BaseType)
-					foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-						f.SetValue(pair.Value, Remap(f.GetValue(pair.Key), map));
+			foreach (var pair in map.ToList())
+				if (pair.Key is Component && !(pair.Key is Transform))
+					CopyFields(pair.Key, pair.Value, map);
 			root.name = src.name + "(Clone)";
 			root.transform.Move(parent, false);
 			if (position != null) { root.transform.position = position.Value; root.transform.localRotation = rotation; }
@@ -91,9 +90,27 @@ namespace UnityEngine
 			return g;
 		}
 
+		// What the engine serializes: public fields and [SerializeField] ones, delegates aside; the engine's own
+		// base classes keep their state.
+		static void CopyFields(object from, object to, Dictionary<object, object> map)
+		{
+			for (var t = from.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(object); t = t.BaseType)
+				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute)) && !typeof(Delegate).IsAssignableFrom(f.FieldType))
+						f.SetValue(to, Remap(f.GetValue(from), map));
+		}
+
 		static object Remap(object v, Dictionary<object, object> map)
 		{
 			if (v is Object o) return map.TryGetValue(o, out var n) ? n : o;
+			if (v != null && v.GetType().IsDefined(typeof(SerializableAttribute), false) && v.GetType().IsClass && !(v is Delegate) && v.GetType().Assembly != typeof(object).Assembly)
+			{
+				if (map.TryGetValue(v, out var done)) return done;
+				var copy = Activator.CreateInstance(v.GetType(), true);
+				map[v] = copy;
+				CopyFields(v, copy, map);
+				return copy;
+			}
 			if (v is Array a && a.Rank == 1)
 			{
 				var copy = (Array)a.Clone();

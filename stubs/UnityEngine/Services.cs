@@ -23,7 +23,7 @@ namespace UnityEngine
 
 	public enum RuntimePlatform { OSXPlayer, WindowsPlayer, LinuxPlayer, IPhonePlayer, Android }
 
-	// The window's size in pixels; the host or a test may set it.
+	// The window's size in pixels.
 	public static class Screen
 	{
 		public static int width = 1280, height = 720;
@@ -94,25 +94,21 @@ namespace UnityEngine
 			if (asset is GameObject g) { g.asset = true; Engine.Refresh(g); }
 		}
 		public static Object Load(string path) => assets.TryGetValue(path, out var o) ? o : null;
-		public static T Load<T>(string path) where T : Object => Load(path) as T;
-		public static Object Load(string path, Type systemTypeInstance) => Load(path) is Object o && systemTypeInstance.IsInstanceOfType(o) ? o : null;
 	}
 
 	// Public fields and [SerializeField] private ones, as the engine serializes them.
 	public static class JsonUtility
 	{
-		public static string ToJson(object obj) => ToJson(obj, false);
-		public static string ToJson(object obj, bool prettyPrint)
+		public static string ToJson(object obj)
 		{
 			if (obj == null) return "";
 			var sb = new StringBuilder();
-			Fields(sb, obj, prettyPrint ? "\n" : null);
+			Fields(sb, obj);
 			return sb.ToString();
 		}
 
-		static void Fields(StringBuilder sb, object o, string nl)
+		static void Fields(StringBuilder sb, object o)
 		{
-			var inner = nl == null ? null : nl + "    ";
 			var types = new List<Type>();
 			for (var t = o.GetType(); t != null && t != typeof(object) && t.Assembly != typeof(Object).Assembly; t = t.BaseType) types.Insert(0, t);
 			var fields = types.SelectMany(t => t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -120,28 +116,25 @@ namespace UnityEngine
 			sb.Append('{');
 			for (int i = 0; i < fields.Count; i++)
 			{
-				sb.Append(i > 0 ? "," : "").Append(inner).Append(Quote(fields[i].Name)).Append(nl == null ? ":" : ": ");
-				Write(sb, fields[i].GetValue(o) ?? (fields[i].FieldType == typeof(string) ? "" : null), inner);
+				sb.Append(i > 0 ? "," : "").Append(Quote(fields[i].Name)).Append(':');
+				Write(sb, fields[i].GetValue(o) ?? (fields[i].FieldType == typeof(string) ? "" : null));
 			}
-			sb.Append(fields.Count > 0 ? nl : null).Append('}');
+			sb.Append('}');
 		}
 
-		static void Write(StringBuilder sb, object v, string nl)
+		static void Write(StringBuilder sb, object v)
 		{
 			if (v == null) sb.Append("null");
 			else if (v is string s) sb.Append(Quote(s));
 			else if (v is bool b) sb.Append(b ? "true" : "false");
-			else if (v is Enum) sb.Append(Convert.ToInt64(v));
 			else if (v.GetType().IsPrimitive) sb.Append(Convert.ToString(v, CultureInfo.InvariantCulture));
-			else if (v is Object o) sb.Append("{\"instanceID\":").Append(o.GetInstanceID()).Append('}');
 			else if (v is IList list)
 			{
-				var inner = nl == null ? null : nl + "    ";
 				sb.Append('[');
-				for (int i = 0; i < list.Count; i++) { sb.Append(i > 0 ? "," : "").Append(inner); Write(sb, list[i], inner); }
-				sb.Append(list.Count > 0 ? nl : null).Append(']');
+				for (int i = 0; i < list.Count; i++) { sb.Append(i > 0 ? "," : ""); Write(sb, list[i]); }
+				sb.Append(']');
 			}
-			else Fields(sb, v, nl);
+			else Fields(sb, v);
 		}
 
 		static string Quote(string s) => "\"" + JsonEncodedText.Encode(s, JavaScriptEncoder.UnsafeRelaxedJsonEscaping) + "\"";

@@ -8,7 +8,6 @@ namespace SaveData
 	[ProtoContract]
 	public class AccountData
 	{
-		[ProtoMember(1)] public string Email;
 		[ProtoMember(2)] public string AuthToken;
 	}
 }

@@ -4,7 +4,7 @@ using ProtoBuf;
 namespace SaveData
 {
 	/// <summary>
-	/// One campaign's save; the field numbers are those of the saved files.
+	/// One campaign's save; fields 1 to 33 keep the numbers of the saved files, later ones are new.
 	/// </summary>
 	[ProtoContract]
 	public class Campaign : SaveFile
