@@ -8,10 +8,14 @@ using UnityEngine;
 /// </summary>
 public static class TestScene
 {
+	static string folder;
+
 	public static string NewDataFolder()
 	{
 		Engine.Reset();
-		var folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		if (Directory.Exists(folder))
+			Directory.Delete(folder, true);
+		folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 		Environment.SetEnvironmentVariable("GAME_DATA_PATH", folder);
 		return folder;
 	}
