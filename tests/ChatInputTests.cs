@@ -4,12 +4,12 @@ using Xunit;
 public class ChatInputTests
 {
 	[Fact]
-	public void TheAcceptKeyAndTheButtonAdvanceTheChatAndCancelAsksToQuit()
+	public void TheAcceptKeyAndTheButtonAdvanceTheChatCancelAsksToQuitAndTheQuestionTakesTheKeys()
 	{
 		TestScene.NewDataFolder();
 		TestScene.Start();
 		var chat = ChatManager.Instance;
-		chat.chats.AddRange(new[] { "Hello", "Bye" });
+		chat.chats.AddRange(new[] { "Hello", "Bye", "Later" });
 		chat.chatBox.SetActive(true);
 		Input.Press(KeyCode.Return);
 		Engine.Step();
@@ -17,11 +17,18 @@ public class ChatInputTests
 		UICamera.Notify(chat.chatBox.transform.Find("Button").gameObject, "OnClick", null);
 		Assert.Equal("Bye", chat.chatLabel.text);
 
+		// An open popup alone takes the keys: Cancel answers it, Accept answers it and leaves the chat.
 		Input.Press(KeyCode.Escape);
 		Engine.Step();
 		Assert.Equal("Do you want to quit the game?", ScreenHelper.Instance.GetComponentInChildren<PopupQuestion>()._textLabel.text);
+		Input.Press(KeyCode.Escape);
+		Engine.Step();
+		Assert.Null(ScreenHelper.Instance.GetComponentInChildren<PopupQuestion>());
+		Input.Press(KeyCode.Escape);
+		Engine.Step();
 		Input.Press(KeyCode.Return);
 		Engine.Step();
-		Assert.False(chat.chatBox.activeSelf);
+		Assert.Null(Object.FindObjectOfType<PopupQuestion>());
+		Assert.Equal("Bye", chat.chatLabel.text);
 	}
 }

@@ -44,6 +44,19 @@ public class CheatsTests
 	}
 
 	[Fact]
+	public void TheStickSelectsAButtonThatAcceptOnAnEmptyCodePresses()
+	{
+		Start();
+		Input.SetAxis("Vertical", -1f);
+		Engine.Step();
+		Input.SetAxis("Vertical", 0f);
+		Input.Press(KeyCode.Return);
+		Engine.Step();
+		var places = ScreenHelper.Instance.GetScreen<CheatsScreen>("Panel-Cheats").nest.GetComponentsInChildren<JalririaSimpleButton>();
+		Assert.Equal(GameLibrary.Instance.places.Count, places.Length);
+	}
+
+	[Fact]
 	public void LevelSetsEveryPlayerAndSaves()
 	{
 		Start();

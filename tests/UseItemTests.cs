@@ -77,7 +77,9 @@ public class UseItemTests
 		Assert.True(screen.gameObject.activeSelf);
 
 		Click(Rows()[0].gameObject);
-		screen.OnAxisMovement("leftstick", new Vector2(1, 0));
+		Input.SetAxis("Horizontal", 1f);
+		Engine.Step();
+		Input.SetAxis("Horizontal", 0f);
 		Input.Press(KeyCode.Return);
 		Engine.Step(2);
 		Assert.Equal(60, GameManager.Instance.players[1].hpTarget);

@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// Keeps the objects that currently listen to input and hands them each key pressed on the
-/// engine's Input, by its InputEvents name.
+/// engine's Input, by its InputEvents name, and the left stick while it is off centre; while a
+/// popup is open, the newest popup alone takes the input.
 /// </summary>
 public class JalririaInputManager : MonoBehaviour
 {
@@ -31,10 +32,17 @@ public class JalririaInputManager : MonoBehaviour
 	void Update()
 	{
 		listeners.RemoveAll(X => X as Object == null);
+		IInputListener popup = listeners.FindLast(X => X is Popup);
+		IInputListener[] targets = popup != null ? new[] { popup } : listeners.ToArray();
 		foreach (var key in keys)
 			if (Input.GetKeyDown(key.Key))
-				foreach (var listener in listeners.ToArray())
+				foreach (var listener in targets)
 					if (listener is IInputKeyListener && listeners.Contains(listener))
 						((IInputKeyListener)listener).OnKeyPress(key.Value, true);
+		Vector2 stick = new Vector2(Input.GetAxis("Horizontal"), Input.GetAxis("Vertical"));
+		if (stick != Vector2.zero)
+			foreach (var listener in targets)
+				if (listener is IMovementAxisListener && listeners.Contains(listener))
+					((IMovementAxisListener)listener).OnAxisMovement(InputEvents.LeftStick, stick);
 	}
 }

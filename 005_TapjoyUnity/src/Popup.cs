@@ -4,9 +4,9 @@ using UnityEngine;
 
 /// <summary>
 /// Base of the popups: the options they are shown with, and the answer given by the ok or cancel
-/// button, as Result and through the options' delegate.
+/// button (or the confirm and cancel inputs while open), as Result and through the options' delegate.
 /// </summary>
-public class Popup : MonoBehaviour
+public class Popup : MonoBehaviour, IInputKeyListener
 {
 	public class Options
 	{
@@ -99,8 +99,31 @@ public class Popup : MonoBehaviour
 		_cancelButton.gameObject.SetActive(options.cancelButton);
 	}
 
+	void OnEnable()
+	{
+		JalririaInputManager.RegisterListener(this);
+	}
+
+	void OnDisable()
+	{
+		JalririaInputManager.UnregisterListener(this);
+	}
+
 	public virtual void OnControllerChange()
 	{
+	}
+
+	public void OnKeyPress(string evt, bool isPressed)
+	{
+		switch (evt)
+		{
+			case InputEvents.Confirm:
+				Ok();
+				break;
+			case InputEvents.Close:
+				Cancel();
+				break;
+		}
 	}
 
 	public void Ok()

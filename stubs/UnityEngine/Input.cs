@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's input: the keys the host or a test presses.
+// Stand-in for the Unity engine's input: the keys the host or a test presses, and the axis values it sets.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -6,14 +6,20 @@ namespace UnityEngine
 	public static class Input
 	{
 		static HashSet<KeyCode> pressed = new HashSet<KeyCode>(), down = new HashSet<KeyCode>();
+		static Dictionary<string, float> axes = new Dictionary<string, float>();
 
 		// The key is down during the next frame.
 		public static void Press(KeyCode key) => pressed.Add(key);
 
 		public static bool GetKeyDown(KeyCode key) => down.Contains(key);
 
+		// The axis (a stick held) keeps its value until it is set again.
+		public static void SetAxis(string axisName, float value) => axes[axisName] = value;
+
+		public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out var value) ? value : 0f;
+
 		internal static void NextFrame() { down = pressed; pressed = new HashSet<KeyCode>(); }
-		internal static void Clear() { pressed.Clear(); down.Clear(); }
+		internal static void Clear() { pressed.Clear(); down.Clear(); axes.Clear(); }
 	}
 
 	public enum KeyCode
