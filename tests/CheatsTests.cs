@@ -22,7 +22,6 @@ public class CheatsTests
 		if (popup == null)
 			return null;
 		popup.Ok();
-		Engine.Step();
 		return popup._titleLabel.text + ": " + popup._textLabel.text;
 	}
 

@@ -138,6 +138,7 @@ public class Popup : MonoBehaviour, IInputKeyListener
 
 	void Close(bool yes)
 	{
+		JalririaInputManager.UnregisterListener(this);
 		Result.Set(new Response { data = new Answer { yes = yes } });
 		if (options.callback != null)
 			options.callback(yes);
