@@ -22,7 +22,6 @@ public class CheatsTests
 		if (popup == null)
 			return null;
 		popup.Ok();
-		Engine.Step();
 		return popup._titleLabel.text + ": " + popup._textLabel.text;
 	}
 
@@ -41,6 +40,19 @@ public class CheatsTests
 		cheats.codeField.value = "gold=900";
 		UICamera.Notify(cheats.leftSide.transform.Find("Redeem").gameObject, "OnClick", null);
 		Assert.Equal(900, SaveManager.Instance.SharedSave.Gold);
+	}
+
+	[Fact]
+	public void TheStickSelectsAButtonThatAcceptOnAnEmptyCodePresses()
+	{
+		Start();
+		Input.SetAxis("Vertical", -1f);
+		Engine.Step();
+		Input.SetAxis("Vertical", 0f);
+		Input.Press(KeyCode.Return);
+		Engine.Step();
+		var places = ScreenHelper.Instance.GetScreen<CheatsScreen>("Panel-Cheats").nest.GetComponentsInChildren<JalririaSimpleButton>();
+		Assert.Equal(GameLibrary.Instance.places.Count, places.Length);
 	}
 
 	[Fact]
