@@ -44,13 +44,21 @@ public class CheatsTests
 	}
 
 	[Fact]
-	public void LevelSetsEveryPlayerAndSaves()
+	public void LevelSavesThePartyAndWhatTheConsoleSetIsThereAfterQuitAndASecondStart()
 	{
 		Start();
+		Redeem("gold=750");
 		Redeem("level=7");
 		Assert.All(GameManager.Instance.players.Values, X => Assert.Equal(7, X.Level));
 		var saved = FileFunctions.ReadFromFile<Campaign>(SaveManager.Instance.CampaignSave.fileName);
-		Assert.Equal(new[] { 7, 7 }, saved.CharacterLevels.Values);
+		Assert.Equal(new[] { 7, 7 }, saved.TableCharacters.ConvertAll(X => X.Level));
+		Redeem("item=sword=3");
+		Application.Quit();
+
+		TestScene.Start();
+		Assert.Equal(750, SaveManager.Instance.SharedSave.Gold);
+		Assert.All(GameManager.Instance.players.Values, X => Assert.Equal(7, X.Level));
+		Assert.Equal(3, GameManager.Instance.itemInventory[GameLibrary.Instance.items.Find(X => X.itemId == "sword")]);
 	}
 
 	[Fact]

@@ -58,6 +58,16 @@ public class UseItemTests
 		Assert.Equal(1, GameManager.Instance.itemInventory[rows[0].item]);
 		Assert.Equal("60/100", ScreenHelper.Instance.GetScreen<PlayerSheet>("Panel-PlayerSheet").hpLabel.text);
 		Assert.False(screen.gameObject.activeSelf);
+		var saved = FileFunctions.ReadFromFile<SaveData.Campaign>(SaveManager.Instance.CampaignSave.fileName);
+		Assert.Equal(60, saved.TableCharacters[0].HP);
+		Assert.Equal(1, saved.Inventory.Find(X => X.itemId == "Tonic").Amount);
+
+		// A second question waits for its own answer: No spends nothing.
+		player.StartUseItem();
+		Click(Rows()[0].gameObject);
+		Click(ScreenHelper.Instance.GetScreen<PopupQuestion>("Panel-Question(Clone)")._cancelButton.gameObject);
+		Assert.Equal(1, GameManager.Instance.itemInventory[rows[0].item]);
+		Assert.Equal(60, player.hpTarget);
 	}
 
 	[Fact]

@@ -41,6 +41,29 @@ public class SaveManager : MonoBehaviour
 		Debug.Log("Shared save: " + FileFunctions.FilePath(SharedFileName) + ", campaign: " + CampaignSave.fileName);
 	}
 
+	// The seated party and the items kept in the campaign save, on the players and library items of the scene.
+	void Start()
+	{
+		foreach (SaveData.Character saved in CampaignSave.TableCharacters)
+			foreach (Character character in GameManager.Instance.players.Values)
+				if (character.name == saved.Name)
+				{
+					character.Level = saved.Level;
+					character.SetHealth(saved.HP, true);
+					character.SetMana(saved.MP, true);
+					for (int i = 0; i < saved.SkillLevels.Count && i < character.skills.Count; i++)
+						character.skills[i].level = saved.SkillLevels[i];
+				}
+		foreach (SaveData.Item saved in CampaignSave.Inventory)
+			GameManager.Instance.itemInventory[GameLibrary.Instance.items.Find(X => X.itemId == saved.itemId)] = saved.Amount;
+	}
+
+	void OnApplicationQuit()
+	{
+		SaveSharedToDisk();
+		SaveCharacters();
+	}
+
 	public Campaign GetCampaignSave(int slot)
 	{
 		string fileName;
@@ -61,12 +84,16 @@ public class SaveManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Writes the party's levels into the campaign save and saves it.
+	/// Writes the seated party and the items it holds into the campaign save and saves it.
 	/// </summary>
 	public void SaveCharacters()
 	{
+		CampaignSave.TableCharacters.Clear();
 		foreach (Character character in GameManager.Instance.players.Values)
-			CampaignSave.CharacterLevels[character.name] = character.Level;
+			CampaignSave.TableCharacters.Add(new SaveData.Character { Name = character.name, Level = character.Level, HP = character.HP, MP = character.MP, SkillLevels = character.skills.ConvertAll(X => X.level) });
+		CampaignSave.Inventory.Clear();
+		foreach (KeyValuePair<Item, int> held in GameManager.Instance.itemInventory)
+			CampaignSave.Inventory.Add(new SaveData.Item { itemId = held.Key.itemId, Amount = held.Value });
 		SaveCampaignToDisk();
 	}
 

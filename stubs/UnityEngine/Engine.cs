@@ -95,6 +95,13 @@ namespace UnityEngine
 			if (c is MonoBehaviour m && !c.go.activeInHierarchy) m.StopAllCoroutines();
 		}
 
+		// The application's end: OnApplicationQuit to the scene's scripts, then the scene is destroyed.
+		internal static void Quit()
+		{
+			foreach (var b in Behaviours()) if (b.isOn) Call(b, "OnApplicationQuit");
+			foreach (var g in objects.Where(g => g.transform.parent == null && !g.asset).ToList()) Kill(g);
+		}
+
 		internal static void Kill(Object o)
 		{
 			if (!o.alive) return;

@@ -90,14 +90,22 @@ namespace UnityEngine
 			return g;
 		}
 
-		// What the engine serializes: public fields and [SerializeField] ones, delegates aside; the engine's own
-		// base classes keep their state.
+		// What the engine serializes: public fields and [SerializeField] ones of a serialized type; the engine's
+		// own base classes keep their state, and a field it does not serialize keeps the copy's own initial value.
 		static void CopyFields(object from, object to, Dictionary<object, object> map)
 		{
 			for (var t = from.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(object); t = t.BaseType)
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute)) && !typeof(Delegate).IsAssignableFrom(f.FieldType))
+					if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute)) && Serialized(f.FieldType))
 						f.SetValue(to, Remap(f.GetValue(from), map));
+		}
+
+		// Values, strings, the engine's objects, [Serializable] classes of the game, and arrays and lists of those.
+		static bool Serialized(Type t)
+		{
+			if (t.IsArray) return Serialized(t.GetElementType());
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serialized(t.GetGenericArguments()[0]);
+			return t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly != typeof(object).Assembly && !typeof(Delegate).IsAssignableFrom(t);
 		}
 
 		static object Remap(object v, Dictionary<object, object> map)

@@ -45,7 +45,7 @@ namespace UnityEngine
 		public static RuntimePlatform platform => OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
 		public static string version => "1.0";
 		public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
-		public static void Quit() { PlayerPrefs.Save(); Debug.Log("Quit"); }
+		public static void Quit() { Engine.Quit(); PlayerPrefs.Save(); Debug.Log("Quit"); }
 	}
 
 	// Kept in persistentDataPath/playerprefs.txt, one "key type value" line each, key and value escaped.

@@ -10,6 +10,8 @@ namespace SaveData
 	public class Campaign : SaveFile
 	{
 		[ProtoMember(1)] public int SlotNumber;
+		[ProtoMember(3)] public List<Item> Inventory = new List<Item>();
+		[ProtoMember(5)] public List<Character> TableCharacters = new List<Character>();
 		[ProtoMember(10)] public List<string> CompletedQuests = new List<string>();
 		[ProtoMember(17)] public Dictionary<string, int> PlacesVisited = new Dictionary<string, int>();
 		[ProtoMember(18)] public Dictionary<string, int> CluesFound = new Dictionary<string, int>();
@@ -22,7 +24,6 @@ namespace SaveData
 		[ProtoMember(28)] public Achievements Achievements = new Achievements();
 		[ProtoMember(31)] public string LastFunnelStage;
 		[ProtoMember(33)] public List<string> ItemBundles = new List<string>();
-		[ProtoMember(35)] public Dictionary<string, int> CharacterLevels = new Dictionary<string, int>();
 		[ProtoMember(36)] public Dictionary<string, int> MonsterKills = new Dictionary<string, int>();
 	}
 }
