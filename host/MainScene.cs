@@ -53,15 +53,17 @@ public static class MainScene
 		GameResources.Child<UISprite>(chat.chatBox, "Button");
 		chat.chatBox.SetActive(false);
 
-		// Its Awake hides the panels, so they are set before it wakes.
+		// Its Awake hides the panels, so they are set before it wakes. The login panel opens over the
+		// login choice and the register panel over the login panel, so a login closes them all.
 		var accountScreen = new GameObject("Account");
 		accountScreen.SetActive(false);
 		accountScreen.transform.SetParent(screens.transform);
 		var account = accountScreen.AddComponent<AccountHelper>();
-		account.privacy = GameResources.Child<UIPanel>(account.gameObject, "Privacy").gameObject;
-		account.loginOptions = GameResources.Child<UIPanel>(account.gameObject, "LoginOptions").gameObject;
-		account.login = GameResources.Child<UIPanel>(account.gameObject, "Login").gameObject;
-		account.register = GameResources.Child<UIPanel>(account.gameObject, "Register").gameObject;
+		account.privacy = AccountPanel(accountScreen, "Privacy", "Privacy policy", account, null, "Open policy:Privacy_Policy_Pressed", "Accept:Privacy_Accepted_Pressed");
+		managers.GetComponent<GameManager>().privacyDocument = GameResources.Child<UILabel>(account.privacy, "Document");
+		account.loginOptions = AccountPanel(accountScreen, "LoginOptions", "Play with an online account?", account, null, "Guest:Login_Quest_Pressed", "Log in:Login_ParadoxPressed");
+		account.login = AccountPanel(account.loginOptions, "Login", "Log in", account, "Login", "Register:Login_RegisterPressed", "Cancel:Login_Cancel");
+		account.register = AccountPanel(account.login, "Register", "Register", account, "Register", "Cancel:Register_Cancel");
 		account.gameObject.SetActive(true);
 		managers.AddComponent<BattleManager>();
 		managers.GetComponent<GameManager>().monsterManager = managers.AddComponent<MonsterManager>();
@@ -168,6 +170,19 @@ public static class MainScene
 		goodies.nest = new GameObject("Nest");
 		goodies.nest.transform.SetParent(goodies.transform);
 		goodies.gameObject.SetActive(false);
+	}
+
+	// An account panel with its title, its buttons ("label:method" of the helper) and, where the account
+	// manager has an OK method, the email and password fields that OK hands it.
+	static GameObject AccountPanel(GameObject parent, string name, string title, AccountHelper helper, string ok, params string[] buttons)
+	{
+		var panel = GameResources.Child<UIPanel>(parent, name).gameObject;
+		GameResources.Child<UILabel>(panel, "Title").text = title;
+		if (ok != null)
+			Button(panel, "OK", null, null).SetClickDelegate(ok, ParadoxAccountManager.Instance, GameResources.Child<UIInput>(panel, "Email"), GameResources.Child<UIInput>(panel, "Password"));
+		foreach (var entry in buttons)
+			Button(panel, entry.Split(':')[0], entry.Split(':')[1], helper);
+		return panel;
 	}
 
 	static JalririaSimpleButton Button(GameObject parent, string name, string method, MonoBehaviour target)

@@ -9,9 +9,39 @@ public class AccountTests
 	static AccountHelper StartWithPrivacyDocument()
 	{
 		TestScene.NewDataFolder();
+		return Restart();
+	}
+
+	// A start on the same data folder.
+	static AccountHelper Restart()
+	{
 		TestScene.Start();
 		Engine.Step();
 		return UnityEngine.Object.FindObjectOfType<AccountHelper>();
+	}
+
+	static void Click(GameObject panel, string button)
+	{
+		UICamera.Notify(panel.transform.Find(button).gameObject, "OnClick", null);
+		Engine.Step(5);
+	}
+
+	static void Submit(GameObject panel, string email, string password)
+	{
+		panel.transform.Find("Email").GetComponent<UIInput>().value = email;
+		panel.transform.Find("Password").GetComponent<UIInput>().value = password;
+		Click(panel, "OK");
+	}
+
+	// A first start where the player accepts the policy and registers from the login choice.
+	static AccountHelper Register(string email, string password)
+	{
+		var helper = StartWithPrivacyDocument();
+		Click(helper.privacy, "Accept");
+		Click(helper.loginOptions, "Log in");
+		Click(helper.login, "Register");
+		Submit(helper.register, email, password);
+		return helper;
 	}
 
 	static string Printed(Action action)
@@ -48,15 +78,58 @@ public class AccountTests
 	}
 
 	[Fact]
-	public void ALoginEndsTheLoginChoice()
+	public void TheFirstStartShowsThePrivacyPolicyThenTheLoginChoiceAndALaterStartOnlyTheLoginChoice()
 	{
 		var helper = StartWithPrivacyDocument();
-		var done = new AsyncValue<bool>();
-		AccountHelper.ShowLoginOptions(done);
-		helper.Login_ParadoxPressed();
-		Assert.True(helper.login.activeSelf);
-		AccountHelper.LoginSucces();
-		Assert.True(done.done);
+		Assert.True(helper.privacy.activeSelf);
 		Assert.False(helper.loginOptions.activeSelf);
+		Assert.Equal("https://legal.example.com/steam/en/privacy/1, version 1", GameManager.Instance.privacyDocument.text);
+		Click(helper.privacy, "Accept");
+		Assert.True(helper.loginOptions.activeSelf);
+
+		helper = Restart();
+		Assert.False(helper.privacy.activeSelf);
+		Assert.True(helper.loginOptions.activeSelf);
+	}
+
+	[Fact]
+	public void RegisteringAndLoggingInFromThePanelsStoreTheAccountAndAWrongPasswordStoresNothing()
+	{
+		var helper = Register("ann@example.com", "pw");
+		Assert.False(helper.loginOptions.activeSelf);
+		Assert.NotNull(FileFunctions.ReadAccount());
+		Assert.True(FileFunctions.ReadFromFile<General>(SaveManager.SharedFileName).ParadoxAccount.AccountSet);
+
+		PlayerPrefs.DeleteKey("AccountData");
+		PlayerPrefs.Save();
+		helper = Restart();
+		Click(helper.loginOptions, "Log in");
+		Submit(helper.login, "ann@example.com", "wrong");
+		var popup = UnityEngine.Object.FindObjectOfType<PopupAlert>();
+		Assert.Equal("Wrong email or password for ann@example.com", popup._textLabel.text);
+		Assert.True(helper.login.activeInHierarchy);
+		Assert.Null(FileFunctions.ReadAccount());
+		popup.Ok();
+		Submit(helper.login, "ann@example.com", "pw");
+		Assert.False(helper.loginOptions.activeSelf);
+		Assert.NotNull(FileFunctions.ReadAccount());
+	}
+
+	[Fact]
+	public void CloudClearTwiceAfterALoginDeletesTheAccountsCloudFileEachTime()
+	{
+		Register("ann@example.com", "pw");
+		var file = Path.Combine(Application.persistentDataPath, "cloud", PopsTelemetry.Instance.pops.AccountGuidRetrieve(), "cloudsave.bin");
+		ScreenHelper.Instance.Trigger(PanelStates.Cheats);
+		for (int i = 0; i < 2; i++)
+		{
+			Directory.CreateDirectory(Path.GetDirectoryName(file));
+			File.WriteAllText(file, "save");
+			ScreenHelper.Instance.GetScreen<CheatsScreen>("Panel-Cheats").codeField.value = "cloud=clear";
+			Input.Press(KeyCode.Return);
+			Engine.Step(5);
+			UnityEngine.Object.FindObjectOfType<PopupAlert>().Ok();
+			Assert.False(File.Exists(file));
+		}
 	}
 }

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -19,6 +20,8 @@ public class GameManager : MonoBehaviour
 	public Dictionary<Item, int> itemStash = new Dictionary<Item, int>();
 	// The table's seats by seat index.
 	public List<GameObject> chairs = new List<GameObject>();
+	// The privacy screen's text: the policy's link and version.
+	public UILabel privacyDocument;
 
 	void Awake()
 	{
@@ -27,11 +30,22 @@ public class GameManager : MonoBehaviour
 		Unibiller.Initialise(new JalririaUnibillCustomStorage());
 	}
 
-	void Start()
+	IEnumerator Start()
 	{
 		KoPP2Achievements.Init();
 		if (SteamManager.Initialized)
 			SteamSocialPlatform.Activate();
+		while (PopsTelemetry.Instance.privacy.version == null)
+			yield return null;
+		if (!SaveManager.Instance.SharedSave.Limits.Contains("lastPrivacyVersion_" + PopsTelemetry.getPolicyVersion()))
+		{
+			privacyDocument.text = PopsTelemetry.GetPolicyLink() + ", version " + PopsTelemetry.getPolicyVersion();
+			AsyncValue<bool> accepted = new AsyncValue<bool>();
+			AccountHelper.ShowPrivacy(accepted);
+			yield return accepted.Wait;
+		}
+		if (FileFunctions.ReadAccount() == null)
+			AccountHelper.ShowLoginOptions(new AsyncValue<bool>());
 	}
 
 	public void GainGold(int amount)

@@ -6,7 +6,7 @@ using UnityEngine;
 
 /// <summary>
 /// The player's online account and its cloud save, reached through the online-services library
-/// with the account's stored auth token.
+/// with the account's stored auth token; the login and register panels log in through it.
 /// </summary>
 public class ParadoxAccountManager : MonoBehaviour
 {
@@ -38,11 +38,58 @@ public class ParadoxAccountManager : MonoBehaviour
 		string error = Failure(() => api.EndAccountLoginWithAuthToken(login));
 		if (error == null)
 		{
+			StoreAccount();
 			IAsyncResult delete = api.BeginFileStorageDelete(cloudSaveName);
 			yield return Wait(delete);
 			error = Failure(() => api.EndFileStorageDelete(delete));
 		}
 		Debug.Log(error == null ? "Cloud save deleted" : "Cloud save not deleted: " + error);
+	}
+
+	// The login and register panels' OK buttons: the account is stored on success, the service's
+	// refusal shown in a popup otherwise.
+	public void Login(UIInput email, UIInput password)
+	{
+		StartCoroutine(LoginRoutine(email.value, password.value, false));
+	}
+
+	public void Register(UIInput email, UIInput password)
+	{
+		StartCoroutine(LoginRoutine(email.value, password.value, true));
+	}
+
+	IEnumerator LoginRoutine(string email, string password, bool register)
+	{
+		string error = null;
+		if (register)
+		{
+			IAsyncResult create = api.BeginAccountCreate(email, password);
+			yield return Wait(create);
+			error = Failure(() => api.EndAccountCreate(create));
+		}
+		if (error == null)
+		{
+			IAsyncResult login = api.BeginAccountLogin(email, password);
+			yield return Wait(login);
+			error = Failure(() => api.EndAccountLogin(login));
+		}
+		if (error != null)
+		{
+			PopupAlert.Show(new Popup.AlertOptions().Message(error));
+			yield break;
+		}
+		StoreAccount();
+		if (register)
+			AccountHelper.RegisterSucces();
+		AccountHelper.LoginSucces();
+	}
+
+	// Each login retires the session's auth token, so the one the service gives now is stored.
+	void StoreAccount()
+	{
+		FileFunctions.WriteAccount(new AccountData { AuthToken = api.AuthTokenRetrieve() });
+		SaveManager.Instance.SharedSave.ParadoxAccount.AccountSet = true;
+		SaveManager.Instance.SaveSharedToDisk();
 	}
 
 	IEnumerator Wait(IAsyncResult operation)

@@ -208,6 +208,10 @@ void POPS_Shutdown(Ctx *c)
 void POPS_AccountCreate(Ctx *c, const POPS_SCreateAccountDesc *d, void *ud, ResultFn fn)
 {
 	say(c, "POPS_AccountCreate: %s", d->Email);
+	if (!*d->Email || !*d->Password) {
+		enqueue(c, result(ud, 0, "An email and a password are needed"), fn);
+		return;
+	}
 	if (find(c, 'E', d->Email)) {
 		enqueue(c, result(ud, 0, "An account with the email %s already exists", d->Email), fn);
 		return;
@@ -222,6 +226,10 @@ void POPS_AccountCreateShadow(Ctx *c, const POPS_SCreateShadowAccountDesc *d, vo
 	char key[2 * N];
 	snprintf(key, sizeof key, "%s/%s", d->IdType, d->DeviceId);
 	say(c, "POPS_AccountCreateShadow: %s", key);
+	if (!*d->DeviceId) {
+		enqueue(c, result(ud, 0, "A device id is needed"), fn);
+		return;
+	}
 	if (find(c, 'S', key)) {
 		enqueue(c, result(ud, 0, "A shadow account for device %s already exists", key), fn);
 		return;
