@@ -99,11 +99,18 @@ public static class MainScene
 			monster.Level = lib.monstersTypes.Count + 1;
 			lib.monstersTypes.Add(monster);
 		}
-		var table = new GameObject("Table");
+		// The table, its chairs and the seated players, which the subsurface hazards sink.
+		var scene = new GameObject("Panel-Scene");
+		scene.SetActive(false);
+		scene.transform.SetParent(ScreenHelper.Instance.transform);
+		var hazards = scene.AddComponent<SubsurfaceHazards_Helper>();
+		hazards.TableHelper = new SubsurfaceHazards_HelperData { Transform = Node(scene, "Table").transform };
 		foreach (var name in new[] { "Hero", "Mage" })
 		{
-			var player = GameResources.Child<PlayerCharacter>(table, name);
-			player.Level = 1; player.maxHP = player.HP = 40; player.maxMP = player.MP = 10; player.skillPoints = 8;
+			var player = GameResources.Child<PlayerCharacter>(scene, name);
+			player.Level = 1; player.maxHP = 40; player.maxMP = player.MP = 10; player.skillPoints = 8;
+			player.SetHealth(40);
+			player.Position = GameManager.Instance.allPlayers.Count;
 			player.skills.Add(GameResources.Child<Skill>(player.gameObject, name + "Strike"));
 			player.skills.Add(GameResources.Child<Skill>(player.gameObject, name + "Aura"));
 			player.skills[1].PermanentEffect = true;
@@ -112,10 +119,12 @@ public static class MainScene
 		}
 		for (int i = 0; i < 4; i++)
 		{
-			var chair = GameResources.Child<Transform>(table, "Chair" + i).gameObject;
+			var chair = GameResources.Child<Transform>(scene, "Chair" + i).gameObject;
 			chair.SetActive(false);
 			GameManager.Instance.chairs.Add(chair);
 		}
+		hazards.ChairHelpers = GameManager.Instance.chairs.ConvertAll(X => new SubsurfaceHazards_HelperData { Transform = X.transform }).ToArray();
+		scene.SetActive(true);
 	}
 
 	static Quest Quest(GameObject root, string name, bool campaign)
@@ -179,8 +188,8 @@ public static class MainScene
 		return button;
 	}
 
-	// The store with its tabs and button prefabs, the magazines it sells, its bundle with the bundle's
-	// item and furniture, the loading indicator and the bundle offer's timer.
+	// The store with its tabs and button prefabs, the VIP panel, the magazines it sells, its bundle with
+	// the bundle's item and furniture, the loading indicator and the bundle offer's timer.
 	static void Store(ScreenHelper screens, GameObject managers)
 	{
 		var magazines = Screen<MagazineScreen>(screens, "Panel-Magazine", PanelStates.Magazine);
@@ -207,6 +216,9 @@ public static class MainScene
 		store.vipItems.tokensLabel = GameResources.Child<UILabel>(store.vipItems.gameObject, "Tokens");
 		store.vipMoreInfoLabel = GameResources.Child<UILabel>(store.vipItems.gameObject, "MoreInfo");
 		UIEventListener.Get(store.vipMoreInfoLabel.gameObject).onClick = _ => store.MoreInfoPressed();
+		var vip = Screen<VIPItems>(screens, "Panel-VIP", PanelStates.VIP);
+		vip.tokensLabel = GameResources.Child<UILabel>(vip.gameObject, "Tokens");
+		Button(vip.gameObject, "Back", null, null).SetClickDelegate("Trigger", screens, PanelStates.Back);
 		var restore = GameResources.Child<UILabel>(go, "Restore");
 		restore.text = "Restore purchases";
 		store.restoreButton = restore.gameObject;
@@ -245,7 +257,8 @@ public static class MainScene
 	}
 
 	// The usable items and a recipe of the library; the use-item screen with the battle, sheet and
-	// target screens it works with; the daily challenge screen with its list box and reward display.
+	// target screens it works with; the battle's terrain; the stash's inventory grid; the daily
+	// challenge screen with its list box and reward display.
 	static void ItemScreens(ScreenHelper screens)
 	{
 		var library = new GameObject("ItemLibrary");
@@ -294,6 +307,42 @@ public static class MainScene
 		var sheet = Screen<PlayerSheet>(screens, "Panel-PlayerSheet", PanelStates.CharacterSheet);
 		sheet.useItemButton = GameResources.Child<JalririaSimpleButton>(sheet.gameObject, "UseItem").gameObject;
 		sheet.hpLabel = GameResources.Child<UILabel>(sheet.gameObject, "HP");
+		// Both buttons start item use for the player whose sheet is shown.
+		UIEventListener.VoidDelegate useItem = _ => ((PlayerCharacter)GameManager.Instance.players[sheet.playerIndex]).StartUseItem();
+		UIEventListener.Get(sheet.useItemButton).onClick = useItem;
+		UIEventListener.Get(battle.useItemsButton.gameObject).onClick = useItem;
+
+		// The dark forest's terrain, shown by the battle screen's icon and description panel.
+		var terrain = GameResources.Child<TerrainEffectHud>(battle.gameObject, "TerrainEffect");
+		terrain.terrainEffect = GameResources.Child<TerrainEffect>(GameLibrary.Instance.places[1].gameObject, "Sand Storm");
+		terrain.icon = GameResources.Child<UISprite>(terrain.gameObject, "Icon");
+		UIEventListener.Get(terrain.icon.gameObject).onClick = _ => terrain.ToggleDescriptionContainer();
+		terrain.descriptionContainer = Node(terrain.gameObject, "Description");
+		terrain.descriptionContainer.SetActive(false);
+		terrain.nameLabel = GameResources.Child<UILabel>(terrain.descriptionContainer, "Name");
+		terrain.descriptionLabel = GameResources.Child<UILabel>(terrain.descriptionContainer, "Text");
+		var description = terrain.descriptionContainer.AddComponent<TerrainEffectDescription>();
+		SetField(description, "manager", terrain);
+		description.buttonsBG = GameResources.Child<UISprite>(terrain.descriptionContainer, "ButtonsBg").gameObject;
+		description.controllerBG = GameResources.Child<UISprite>(terrain.descriptionContainer, "ControllerBg").gameObject;
+
+		// The stash screen's inventory grid, and the other screens the grid forwards hover to.
+		var slot = GameResources.Child<SlotRefHelper>(prefabs, "Slot");
+		slot.background = GameResources.Child<UISprite>(slot.gameObject, "Bg");
+		slot.foreground = GameResources.Child<UISprite>(slot.gameObject, "Icon");
+		slot.foreground.gameObject.AddComponent<Collider>();
+		slot.foreground.gameObject.AddComponent<JalririaSimpleButton>();
+		slot.unique = GameResources.Child<UISprite>(slot.gameObject, "Unique");
+		slot.label = GameResources.Child<UILabel>(slot.gameObject, "Count");
+		var stash = Screen<PlayerStash>(screens, "Panel-PlayerStash", PanelStates.Stash);
+		var grid = stash.inventory = GameResources.Child<PartyInventory>(stash.gameObject, "Inventory");
+		grid.stashSlotPrefab = slot.gameObject;
+		grid.stashSlotsPerLine = 6;
+		grid.stashSlotOffset = new Vector3(40, -40, 0);
+		grid.itemHighlight = GameResources.Child<UISprite>(grid.gameObject, "Highlight");
+		grid.itemHighlight.gameObject.AddComponent<UISpriteAnimation>();
+		Screen<PlayerSheetWide>(screens, "Panel-PlayerSheetWide", PanelStates.PlayerSheetWide);
+		Screen<NewShopScreenWide>(screens, "Panel-NewShopWide", PanelStates.ShopWide);
 
 		var listBox = GameResources.Child<ListBox>(prefabs, "ListBox");
 		listBox.title = GameResources.Child<UILabel>(listBox.gameObject, "Title");
@@ -322,6 +371,10 @@ public static class MainScene
 		daily.claimButton = GameResources.Child<JalririaSimpleButton>(daily.gameObject, "Claim");
 		daily.claimButton.SetClickDelegate("Claim", daily);
 		daily.claimLabel = GameResources.Child<UILabel>(daily.claimButton.gameObject, "Label");
+		Button(daily.gameObject, "Close", "Close", daily);
+		// Woken once, so its handlers count the game's events before the screen is first shown.
+		daily.gameObject.SetActive(true);
+		daily.gameObject.SetActive(false);
 	}
 
 	static Item NewItem(GameObject library, string id, ItemTargetType target, ItemAttributeType effect, int value)
@@ -358,6 +411,7 @@ public static class MainScene
 		button.moreinfo = GameResources.Child<UISprite>(button.gameObject, "MoreInfo").gameObject;
 		button.vipTokens = GameResources.Child<UISprite>(button.gameObject, "VIPTokens").gameObject;
 		button.vipTokensLabel = GameResources.Child<UILabel>(button.vipTokens, "Label");
+		button.vipTokens.SetActive(false);
 		return button;
 	}
 

@@ -31,7 +31,7 @@ public class AchievementsTests
 	}
 
 	[Fact]
-	public void ConfirmAchievementsGrantedReportsWhatTheSavesEarned()
+	public void TheStartReportsAgainWhatTheSavesEarned()
 	{
 		TestScene.NewDataFolder();
 		TestScene.Start();
@@ -40,9 +40,12 @@ public class AchievementsTests
 		progress[AchievementID.FENG_SHUI_MASTER] = 4;
 		progress[AchievementID.MONSTERS_KILLED] = 3;
 		SaveManager.Instance.CampaignSave.MagazineContentProvisioned.Add("ClassDruid");
-		KoPP2Achievements.ConfirmAchievementsGranted();
+		SaveManager.Instance.SaveSharedToDisk();
+		SaveManager.Instance.SaveCampaignToDisk();
+
+		TestScene.Start();
 		Assert.Equal(new HashSet<string> { "Lucky", "Class Druid" }, SteamUserStats.storedAchievements);
-		Assert.Equal(1, progress[AchievementID.DRUID]);
+		Assert.Equal(1, SaveManager.Instance.SharedSave.Achievements.Progress[AchievementID.DRUID]);
 	}
 
 	[Fact]

@@ -46,12 +46,11 @@ public class DailyChallengeTests
 	}
 
 	[Fact]
-	public void EventsCompleteAChallengeAndItsGoldIsPaidAfterThePopup()
+	public void EventsCountBeforeTheScreenIsShownAndGoldIsPaidAfterThePopup()
 	{
 		TestScene.NewDataFolder();
 		TestScene.Start();
 		var save = SaveManager.Instance.SharedSave;
-		var screen = Open();
 		var kill = save.ActiveDailyChallenges[0];
 		kill.type = DailyChallenge.ChallengeType.Kill;
 		kill.rewardType = DailyChallenge.RewardType.Gold;
@@ -60,6 +59,7 @@ public class DailyChallengeTests
 
 		StatsCenter.KilledMonster(new GameObject("Rat").AddComponent<MonsterCharacter>());
 		Assert.Equal(kill.totalRequired - 1, kill.completedSoFar);
+		var screen = Open();
 		UICamera.Notify(screen.claimButton.gameObject, "OnClick", null);
 		Assert.Equal(4, save.ActiveDailyChallenges.Count);
 		StatsCenter.KilledMonster(new GameObject("Rat").AddComponent<MonsterCharacter>());
@@ -76,5 +76,7 @@ public class DailyChallengeTests
 		UICamera.Notify(popup._okButton.gameObject, "OnClick", null);
 		Engine.Step(2);
 		Assert.Equal(gold + 250, save.Gold);
+		UICamera.Notify(screen.transform.Find("Close").gameObject, "OnClick", null);
+		Assert.False(screen.gameObject.activeSelf);
 	}
 }

@@ -88,6 +88,27 @@ public class EffectsTests
 		Assert.Equal(0f, sprite.alpha);
 	}
 
+	[Fact]
+	public void SubsurfaceHazardsSinkTheTableChairsAndPartyUntilTheBattleEnds()
+	{
+		TestScene.NewDataFolder();
+		TestScene.Start();
+		var scene = ScreenHelper.Instance.GetScreen<SubsurfaceHazards_Helper>("Panel-Scene");
+		var moved = new[] { scene.TableHelper.Transform, GameManager.Instance.chairs[2].transform, GameManager.Instance.players[0].transform, GameManager.Instance.players[1].transform };
+		GameManager.Instance.EnableAvailableChairs(true);
+		MasterManager.Instance.IsInBattleMode = true;
+		var hazards = NewEffect<SubsurfaceHazards_CustomAnimationEffect>(null, null);
+		hazards.gameObject.SetActive(true);
+		Engine.Advance(4f);
+		Assert.All(moved, X => Assert.Equal(new Vector3(0, -5), X.localPosition));
+
+		MasterManager.Instance.IsInBattleMode = false;
+		Engine.Advance(2.5f);
+		Assert.All(moved, X => Assert.Equal(Vector3.zero, X.localPosition));
+		Engine.Advance(3f);
+		Assert.True(hazards == null);
+	}
+
 	// A monster of the battle the undying effect raises, 1.5 s after the battle brings it back.
 	static MonsterCharacter Raise(bool dead)
 	{

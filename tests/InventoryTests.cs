@@ -4,37 +4,15 @@ using Xunit;
 
 public class InventoryTests
 {
-	static T Child<T>(GameObject parent, string name) where T : Component
-	{
-		return GameResources.Child<T>(parent, name);
-	}
-
-	// A grid of 6 slots a line, hover forwarded by the slots' buttons, over the inventory's items.
+	// The party holds these library items, then the stash screen is shown with its grid.
 	static PartyInventory Grid(params (string id, int count)[] items)
 	{
 		TestScene.NewDataFolder();
 		TestScene.Start();
-		var slot = Child<SlotRefHelper>(new GameObject("Prefabs"), "Slot");
-		slot.background = Child<UISprite>(slot.gameObject, "Bg");
-		slot.foreground = Child<UISprite>(slot.gameObject, "Icon");
-		slot.foreground.gameObject.AddComponent<Collider>();
-		slot.foreground.gameObject.AddComponent<JalririaSimpleButton>();
-		slot.unique = Child<UISprite>(slot.gameObject, "Unique");
-		slot.label = Child<UILabel>(slot.gameObject, "Count");
-		var grid = Child<PartyInventory>(ScreenHelper.Instance.gameObject, "Inventory");
-		grid.stashSlotPrefab = slot.gameObject;
-		grid.stashSlotsPerLine = 6;
-		grid.stashSlotOffset = new Vector3(40, -40, 0);
-		grid.itemHighlight = Child<UISprite>(grid.gameObject, "Highlight");
-		grid.itemHighlight.gameObject.AddComponent<UISpriteAnimation>();
-		grid.Init(null, null, "HighlightItem", "RemoveHighlight", grid, null);
 		foreach (var (id, count) in items)
-		{
-			var item = Child<Item>(grid.gameObject, id);
-			item.SpriteName = "icon_" + id;
-			GameManager.Instance.itemInventory[item] = count;
-		}
-		return grid;
+			GameManager.Instance.AddItemToInventory(GameLibrary.Instance.items.Find(X => X.itemId == id), count);
+		ScreenHelper.Instance.Trigger(PanelStates.Stash);
+		return ScreenHelper.Instance.GetScreen<PlayerStash>("Panel-PlayerStash").inventory;
 	}
 
 	static List<Item> Items()
@@ -45,7 +23,8 @@ public class InventoryTests
 	[Fact]
 	public void FillingSkipsExcludedUnitsAndBlanksTheRest()
 	{
-		var grid = Grid(("a", 3), ("b", 1), ("c", 2));
+		var grid = Grid(("sword", 3), ("potion", 1), ("Tonic", 2));
+		Assert.Equal(new[] { "icon_sword", "icon_potion", "Tonic", Helper.EmptySprite }, grid.inventorySlots.GetRange(0, 4).ConvertAll(s => s.foreground.spriteName));
 		var items = Items();
 		var exclude = new List<Item> { items[0], items[1], items[0] };
 
@@ -53,7 +32,7 @@ public class InventoryTests
 
 		Assert.Empty(exclude);
 		Assert.Equal(2, grid.ItemCount);
-		Assert.Equal(new[] { "icon_a", "icon_c", Helper.EmptySprite }, grid.inventorySlots.GetRange(0, 3).ConvertAll(s => s.foreground.spriteName));
+		Assert.Equal(new[] { "icon_sword", "Tonic", Helper.EmptySprite }, grid.inventorySlots.GetRange(0, 3).ConvertAll(s => s.foreground.spriteName));
 		Assert.Equal(new[] { "", "x2", "" }, grid.inventorySlots.GetRange(0, 3).ConvertAll(s => s.label.text));
 		Assert.False(grid.inventorySlots[2].unique.gameObject.activeSelf);
 		Assert.Equal(new Vector3(40, -40, 0), grid.inventorySlots[7].transform.localPosition);
@@ -62,7 +41,7 @@ public class InventoryTests
 	[Fact]
 	public void SelectionHighlightFollowsTheRarityPrecedenceAndBlinks()
 	{
-		var grid = Grid(("uniqueRare", 1), ("common", 1));
+		var grid = Grid(("sword", 1), ("potion", 1));
 		var items = Items();
 		items[0].IsUnique = items[0].IsRare = true;
 		var colors = ColorStorage.Instance;
@@ -87,11 +66,9 @@ public class InventoryTests
 	[Fact]
 	public void HoverGoesToTheFirstOpenScreen()
 	{
-		var grid = Grid(("a", 1), ("b", 1));
-		grid.UpdateInventory();
-		var sheet = Child<PlayerSheetWide>(ScreenHelper.Instance.gameObject, "Panel-PlayerSheetWide");
-		var stash = Child<PlayerStash>(ScreenHelper.Instance.gameObject, "Panel-PlayerStash");
-		sheet.gameObject.SetActive(false);
+		var grid = Grid(("sword", 1), ("potion", 1));
+		var sheet = ScreenHelper.Instance.GetScreen<PlayerSheetWide>("Panel-PlayerSheetWide");
+		var stash = ScreenHelper.Instance.GetScreen<PlayerStash>("Panel-PlayerStash");
 		var button = grid.inventorySlots[1].foreground.gameObject;
 
 		UICamera.Notify(button, "OnHover", true);

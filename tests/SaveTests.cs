@@ -14,7 +14,7 @@ public class SaveTests
 		var saves = SaveManager.Instance;
 		saves.SharedSave.Gold = 120;
 		saves.SharedSave.Achievements.Progress[AchievementID.LUCKY] = 3;
-		saves.SharedSave.LastDailyChallengeCheck = new DateTime(2026, 3, 4, 5, 6, 7, DateTimeKind.Utc);
+		saves.SharedSave.FirstDailyChallengeCheck = new DateTime(2026, 3, 4, 5, 6, 7, DateTimeKind.Utc);
 		saves.CampaignSave.CompletedQuests.Add("Q1");
 		saves.CampaignSave.PlacesVisited["Town"] = 2;
 		saves.SaveSharedToDisk();
@@ -25,7 +25,7 @@ public class SaveTests
 		Assert.NotSame(saves, read);
 		Assert.Equal(120, read.SharedSave.Gold);
 		Assert.Equal(3, read.SharedSave.Achievements.Progress[AchievementID.LUCKY]);
-		Assert.Equal(new DateTime(2026, 3, 4, 5, 6, 7), read.SharedSave.LastDailyChallengeCheck);
+		Assert.Equal(new DateTime(2026, 3, 4, 5, 6, 7), read.SharedSave.FirstDailyChallengeCheck);
 		Assert.Equal(new[] { "Q1" }, read.CampaignSave.CompletedQuests);
 		Assert.Equal(2, read.CampaignSave.PlacesVisited["Town"]);
 		Assert.Equal(read.CampaignSave.fileName, read.SharedSave.SaveGameNames[0]);

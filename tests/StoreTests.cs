@@ -66,6 +66,25 @@ public class StoreTests
 	}
 
 	[Fact]
+	public void TheVIPStripOpensTheVIPPanelWhoseBackReturnsToTheStoreAndDLCButtonsShowNoTokens()
+	{
+		StartWithConfig(BundleConfig + ",\"ShowVIP\":true,\"VIPTokensRequired\":10");
+		VIPLocalCache.Count = 3;
+		var store = OpenStore();
+
+		UICamera.Notify(store.vipMoreInfoLabel.gameObject, "OnClick", null);
+		var vip = ScreenHelper.Instance.GetScreen<VIPItems>("Panel-VIP");
+		Assert.False(store.gameObject.activeSelf);
+		Assert.Equal("3/10", vip.tokensLabel.text);
+		UICamera.Notify(vip.transform.Find("Back").gameObject, "OnClick", null);
+		Assert.False(vip.gameObject.activeSelf);
+		Assert.True(store.gameObject.activeSelf);
+
+		store.SetDLC();
+		Assert.All(Buttons(store), X => Assert.False(X.vipTokens.activeSelf));
+	}
+
+	[Fact]
 	public void ABundlePurchaseShowsItsContentsThenEndsUnpaidAndRebuilds()
 	{
 		StartWithConfig(BundleConfig);

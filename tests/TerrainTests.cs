@@ -1,4 +1,3 @@
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -9,25 +8,15 @@ public class TerrainTests
 	{
 		TestScene.NewDataFolder();
 		TestScene.Start();
-		var hud = new GameObject("TerrainHud").AddComponent<TerrainEffectHud>();
-		hud.terrainEffect = Object.Instantiate(new GameObject("Sand Storm").AddComponent<TerrainEffect>());
-		hud.icon = GameResources.Child<UISprite>(hud.gameObject, "Icon");
-		hud.descriptionContainer = new GameObject("Description");
-		hud.descriptionContainer.SetActive(false);
-		hud.descriptionContainer.transform.SetParent(hud.transform);
-		hud.nameLabel = GameResources.Child<UILabel>(hud.descriptionContainer, "Name");
-		hud.descriptionLabel = GameResources.Child<UILabel>(hud.descriptionContainer, "Text");
-		var panel = hud.descriptionContainer.AddComponent<TerrainEffectDescription>();
-		typeof(TerrainEffectDescription).GetField("manager", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(panel, hud);
-		panel.buttonsBG = GameResources.Child<UISprite>(hud.descriptionContainer, "ButtonsBg").gameObject;
-		panel.controllerBG = GameResources.Child<UISprite>(hud.descriptionContainer, "ControllerBg").gameObject;
+		ScreenHelper.Instance.Trigger(PanelStates.BattleMode);
+		var hud = ScreenHelper.Instance.GetScreen<TerrainEffectHud>("TerrainEffect");
 		Engine.Step();
 		Assert.Equal("battle_terrain_sandstorm", hud.icon.spriteName);
 
-		hud.ToggleDescriptionContainer();
+		UICamera.Notify(hud.icon.gameObject, "OnClick", null);
 		Assert.Equal("Sand Storm", hud.nameLabel.text);
 		Assert.Equal("Sand blinds everyone: attacks are harder to land.", hud.descriptionLabel.text);
-		Assert.True(panel.buttonsBG.activeSelf);
+		Assert.True(hud.descriptionContainer.GetComponent<TerrainEffectDescription>().buttonsBG.activeSelf);
 		Input.Press(KeyCode.Escape);
 		Engine.Step();
 		Assert.False(hud.descriptionContainer.activeSelf);

@@ -6,25 +6,22 @@ public class UseItemTests
 {
 	static PlayerUseItemScreen screen;
 
-	// Two seated players at 10 of 100 hp, two tonics and a feather, then player 0 opens item use.
-	static List<UseItemListPrefab> Open(bool inBattle)
+	// The seated Mage hurt to 10 of 40 hp, two tonics and a feather, then the shown player's
+	// use-item button on the sheet, or in battle on the battle screen, is clicked.
+	static List<UseItemListPrefab> Open(bool inBattle, int seat = 0)
 	{
 		TestScene.NewDataFolder();
 		TestScene.Start();
-		MasterManager.Instance.IsInBattleMode = inBattle;
-		for (int i = 0; i < 2; i++)
-		{
-			var player = new GameObject("Player" + i).AddComponent<PlayerCharacter>();
-			player.Position = i;
-			player.maxHP = 100;
-			player.hpTarget = 10;
-			GameManager.Instance.players[i] = player;
-		}
+		GameManager.Instance.players[1].SetHealth(10);
 		var library = GameLibrary.Instance.items;
 		GameManager.Instance.AddItemToInventory(library.Find(X => X.itemId == "Tonic"), 2);
 		GameManager.Instance.AddItemToInventory(library.Find(X => X.itemId == "Feather"), 1);
 		screen = ScreenHelper.Instance.GetScreen<PlayerUseItemScreen>("Panel-PlayerUseItem");
-		((PlayerCharacter)GameManager.Instance.players[0]).StartUseItem();
+		var sheet = ScreenHelper.Instance.GetScreen<PlayerSheet>("Panel-PlayerSheet");
+		sheet.playerIndex = seat;
+		MasterManager.Instance.IsInBattleMode = inBattle;
+		ScreenHelper.Instance.Trigger(inBattle ? PanelStates.BattleMode : PanelStates.CharacterSheet);
+		Click(inBattle ? ScreenHelper.Instance.GetScreen<PlayerBattleScreen>("Panel-PlayerBattle").useItemsButton.gameObject : sheet.useItemButton);
 		return Rows();
 	}
 
@@ -42,7 +39,7 @@ public class UseItemTests
 	[Fact]
 	public void OutsideBattleTheQuestionConfirmsAndTheItemHealsTheUser()
 	{
-		var rows = Open(false);
+		var rows = Open(false, 1);
 		Assert.Equal("Tonic x2", rows[0].label.text);
 		Assert.Equal(Color.gray, rows[1].icon.color);
 		Assert.Null(rows[1].GetComponent<UIEventListener>());
@@ -52,11 +49,12 @@ public class UseItemTests
 		Assert.Equal("Use Tonic?", question._textLabel.text);
 		Click(question._okButton.gameObject);
 
-		var player = (PlayerCharacter)GameManager.Instance.players[0];
-		Assert.Equal(60, player.hpTarget);
-		Assert.True(player.usedItem);
+		var mage = (PlayerCharacter)GameManager.Instance.players[1];
+		Assert.Equal(40, mage.hpTarget);
+		Assert.Equal(40, GameManager.Instance.players[0].hpTarget);
+		Assert.True(mage.usedItem);
 		Assert.Equal(1, GameManager.Instance.itemInventory[rows[0].item]);
-		Assert.Equal("60/100", ScreenHelper.Instance.GetScreen<PlayerSheet>("Panel-PlayerSheet").hpLabel.text);
+		Assert.Equal("40/40", ScreenHelper.Instance.GetScreen<PlayerSheet>("Panel-PlayerSheet").hpLabel.text);
 		Assert.False(screen.gameObject.activeSelf);
 	}
 
@@ -80,9 +78,10 @@ public class UseItemTests
 		screen.OnAxisMovement("leftstick", new Vector2(1, 0));
 		Input.Press(KeyCode.Return);
 		Engine.Step(2);
-		Assert.Equal(60, GameManager.Instance.players[1].hpTarget);
-		Assert.Equal(10, GameManager.Instance.players[0].hpTarget);
+		Assert.Equal(40, GameManager.Instance.players[1].hpTarget);
+		Assert.Equal(40, GameManager.Instance.players[0].hpTarget);
 		Assert.True(((PlayerCharacter)GameManager.Instance.players[0]).usedItem);
 		Assert.False(screen.gameObject.activeSelf);
+		Assert.True(ScreenHelper.Instance.GetScreen("Panel-PlayerBattle").activeSelf);
 	}
 }

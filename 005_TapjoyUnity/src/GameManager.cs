@@ -32,6 +32,7 @@ public class GameManager : MonoBehaviour
 		KoPP2Achievements.Init();
 		if (SteamManager.Initialized)
 			SteamSocialPlatform.Activate();
+		KoPP2Achievements.ConfirmAchievementsGranted();
 	}
 
 	public void GainGold(int amount)

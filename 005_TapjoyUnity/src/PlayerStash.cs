@@ -1,13 +1,25 @@
 using UnityEngine;
 
 /// <summary>
-/// The stash screen; it keeps the inventory slot the pointer is over.
+/// The stash screen: the party's inventory grid, filled when shown; it keeps the inventory slot the
+/// pointer is over.
 /// </summary>
 public class PlayerStash : MonoBehaviour
 {
 	public enum SlotType { Inventory, Stash }
 
+	public PartyInventory inventory;
 	public int highlightedIndex = -1;
+
+	void Awake()
+	{
+		inventory.Init(null, null, "HighlightItem", "RemoveHighlight", inventory, null);
+	}
+
+	void OnEnable()
+	{
+		inventory.UpdateInventory();
+	}
 
 	public void HighlighMouseOver(SlotType type, int index)
 	{

@@ -1,11 +1,16 @@
 using UnityEngine;
 
 /// <summary>
-/// The VIP strip: tokens held against tokens required.
+/// The VIP strip and panel: tokens held against tokens required.
 /// </summary>
 public class VIPItems : MonoBehaviour
 {
 	public UILabel tokensLabel;
+
+	void OnEnable()
+	{
+		Setup(VIPLocalCache.Count, VIPLocalCache.Required);
+	}
 
 	public void Setup(int tokens, int required)
 	{
