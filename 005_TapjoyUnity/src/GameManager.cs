@@ -35,6 +35,7 @@ public class GameManager : MonoBehaviour
 		KoPP2Achievements.Init();
 		if (SteamManager.Initialized)
 			SteamSocialPlatform.Activate();
+		KoPP2Achievements.ConfirmAchievementsGranted();
 		while (PopsTelemetry.Instance.privacy.version == null)
 			yield return null;
 		if (!SaveManager.Instance.SharedSave.Limits.Contains("lastPrivacyVersion_" + PopsTelemetry.getPolicyVersion()))
