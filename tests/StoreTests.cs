@@ -66,11 +66,13 @@ public class StoreTests
 	}
 
 	[Fact]
-	public void ABundlePurchaseShowsItsContentsThenEndsUnpaidAndRebuilds()
+	public void ABundlePurchaseShowsItsContentsGrantsNothingUnpaidAndItsContentsPaid()
 	{
 		StartWithConfig(BundleConfig);
 		var store = OpenStore();
 		var bundle = Buttons(store)[0];
+		var potion = GameLibrary.Instance.items.Find(x => x.itemId == "potion");
+		int gold = SaveManager.Instance.SharedSave.Gold;
 
 		UICamera.Notify(bundle.gameObject, "OnClick", null);
 		var popup = UnityEngine.Object.FindObjectOfType<PopupItemBundle>();
@@ -89,6 +91,33 @@ public class StoreTests
 		Assert.True(bundle == null);
 		Assert.Equal(3, Buttons(store).Length);
 		Assert.Equal(0, Unibiller.GetPurchaseCount("starter_bundle_03"));
+		Assert.Equal(gold, SaveManager.Instance.SharedSave.Gold);
+		Assert.False(GameManager.Instance.itemInventory.ContainsKey(potion));
+
+		Unibiller.PaymentAccepted = true;
+		UICamera.Notify(Buttons(store)[0].gameObject, "OnClick", null);
+		UICamera.Notify(UnityEngine.Object.FindObjectOfType<PopupItemBundle>()._okButton.gameObject, "OnClick", null);
+		Engine.Step(3);
+		Assert.Equal(gold + 20000, FileFunctions.ReadFromFile<General>(SaveManager.SharedFileName).Gold);
+		Assert.Equal(50, SaveManager.Instance.SharedSave.HardCurrency);
+		Assert.Equal(5, GameManager.Instance.itemInventory[potion]);
+		Assert.Contains("furniture_banner", SaveManager.Instance.SharedSave.Goodies.UnlockedGoodies);
+		Assert.Equal(new[] { "15K gold", "40K gold" }, Buttons(store).Select(b => b.productName.text));
+	}
+
+	[Fact]
+	public void APaidGoldPackAddsItsGoldAndVipTokensOnceAndSaves()
+	{
+		StartWithConfig(BundleConfig + ",\"CurrencyPack001_viptokens\":2");
+		var store = OpenStore();
+		int gold = SaveManager.Instance.SharedSave.Gold;
+		Unibiller.PaymentAccepted = true;
+
+		UICamera.Notify(Buttons(store)[1].gameObject, "OnClick", null);
+		Engine.Step(3);
+		Assert.Equal(1, Unibiller.GetPurchaseCount("CurrencyPack001"));
+		Assert.Equal(gold + 15000, FileFunctions.ReadFromFile<General>(SaveManager.SharedFileName).Gold);
+		Assert.Equal(2, VIPLocalCache.Count);
 	}
 
 	[Fact]

@@ -115,6 +115,14 @@ public class GameSparksManager : MonoBehaviour
 		SaveManager.Instance.SaveSharedToDisk();
 	}
 
+	public static void GainVIPTokens(int amount)
+	{
+		GSPlayer player = GS.GetPlayer();
+		player.VIPTokens += amount;
+		GS.SavePlayer(player);
+		VIPLocalCache.Count = (int)player.VIPTokens;
+	}
+
 	public static void RemoveVIPRewards()
 	{
 		GSPlayer player = GS.GetPlayer();

@@ -422,6 +422,47 @@ public class GetGoldScreen : MonoBehaviour
 
 	void Unibiller_onPurchaseCompleteEvent(PurchaseEvent obj)
 	{
+		// Each completed purchase grants what its product sells, then the saves are written.
+		string id = obj.PurchasedItem.Id;
+		int vipTokens;
+		if (InAppDetails.IsDiamondPurchase(id))
+		{
+			GameSparksManager.GainDiamonds(InAppDetails.HowMuchGoldFor(id), id, true, null);
+		}
+		else if (InAppDetails.IsItemBundle(id))
+		{
+			// A non-consumable bundle gives its contents on its first purchase only.
+			ItemBundle bundle = GameLibrary.Instance.StarterBundles.Find(x => x.itemBundleID == id);
+			if (InAppDetails.IsConsumableBundle(id) || Unibiller.GetPurchaseCount(id) == 1)
+			{
+				GameManager.Instance.GainGold(bundle.goldAmount + GameSparksManager.IapBonusValue(id, bundle.goldAmount));
+				if (bundle.diamondAmount > 0)
+					GameSparksManager.GainDiamonds(bundle.diamondAmount + GameSparksManager.IapBonusValue(id, bundle.diamondAmount), id, true, null);
+				foreach (var bundledItem in bundle.items)
+				{
+					Item item = GameLibrary.Instance.items.Find(x => x.itemId == bundledItem.itemId);
+					if (item != null)
+						GameManager.Instance.AddItemToInventory(item, bundledItem.howMany, false);
+				}
+				foreach (var furniture in bundle.furnitures)
+					if (!SaveManager.Instance.SharedSave.Goodies.UnlockedGoodies.Contains(furniture))
+						SaveManager.Instance.SharedSave.Goodies.UnlockedGoodies.Add(furniture);
+			}
+			if (InAppDetails.BundleCanBeBoughtOncePerSave(id))
+				SaveManager.Instance.CampaignSave.ItemBundles.Add(id);
+		}
+		else if (InAppDetails.IsGoldPurchase(id))
+		{
+			GameManager.Instance.GainGold(InAppDetails.HowMuchGoldFor(id));
+		}
+		else
+		{
+			GameManager.Instance.UnlockExpansion(id);
+		}
+		if (InAppDetails.TryVIPTokensForPurchase(id, out vipTokens))
+			GameSparksManager.GainVIPTokens(vipTokens);
+		SaveManager.Instance.SaveSharedToDisk();
+		SaveManager.Instance.SaveCharacters();
 		PurchaseOperationEnded(null);
 	}
 
