@@ -7,29 +7,28 @@ using Xunit;
 public class AttributionTests
 {
 	[Fact]
-	public void ConversionDataAndDeepLinksRedeemFriendCodesOnce()
+	public void TheInstallsAttributionRedeemsItsFriendCodeOnceAtStart()
 	{
-		TestScene.NewDataFolder();
-		TestScene.Start();
+		var path = Path.Combine(TestScene.NewDataFolder(), "attribution.json");
+		Directory.CreateDirectory(Path.GetDirectoryName(path));
+		File.WriteAllText(path, "{\"conversion_data\":{\"af_dp\":\"game://open?redeem_code=XY\"},\"deep_link\":{\"redeem_code\":\"XY\"}}");
 		var redeemed = new List<string>();
 		Action<string, string, bool, string> listener = (code, friend, sent, source) => redeemed.Add(code + " " + sent + " " + source);
 		StatsCenter.FriendCodeRedeemed += listener;
+		Environment.SetEnvironmentVariable("GAME_ATTRIBUTION", path);
 		try
 		{
-			var callbacks = GameObject.Find("AppsFlyerTrackerCallbacks");
-			callbacks.SendMessage("didReceiveConversionData", "{\"af_dp\":\"game://open?redeem_code=XY\"}");
-			callbacks.SendMessage("onAppOpenAttribution", "{\"redeem_code\":\"AB\"}");
+			TestScene.Start();
 			Assert.Empty(redeemed);
-			Engine.Step();
-			callbacks.SendMessage("onAppOpenAttribution", "{\"redeem_code\":\"AB\"}");
-			Engine.Step();
+			Engine.Step(2);
 
-			Assert.Equal(new[] { "XY True install", "AB True deeplink", "AB False deeplink" }, redeemed);
-			Assert.Equal("AB", AppsFlyerTrackerCallbacks.friendCodeDeepLink);
+			Assert.Equal(new[] { "XY True install", "XY False deeplink" }, redeemed);
+			Assert.Equal("XY", AppsFlyerTrackerCallbacks.friendCodeDeepLink);
 			Assert.Equal("{\"af_dp\":\"game://open?redeem_code=XY\"}", AppsFlyerTrackerCallbacks.conversionDataString);
 		}
 		finally
 		{
+			Environment.SetEnvironmentVariable("GAME_ATTRIBUTION", null);
 			StatsCenter.FriendCodeRedeemed -= listener;
 		}
 	}

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using SaveData;
 using UnityEngine;
@@ -41,6 +42,31 @@ public class CheatsTests
 		cheats.codeField.value = "gold=900";
 		UICamera.Notify(cheats.leftSide.transform.Find("Redeem").gameObject, "OnClick", null);
 		Assert.Equal(900, SaveManager.Instance.SharedSave.Gold);
+	}
+
+	[Fact]
+	public void TapjoyContentArrivesOnALaterFrameAndShowsOnce()
+	{
+		Start();
+		var log = new StringWriter();
+		var stdout = System.Console.Out;
+		System.Console.SetOut(log);
+		try
+		{
+			var buttons = ScreenHelper.Instance.GetScreen<CheatsScreen>("Panel-Cheats").leftSide.transform;
+			System.Action<string> click = name => UICamera.Notify(buttons.Find(name).gameObject, "OnClick", null);
+			click("Tapjoy content");
+			click("Tapjoy show");
+			Engine.Step();
+			click("Tapjoy show");
+			click("Tapjoy show");
+		}
+		finally
+		{
+			System.Console.SetOut(stdout);
+		}
+		Assert.Equal(new[] { "content requested", "no content", "content ready", "showing content", "no content" },
+			log.ToString().Split('\n').Where(l => l.StartsWith("Tapjoy: ")).Select(l => l.Substring(8, l.IndexOf(" for ") - 8)));
 	}
 
 	[Fact]

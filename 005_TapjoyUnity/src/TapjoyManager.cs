@@ -1,4 +1,4 @@
-using UnityEngine;
+using TapjoyUnity;
 
 /// <summary>
 /// The ad network's store placement: its content is requested, then shown once it has arrived.
@@ -6,22 +6,15 @@ using UnityEngine;
 public static class TapjoyManager
 {
 	public const string StorePlacement = "store";
-	public static bool storeContentReady;
+	static readonly TJPlacement storePlacement = new TJPlacement(StorePlacement);
 
 	public static void GetContentForStorePlacement()
 	{
-		storeContentReady = true;
-		Debug.Log("Tapjoy: content ready for placement " + StorePlacement);
+		storePlacement.RequestContent();
 	}
 
 	public static void ShowContentForStorePlacement()
 	{
-		if (!storeContentReady)
-		{
-			Debug.Log("Tapjoy: no content for placement " + StorePlacement);
-			return;
-		}
-		storeContentReady = false;
-		Debug.Log("Tapjoy: showing content for placement " + StorePlacement);
+		storePlacement.ShowContent();
 	}
 }

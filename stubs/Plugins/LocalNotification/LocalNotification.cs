@@ -1,11 +1,9 @@
+// Stand-in for the device's local notification plug-in: a scheduled notification is kept by id with its
+// time and text, and logged; there is no notification centre.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// The device's local notifications. There is no notification centre here: a scheduled notification
-/// is kept by id with its time and text, and logged.
-/// </summary>
 public static class LocalNotification
 {
 	public enum NotificationExecuteMode { Inexact, Exact, ExactAndAllowWhileIdle }
