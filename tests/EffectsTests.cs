@@ -56,7 +56,7 @@ public class EffectsTests
 		TestScene.NewDataFolder();
 		TestScene.Start();
 		var target = new GameObject("Goblin").AddComponent<Character>();
-		target.hpTarget = 30;
+		target.maxHP = target.hpTarget = 30;
 		var caster = new GameObject("Ninja").AddComponent<Character>();
 		var skill = caster.SelectedSkill = caster.gameObject.AddComponent<Skill>();
 		skill.level = 1;
@@ -84,6 +84,7 @@ public class EffectsTests
 		Engine.Advance(0.5f);
 		Assert.True(chain == null);
 		Assert.Equal(10, target.hpTarget);
+		Assert.Equal(10, target.HP);
 		Assert.Equal(shown, sprite.spriteName);
 		Assert.Equal(0f, sprite.alpha);
 	}

@@ -14,14 +14,15 @@ public class GamesparksLockTimer
 	}
 
 	/// <summary>
-	/// The time left as hh:mm:ss, empty once it has run out.
+	/// The time left as hours:mm:ss (the total hours), empty once it has run out.
 	/// </summary>
 	public string TimerString
 	{
 		get
 		{
 			float left = end - Time.realtimeSinceStartup;
-			return left <= 0 ? string.Empty : TimeSpan.FromSeconds(Mathf.Ceil(left)).ToString(@"hh\:mm\:ss");
+			TimeSpan time = TimeSpan.FromSeconds(Mathf.Ceil(left));
+			return left <= 0 ? string.Empty : string.Format("{0:00}:{1:mm\\:ss}", (int)time.TotalHours, time);
 		}
 	}
 }

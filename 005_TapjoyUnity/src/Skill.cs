@@ -46,7 +46,7 @@ public class Skill : MonoBehaviour
 	public IEnumerator Strike(Character target, int damage)
 	{
 		yield return new WaitForSeconds(CallbackDamageDelay);
-		target.hpTarget -= damage;
+		target.SetHealth(target.hpTarget - damage);
 		DamageDealt();
 	}
 }
