@@ -26,9 +26,8 @@ public static class MainScene
 		Steamworks.SteamUserStats.leaderboards.Add("Monsters Killed");
 		foreach (var name in new[] { "Barbarian", "Ninja", "Monk", "Knight", "Warlock", "Druid", "Psion" })
 		{
-			var playerClass = new GameObject("Class" + name).AddComponent<PlayerClass>();
+			var playerClass = GameResources.Child<PlayerClass>(managers, "Class" + name);
 			playerClass.className = name;
-			playerClass.transform.parent = managers.transform;
 			managers.GetComponent<GameLibrary>().playersClass.Add(playerClass);
 		}
 		managers.AddComponent<GameSparksManager>();
@@ -55,9 +54,8 @@ public static class MainScene
 
 		// Its Awake hides the panels, so they are set before it wakes. The login panel opens over the
 		// login choice and the register panel over the login panel, so a login closes them all.
-		var accountScreen = new GameObject("Account");
+		var accountScreen = Node(screens, "Account");
 		accountScreen.SetActive(false);
-		accountScreen.transform.SetParent(screens.transform);
 		var account = accountScreen.AddComponent<AccountHelper>();
 		account.privacy = AccountPanel(accountScreen, "Privacy", "Privacy policy", account, null, "Open policy:Privacy_Policy_Pressed", "Accept:Privacy_Accepted_Pressed");
 		managers.GetComponent<GameManager>().privacyDocument = GameResources.Child<UILabel>(account.privacy, "Document");
@@ -102,9 +100,8 @@ public static class MainScene
 			lib.monstersTypes.Add(monster);
 		}
 		// The table, its chairs and the seated players, which the subsurface hazards sink.
-		var scene = new GameObject("Panel-Scene");
+		var scene = Node(ScreenHelper.Instance.gameObject, "Panel-Scene");
 		scene.SetActive(false);
-		scene.transform.SetParent(ScreenHelper.Instance.transform);
 		var hazards = scene.AddComponent<SubsurfaceHazards_Helper>();
 		hazards.TableHelper = new SubsurfaceHazards_HelperData { Transform = Node(scene, "Table").transform };
 		foreach (var name in new[] { "Hero", "Mage" })
@@ -147,37 +144,30 @@ public static class MainScene
 	// The cheat and redeem-code console with its lists and buttons, and the screens its cheats reach.
 	static void CheatsScreens(ScreenHelper screens)
 	{
-		var panel = new GameObject("Panel-Cheats");
-		panel.SetActive(false);
-		panel.transform.SetParent(screens.transform);
-		var cheats = panel.AddComponent<CheatsScreen>();
+		var cheats = Screen<CheatsScreen>(screens, "Panel-Cheats", PanelStates.Cheats);
+		var panel = cheats.gameObject;
 		cheats.bg = GameResources.Child<UISprite>(panel, "Bg");
-		cheats.leftSide = new GameObject("Left");
-		cheats.leftSide.transform.SetParent(panel.transform);
-		cheats.rightSide = new GameObject("Right");
-		cheats.rightSide.transform.SetParent(panel.transform);
+		cheats.leftSide = Node(panel, "Left");
+		cheats.rightSide = Node(panel, "Right");
 		cheats.codeField = GameResources.Child<UIInput>(cheats.leftSide, "CodeField");
 		cheats.codeField.onChange = cheats.OnPromoCodeChange;
 		cheats.codeResult = GameResources.Child<UILabel>(cheats.leftSide, "CodeResult");
 		var redeem = Button(cheats.leftSide, "Redeem", "RedeemCode", cheats);
-		typeof(CheatsScreen).GetField("_redeemButton", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(cheats, redeem);
+		SetField(cheats, "_redeemButton", redeem);
 		foreach (var entry in new[] { "Places:PopulatePlaces", "Completion:PopulatePlacesComletionPercentages", "Undone:PopulateMainQuestUndone",
 			"Done:PopulateMainQuestDone", "Set active:PopulateSetQuestActive", "Monsters +:PopulateIncrementMonsters", "Monsters -:PopulateDecrementMonsters",
 			"Tapjoy balance:CheatTapBalance", "Tapjoy spend:CheatTapSpend", "Tapjoy content:CheatTapGet", "Tapjoy show:CheatTabConnect", "Close:Close" })
 			Button(cheats.leftSide, entry.Split(':')[0], entry.Split(':')[1], cheats);
 		cheats.scrollview = GameResources.Child<UIScrollView>(cheats.rightSide, "ScrollView");
 		cheats.scrollview.verticalScrollBar = GameResources.Child<UIProgressBar>(cheats.rightSide, "ScrollBar");
-		cheats.nest = new GameObject("Nest");
-		cheats.nest.transform.SetParent(cheats.scrollview.transform);
+		cheats.nest = Node(cheats.scrollview.gameObject, "Nest");
 		var prefabs = new GameObject("Prefabs");
 		prefabs.SetActive(false);
 		cheats.buttonPrefab = Button(prefabs, "ListButton", null, null);
-		screens.panels.Add(new ScreenHelper.Panel { state = PanelStates.Cheats, screen = panel });
 
 		GameResources.Child<MonsterManualScreen>(screens.gameObject, "Panel-MonsterManual").gameObject.SetActive(false);
 		var goodies = GameResources.Child<GoodieShopScreen>(screens.gameObject, "Panel-GoodieShop");
-		goodies.nest = new GameObject("Nest");
-		goodies.nest.transform.SetParent(goodies.transform);
+		goodies.nest = Node(goodies.gameObject, "Nest");
 		goodies.gameObject.SetActive(false);
 	}
 
@@ -249,9 +239,8 @@ public static class MainScene
 			UIEventListener.Get(tab.gameObject).onClick = _ => click();
 			store.tabs.Add(tab);
 		}
-		var prefabs = new GameObject("Prefabs");
+		var prefabs = Node(go, "Prefabs");
 		prefabs.SetActive(false);
-		prefabs.transform.SetParent(go.transform);
 		store.goldButtonPrefab = StoreButton<GetGoldButton>(prefabs, "GoldButton", 100).gameObject;
 		store.dlcButtonPrefab = StoreButton<GetGoldButton>(prefabs, "DLCButton", 200).gameObject;
 		var bundle = StoreButton<GetItemBundleButton>(prefabs, "BundleButton", 200);
@@ -259,9 +248,8 @@ public static class MainScene
 		bundle.salePrecent = GameResources.Child<UILabel>(GameResources.Child<UISprite>(bundle.gameObject, "Sale").gameObject, "Percent");
 		store.itemBundleButtonPrefab = bundle.gameObject;
 
-		var timerObject = new GameObject("BundleTimer");
+		var timerObject = Node(screens.gameObject, "BundleTimer");
 		timerObject.SetActive(false);
-		timerObject.transform.SetParent(screens.transform);
 		var timer = timerObject.AddComponent<UpdateTimer>();
 		timer.text = GameResources.Child<UILabel>(timerObject, "Countdown");
 		timer.root = timer.text.gameObject;
@@ -437,7 +425,8 @@ public static class MainScene
 		return go;
 	}
 
-	static void SetField(object target, string field, object value)
+	// A private field, as a level designer sets it on the component.
+	public static void SetField(object target, string field, object value)
 	{
 		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
 	}

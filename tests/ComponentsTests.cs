@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.Reflection;
 using TapjoyUnity.Internal;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -9,8 +8,6 @@ using Xunit;
 
 public class ComponentsTests
 {
-	static void Set(object o, string field, object value) => o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(o, value);
-
 	[Fact]
 	public void TheTumbleweedRollsAcrossAtOneOfItsHeightsFacingItsWay()
 	{
@@ -20,9 +17,9 @@ public class ComponentsTests
 		go.SetActive(false);
 		var sprite = go.AddComponent<UISprite>();
 		var weed = go.AddComponent<Desert_TumbleWeedScript>();
-		Set(weed, "_rollDelay", new Vector2(1, 1));
-		Set(weed, "_rollTime", new Vector2(2, 2));
-		Set(weed, "_yPositions", new[] { -40 });
+		MainScene.SetField(weed, "_rollDelay", new Vector2(1, 1));
+		MainScene.SetField(weed, "_rollTime", new Vector2(2, 2));
+		MainScene.SetField(weed, "_yPositions", new[] { -40 });
 		go.SetActive(true);
 		Engine.Advance(2f);
 		Assert.Equal(-40f, go.transform.localPosition.y);

@@ -1,11 +1,8 @@
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 public class EffectsTests
 {
-	static void Set(object o, string field, object value) => o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(o, value);
-
 	// An effect object as the battle shows it, left inactive so the test can set its fields first.
 	static T NewEffect<T>(Character target, Character caster) where T : MonoBehaviour
 	{
@@ -135,9 +132,9 @@ public class EffectsTests
 		var copy = NGUITools.AddChild(rise.gameObject);
 		var copySprite = copy.AddComponent<UISprite>();
 		copySprite.height = 80;
-		Set(rise, "_go", copy);
-		Set(rise, "_sprite", copySprite);
-		Set(undying, "_riseAnimation", rise);
+		MainScene.SetField(rise, "_go", copy);
+		MainScene.SetField(rise, "_sprite", copySprite);
+		MainScene.SetField(undying, "_riseAnimation", rise);
 		undying.gameObject.SetActive(true);
 		Engine.Step();
 		BattleManager.Instance.OnResurrectCharacter(monster);

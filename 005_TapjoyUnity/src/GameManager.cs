@@ -61,9 +61,7 @@ public class GameManager : MonoBehaviour
 
 	public void AddItemToInventory(Item item, int amount = 1, bool showNotification = true)
 	{
-		int held;
-		itemInventory.TryGetValue(item, out held);
-		itemInventory[item] = held + amount;
+		itemInventory.AddOrIncrement(item, amount);
 	}
 
 	/// <summary>
@@ -73,11 +71,7 @@ public class GameManager : MonoBehaviour
 	{
 		placeGO = GameLibrary.Instance.places.Find(X => X.name == placeName);
 		if (countVisit)
-		{
-			int visits;
-			SaveManager.Instance.CampaignSave.PlacesVisited.TryGetValue(placeName, out visits);
-			SaveManager.Instance.CampaignSave.PlacesVisited[placeName] = visits + 1;
-		}
+			SaveManager.Instance.CampaignSave.PlacesVisited.AddOrIncrement(placeName, 1);
 		if (save)
 			SaveManager.Instance.SaveCampaignToDisk();
 	}

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's base object: names, ids, destruction, the engine's null check and Instantiate.
+// Stand-in for the Unity engine's base object: names, destruction, the engine's null check and Instantiate.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -9,14 +9,12 @@ namespace UnityEngine
 {
 	public class Object
 	{
-		static int ids;
-		int id = ++ids, gen = Engine.gen;
+		int gen = Engine.gen;
 		internal bool dead;
 		string _name = "";
 
 		internal bool alive => !dead && gen == Engine.gen;
 		public virtual string name { get => _name; set => _name = value; }
-		public int GetInstanceID() => id;
 		public override string ToString() => name + " (" + GetType().FullName + ")";
 
 		public static bool operator ==(Object a, Object b)
@@ -51,7 +49,6 @@ namespace UnityEngine
 			if (!(original is GameObject) && !(original is Component))
 			{
 				var o = (Object)original.MemberwiseClone();
-				o.id = ++ids;
 				o.name = original.name + "(Clone)";
 				return o;
 			}
