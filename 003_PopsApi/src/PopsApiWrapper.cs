@@ -765,8 +765,8 @@ namespace PopsApi
     }
 
     /// <summary>
-    /// fclose-style hook. It returns 0 on success and 1 when any step throws. After a successful
-    /// close the handle is no longer in openFiles, so further read, write or seek calls on it
+    /// fclose-style hook. It returns 0 on success and 1 when any step throws. After a close, even
+    /// one whose stream throws, the handle is no longer in openFiles, so further read, write or seek calls on it
     /// return their error values.
     /// </summary>
     [MonoPInvokeCallback(typeof(FileClose))]
@@ -777,8 +777,8 @@ namespace PopsApi
         // Must be a file opened by this process
         Marshal.FreeHGlobal(filePtr);
         FileStream fileStream = openFiles[filePtr];
-        fileStream.Close();
         openFiles.Remove(filePtr);
+        fileStream.Close();
         return 0;
       }
       catch (Exception e)
@@ -1477,7 +1477,7 @@ namespace PopsApi
       toRet.Namespace = toConvert._pNameSpace;
       toRet.StartTime = DateTime.Parse(toConvert._pStartTime);
       toRet.ExpirationTime = DateTime.Parse(toConvert._pExpirationTime);
-      toRet.Timestamp = DateTime.Parse(toConvert._pExpirationTime);
+      toRet.Timestamp = DateTime.Parse(toConvert._pTimestamp);
       return toRet;
     }
 
@@ -1805,12 +1805,12 @@ namespace PopsApi
     /// </summary>
     private static Dictionary<IntPtr, object> outstandingTasks = new Dictionary<IntPtr, object>();
 
-    private int taskCounter = 0;
+    private static int taskCounter = 0;
 
     /// <summary>
     /// Registers an operation and returns its key, which is passed to the native call as pUserData
-    /// or userData. The key is the incremented counter turned into an IntPtr, so the third push on
-    /// an instance returns IntPtr 3. It is a lookup key only and never points to memory.
+    /// or userData. The key is the incremented counter turned into an IntPtr, so the third push in
+    /// the process returns IntPtr 3, whichever instance makes it. It is a lookup key only and never points to memory.
     /// </summary>
     private IntPtr PushTask(object toPush)
     {
@@ -1933,10 +1933,16 @@ namespace PopsApi
       {
         if (runTimedUpdates)
         {
-          Update();
-          // Re-arms the one-shot timer only while updates are still wanted; this restart is what
-          // keeps polling going.
-          updateTimer.Start();
+          // Re-arms the one-shot timer only while updates are still wanted, even when a result
+          // callback threw; this restart is what keeps polling going.
+          try
+          {
+            Update();
+          }
+          finally
+          {
+            updateTimer.Start();
+          }
         }
       }
     }
@@ -2692,9 +2698,11 @@ namespace PopsApi
           convertedEntry.Hidden = entryStruct.hidden != 0;
           // Image bytes are copied out of native memory. Sizes are cast to int for Marshal.Copy.
           convertedEntry.ImageDataCompleted = new byte[entryStruct.imageDataCompletedSize];
-          Marshal.Copy(entryStruct.imageDataCompleted, convertedEntry.ImageDataCompleted, 0, (int)entryStruct.imageDataCompletedSize);
+          if (entryStruct.imageDataCompleted != IntPtr.Zero)
+            Marshal.Copy(entryStruct.imageDataCompleted, convertedEntry.ImageDataCompleted, 0, (int)entryStruct.imageDataCompletedSize);
           convertedEntry.ImageDataIncomplete = new byte[entryStruct.imageDataIncompleteSize];
-          Marshal.Copy(entryStruct.imageDataIncomplete, convertedEntry.ImageDataIncomplete, 0, (int)entryStruct.imageDataIncompleteSize);
+          if (entryStruct.imageDataIncomplete != IntPtr.Zero)
+            Marshal.Copy(entryStruct.imageDataIncomplete, convertedEntry.ImageDataIncomplete, 0, (int)entryStruct.imageDataIncompleteSize);
           convertedEntry.Achieved = entryStruct.achieved != 0;
           convertedEntry.Progress = entryStruct.progress;
           var dateAchievedString = entryStruct.dateAchieved;
@@ -3277,7 +3285,8 @@ namespace PopsApi
 
     [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
     private delegate void SocialRemoveOutgoingFriendRequestCallback(IntPtr ctx, IntPtr taskId, ref POPS_SSocialRemoveOutgoingFriendRequestResult result);
-    private void SocialRemoveOutgoingFriendRequestCallbackImpl(IntPtr ctx, IntPtr taskId,
+    [MonoPInvokeCallback(typeof(SocialRemoveOutgoingFriendRequestCallback))]
+    static void SocialRemoveOutgoingFriendRequestCallbackImpl(IntPtr ctx, IntPtr taskId,
       ref POPS_SSocialRemoveOutgoingFriendRequestResult result)
     {
       var operation = (PopsApiAsyncResult)PopTask(taskId);
