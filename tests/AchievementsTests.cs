@@ -40,11 +40,14 @@ public class AchievementsTests
 		progress[AchievementID.FENG_SHUI_MASTER] = 4;
 		progress[AchievementID.MONSTERS_KILLED] = 3;
 		SaveManager.Instance.CampaignSave.MagazineContentProvisioned.Add("ClassDruid");
+		// Offline, a finished dungeon is only counted.
+		Social.Active = null;
+		StatsCenter.DungeonCompleted();
 		SaveManager.Instance.SaveSharedToDisk();
 		SaveManager.Instance.SaveCampaignToDisk();
 
 		TestScene.Start();
-		Assert.Equal(new HashSet<string> { "Lucky", "Class Druid" }, SteamUserStats.storedAchievements);
+		Assert.Equal(new HashSet<string> { "Lucky", "Class Druid", "Dungeon Delver" }, SteamUserStats.storedAchievements);
 		Assert.Equal(1, SaveManager.Instance.SharedSave.Achievements.Progress[AchievementID.DRUID]);
 	}
 

@@ -67,6 +67,13 @@ public class DailyChallengeTests
 		Assert.True(screen.claimButton.IsEnabled);
 		Assert.All(others, X => Assert.Equal(0, X.completedSoFar));
 
+		// Without a campaign a double click claims nothing either.
+		var campaign = GameManager.Instance.currentCampaign;
+		GameManager.Instance.currentCampaign = null;
+		UICamera.Notify(Box(screen).buttons[0].gameObject, "OnDoubleClick", null);
+		Assert.Equal(4, save.ActiveDailyChallenges.Count);
+		GameManager.Instance.currentCampaign = campaign;
+
 		int gold = save.Gold;
 		UICamera.Notify(screen.claimButton.gameObject, "OnClick", null);
 		Assert.Equal(3, save.ActiveDailyChallenges.Count);

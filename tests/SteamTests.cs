@@ -24,9 +24,11 @@ public class SteamTests
 	{
 		TestScene.NewDataFolder();
 		TestScene.Start();
-		Social.ReportScore(30, "Monsters Killed", null);
+		bool? uploaded = null;
+		Social.ReportScore(30, "Monsters Killed", ok => uploaded = ok);
 		Assert.False(SteamUserStats.scores.ContainsKey("Monsters Killed"));
 		Engine.Step(2);
+		Assert.True(uploaded);
 		Social.ReportScore(10, "Monsters Killed", null);
 		Engine.Step(2);
 		Assert.Equal(30, SteamUserStats.scores["Monsters Killed"]);
@@ -40,9 +42,11 @@ public class SteamTests
 		var errors = new StringWriter();
 		var stderr = System.Console.Error;
 		System.Console.SetError(errors);
-		Social.ReportScore(5, "Fastest Run", null);
+		bool? uploaded = null;
+		Social.ReportScore(5, "Fastest Run", ok => uploaded = ok);
 		Engine.Step(2);
 		System.Console.SetError(stderr);
+		Assert.False(uploaded);
 		Assert.Contains("OnLeaderboardFindResult failed", errors.ToString());
 		Assert.Empty(SteamUserStats.scores);
 	}

@@ -167,7 +167,7 @@ public class StoreTests
 	[Fact]
 	public void TheBundleOfferTimerCountsDownFromTheStartAndHides()
 	{
-		StartWithConfig("\"showTimer\":true,\"StarterBundleName\":\"starter_bundle_03\",\"starter_bundle_03_lock\":3");
+		StartWithConfig("\"showTimer\":true,\"StarterBundleName\":\"starter_bundle_03\",\"starter_bundle_03_lock\":3,\"bundleButtonResetTime\":30");
 		var countdown = GameObject.Find("BundleTimer").transform.Find("Countdown").GetComponent<UILabel>();
 		Assert.True(countdown.gameObject.activeSelf);
 		Assert.Equal("00:00:03", countdown.text);
@@ -177,5 +177,10 @@ public class StoreTests
 		Engine.Advance(2.5f);
 		Assert.Equal(string.Empty, countdown.text);
 		Assert.False(countdown.gameObject.activeSelf);
+
+		// The offer's cooldown lasts as many minutes as the config says.
+		UpdateTimer.ResetTimer().MoveNext();
+		Assert.InRange((UpdateTimer.resetTime - DateTime.Now).TotalMinutes, 29, 30);
+		UpdateTimer.show = true;
 	}
 }

@@ -16,6 +16,7 @@ public class TerrainTests
 		UICamera.Notify(hud.icon.gameObject, "OnClick", null);
 		Assert.Equal("Sand Storm", hud.nameLabel.text);
 		Assert.Equal("Sand blinds everyone: attacks are harder to land.", hud.descriptionLabel.text);
+		Assert.Equal("Sand Storm", Object.Instantiate(hud.terrainEffect.gameObject).GetComponent<TerrainEffect>().EffectName);
 		Assert.True(hud.descriptionContainer.GetComponent<TerrainEffectDescription>().buttonsBG.activeSelf);
 		Input.Press(KeyCode.Escape);
 		Engine.Step();

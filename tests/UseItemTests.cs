@@ -83,6 +83,13 @@ public class UseItemTests
 		Engine.Advance(0.2f);
 		Assert.True(screen.gameObject.activeSelf);
 
+		// The consumables key closes the screen and its target choice.
+		Click(Rows()[0].gameObject);
+		screen.OnKeyPress("Consumables", true);
+		Assert.False(chooser.activeSelf);
+		Assert.True(MasterManager.Instance.showPlayerSheet);
+
+		Click(ScreenHelper.Instance.GetScreen<PlayerBattleScreen>("Panel-PlayerBattle").useItemsButton.gameObject);
 		Click(Rows()[0].gameObject);
 		Input.SetAxis("Horizontal", 1f);
 		Engine.Step();

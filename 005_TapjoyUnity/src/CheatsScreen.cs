@@ -540,7 +540,7 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
                     qInst.name = endq.name;
                     GameManager.Instance.CurrentQuest = qInst;
                     qInst.Startup();
-                    return RedeemResult.None;
+                    return RedeemResult.Cheat;
                 }
             }
             else if(Compare(code, "gold"))

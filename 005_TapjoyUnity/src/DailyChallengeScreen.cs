@@ -170,9 +170,10 @@ public class DailyChallengeScreen : MonoBehaviour
 	{
 		// Give the reward if it's done
 		List<DailyChallenge> active = SaveManager.Instance.SharedSave.ActiveDailyChallenges;
-		// This relies on SelectedIndex pointing into the active list.
+		// This relies on SelectedIndex pointing into the active list. A double click claims too, so
+		// the campaign the claim button asks for is checked here as well.
 		DailyChallenge challenge = active[listBox.SelectedIndex];
-		if (challenge.Completed())
+		if (challenge.Completed() && GameManager.Instance.currentCampaign != null)
 		{
 			// Give the reward
 			StartCoroutine(GiveReward(challenge));

@@ -315,7 +315,7 @@ public static class KoPP2Achievements
     
     static void StatsCenter_DungeonCompletedEvent()
     {
-    	// This reports without touching any progress counter.
+    	IncrementAchievementProgress(AchievementID.DUNGEON_DELVER, 1);
     	ReportAchievement(AchievementID.DUNGEON_DELVER);
     }
 

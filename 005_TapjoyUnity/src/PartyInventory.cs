@@ -239,6 +239,7 @@ public class PartyInventory : MonoBehaviour
                 if (backgroundColor.a == 0)
                 {
                     inventorySlots[selectedIndex].background.spriteName = highlightSpriteName;
+                    inventorySlots[selectedIndex].background.color = Color.white;
                 }
                 else
                 {

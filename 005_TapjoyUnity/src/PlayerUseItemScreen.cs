@@ -409,11 +409,20 @@ public class PlayerUseItemScreen : MonoBehaviour, IFullInputListener {
 	}
 
 	/// <summary>
-	/// Stops UseItem and any pending question, so no item is used after cancelling.
+	/// Stops UseItem and any pending question, so no item is used after cancelling. A target
+	/// choice that UseItem had open is closed here, as UseItem would have closed it.
 	/// </summary>
 	public void Cancel (GameObject sender = null) {
 		this.selectedItem = null;
 		StopAllCoroutines();
+		var PCTscreen = ScreenHelper.Instance.GetScreen("Panel-PlayerChooseTarget");
+		if(PCTscreen.activeSelf) {
+			PCTscreen.SetActive(false);
+			Messenger.StopListen("chooseMonster", gameObject);
+			Messenger.StopListen("choosePlayer", gameObject);
+			GameManager.Instance.monsterManager.SetMonsterGraphicsDarkening(false);
+			MasterManager.Instance.showPlayerSheet = true;
+		}
 		ScreenHelper.Instance.Trigger(PanelStates.Back);
 	}
 	[SerializeField]

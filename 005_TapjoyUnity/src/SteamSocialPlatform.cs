@@ -157,12 +157,12 @@ public class SteamSocialPlatform : ISocialPlatform {
     }
 
     /// <summary>
-    /// The callback is never invoked. The score is captured in the lambda and uploaded only after
-    /// the asynchronous leaderboard lookup completes.
+    /// The score is captured in the lambda and uploaded only after the asynchronous leaderboard
+    /// lookup completes; the callback then hears whether it was uploaded.
     /// </summary>
     public void ReportScore (long score, string board, Action<bool> callback)
     {
-        Steamworks.CallResult<Steamworks.LeaderboardFindResult_t>.APIDispatchDelegate call = (Steamworks.LeaderboardFindResult_t findResult, bool ioFailure) => OnLeaderboardFindResult(findResult, ioFailure, score);
+        Steamworks.CallResult<Steamworks.LeaderboardFindResult_t>.APIDispatchDelegate call = (Steamworks.LeaderboardFindResult_t findResult, bool ioFailure) => OnLeaderboardFindResult(findResult, ioFailure, score, callback);
         var findCall = Steamworks.CallResult<Steamworks.LeaderboardFindResult_t>.Create(call);
         findCall.Set(Steamworks.SteamUserStats.FindLeaderboard(board));
     }
@@ -172,15 +172,20 @@ public class SteamSocialPlatform : ISocialPlatform {
     /// lookup did not fail and found the board. KeepBest keeps the higher of the old and new
     /// scores, and the score is narrowed to int.
     /// </summary>
-    private void OnLeaderboardFindResult(Steamworks.LeaderboardFindResult_t result, bool ioFailure, long score)
+    private void OnLeaderboardFindResult(Steamworks.LeaderboardFindResult_t result, bool ioFailure, long score, Action<bool> callback)
     {
-        if (!ioFailure && result.m_bLeaderboardFound != 0)
+        bool found = !ioFailure && result.m_bLeaderboardFound != 0;
+        if (found)
         {
             Steamworks.SteamUserStats.UploadLeaderboardScore(result.m_hSteamLeaderboard, Steamworks.ELeaderboardUploadScoreMethod.k_ELeaderboardUploadScoreMethodKeepBest, (int)score, null, 0);
         }
         else
         {
             Debug.LogError("OnLeaderboardFindResult failed");
+        }
+        if (callback != null)
+        {
+            callback(found);
         }
     }
 

@@ -33,7 +33,7 @@ public class StopAnimationSetSpriteAndFade_CustomAnimationEffect : MonoBehaviour
 
         if (fadeSpriteToBlack)
         {
-            TweenColor.Begin(gameObject, fadeTime, new Color(0f, 0f, 0f, 0f));
+            TweenColor.Begin(gameObject, fadeTime, new Color(0f, 0f, 0f));
         }
         else
         {

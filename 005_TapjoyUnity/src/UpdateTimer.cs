@@ -152,9 +152,9 @@ public class UpdateTimer : MonoBehaviour
 
 		if (!GameSparksManager.TryGetConfigValue("bundleButtonResetTime", out item))
 		{
+			item = 1;
 		}
 
-		item = 1;
 		resetTime = System.DateTime.Now;
 		resetTime = resetTime.AddMinutes(item);
 		show = false;
