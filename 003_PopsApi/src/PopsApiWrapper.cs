@@ -766,8 +766,8 @@ namespace PopsApi
 
     /// <summary>
     /// fclose-style hook. It returns 0 on success and 1 when any step throws. After a close, even
-    /// one whose stream throws, the handle is no longer in openFiles, so further read, write or seek calls on it
-    /// return their error values.
+    /// one whose stream throws, the handle is no longer in openFiles, so further read, write or
+    /// seek calls on it return their error values.
     /// </summary>
     [MonoPInvokeCallback(typeof(FileClose))]
     private static int FileCloseImpl(IntPtr filePtr)
@@ -1810,7 +1810,8 @@ namespace PopsApi
     /// <summary>
     /// Registers an operation and returns its key, which is passed to the native call as pUserData
     /// or userData. The key is the incremented counter turned into an IntPtr, so the third push in
-    /// the process returns IntPtr 3, whichever instance makes it. It is a lookup key only and never points to memory.
+    /// the process returns IntPtr 3, whichever instance makes it. It is a lookup key only and
+    /// never points to memory.
     /// </summary>
     private IntPtr PushTask(object toPush)
     {
