@@ -51,6 +51,17 @@ public class DailyChallengeScreen : MonoBehaviour
 		StatsCenter.UsedSkillEvent += UsedSkill;
 	}
 
+	void OnDestroy()
+	{
+		StatsCenter.CraftItemSucceededEvent -= CraftedItem;
+		StatsCenter.ExploredDungeonRoomEvent -= ExploredDungeonRoom;
+		StatsCenter.KilledMonsterEvent -= KilledMonster;
+		StatsCenter.SoldItemEvent -= SoldItem;
+		StatsCenter.TravelledRouteEvent -= TravelledRoute;
+		StatsCenter.UsedConsumableEvent -= UsedConsumable;
+		StatsCenter.UsedSkillEvent -= UsedSkill;
+	}
+
 	void OnEnable()
 	{
 		UpdateChallenges();

@@ -5,6 +5,7 @@ using UnityEngine.SocialPlatforms;
 public class SteamLocalUser : ILocalUser, IUserProfile
 {
 	private SteamSocialPlatform mPlatform;
+	private Texture2D mImage;
 
 	public SteamLocalUser(SteamSocialPlatform plaf)
 	{
@@ -39,7 +40,7 @@ public class SteamLocalUser : ILocalUser, IUserProfile
 
 	public IUserProfile[] friends {
 		get {
-			// Always empty, and image returns a fresh 16x16 texture on each read.
+			// Always empty, and image is one blank 16x16 texture.
 			return new IUserProfile[0];
 		}
 	}
@@ -65,7 +66,9 @@ public class SteamLocalUser : ILocalUser, IUserProfile
 
 	public Texture2D image {
 		get {
-			return new UnityEngine.Texture2D(16, 16);
+			if (mImage == null)
+				mImage = new UnityEngine.Texture2D(16, 16);
+			return mImage;
 		}
 	}
 
