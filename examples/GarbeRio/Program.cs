@@ -1,7 +1,7 @@
 #define UNITY_EDITOR
 using GarbeRio;
 
-// Example of part 001: MeltaTra prints through the engine's Debug only the ids it is told to.
+// Example of GarbeRio: MeltaTra prints through the engine's Debug only the ids it is told to.
 public static class Program
 {
 	public static void Main()
