@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using PopsApi;
 
-// Example of part 003: an account, a legal document and a telemetry event through the native stand-in.
+// Example of PopsApi: an account, a legal document and a telemetry event through the native stand-in.
 public static class Program
 {
 	public static void Main()
