@@ -35,10 +35,10 @@ public sealed partial class SaveDataSerializer : TypeModel
 		BclHelpers.WriteDateTime(lastSaved, dest);
 		// Repeated fields write one header per element rather than a packed block; a null list and
 		// an empty list both produce no bytes, so a reader cannot tell them apart.
-		List<Item> list = instance.Inventory;
-		if (list != null)
+		List<Item> inventory = instance.Inventory;
+		if (inventory != null)
 		{
-			using (List<Item>.Enumerator enumerator = list.GetEnumerator())
+			using (List<Item>.Enumerator enumerator = inventory.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
 				{
@@ -53,33 +53,33 @@ public sealed partial class SaveDataSerializer : TypeModel
 				}
 			}
 		}
-		List<Item> list2 = instance.Stash;
-		if (list2 != null)
+		List<Item> stash = instance.Stash;
+		if (stash != null)
 		{
-			using (List<Item>.Enumerator enumerator = list2.GetEnumerator())
+			using (List<Item>.Enumerator enumerator = stash.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
 				{
-					Item item2 = enumerator.Current;
+					Item item = enumerator.Current;
 					ProtoBuf.ProtoWriter.WriteFieldHeader(4, WireType.String, dest);
-					ProtoBuf.SubItemToken token2 = ProtoBuf.ProtoWriter.StartSubItem(item2, dest);
-					SaveDataSerializer.Write(item2, dest);
-					ProtoBuf.ProtoWriter.EndSubItem(token2, dest);
+					ProtoBuf.SubItemToken token = ProtoBuf.ProtoWriter.StartSubItem(item, dest);
+					SaveDataSerializer.Write(item, dest);
+					ProtoBuf.ProtoWriter.EndSubItem(token, dest);
 				}
 			}
 		}
-		List<Character> list3 = instance.TableCharacters;
-		if (list3 != null)
+		List<Character> tableCharacters = instance.TableCharacters;
+		if (tableCharacters != null)
 		{
-			using (List<Character>.Enumerator enumerator = list3.GetEnumerator())
+			using (List<Character>.Enumerator enumerator = tableCharacters.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
 				{
 					Character character = enumerator.Current;
 					ProtoBuf.ProtoWriter.WriteFieldHeader(5, WireType.String, dest);
-					ProtoBuf.SubItemToken token3 = ProtoBuf.ProtoWriter.StartSubItem(character, dest);
+					ProtoBuf.SubItemToken token = ProtoBuf.ProtoWriter.StartSubItem(character, dest);
 					SaveDataSerializer.Write(character, dest);
-					ProtoBuf.ProtoWriter.EndSubItem(token3, dest);
+					ProtoBuf.ProtoWriter.EndSubItem(token, dest);
 				}
 			}
 		}
@@ -107,20 +107,20 @@ public sealed partial class SaveDataSerializer : TypeModel
 		if (currentQuest != null)
 		{
 			ProtoBuf.ProtoWriter.WriteFieldHeader(9, WireType.String, dest);
-			ProtoBuf.SubItemToken token4 = ProtoBuf.ProtoWriter.StartSubItem(currentQuest, dest);
+			ProtoBuf.SubItemToken token = ProtoBuf.ProtoWriter.StartSubItem(currentQuest, dest);
 			SaveDataSerializer.Write(currentQuest, dest);
-			ProtoBuf.ProtoWriter.EndSubItem(token4, dest);
+			ProtoBuf.ProtoWriter.EndSubItem(token, dest);
 		}
 		List<string> completedQuests = instance.CompletedQuests;
 		if (completedQuests != null)
 		{
-			using (List<string>.Enumerator enumerator2 = completedQuests.GetEnumerator())
+			using (List<string>.Enumerator enumerator = completedQuests.GetEnumerator())
 			{
-				while (enumerator2.MoveNext())
+				while (enumerator.MoveNext())
 				{
 					// A null element inside this list reaches WriteString as is; the list check
 					// guards only the list itself.
-					string value = enumerator2.Current;
+					string value = enumerator.Current;
 					ProtoBuf.ProtoWriter.WriteFieldHeader(10, WireType.String, dest);
 					ProtoBuf.ProtoWriter.WriteString(value, dest);
 				}
@@ -142,17 +142,17 @@ public sealed partial class SaveDataSerializer : TypeModel
 		if (currentDungeon != null)
 		{
 			ProtoBuf.ProtoWriter.WriteFieldHeader(13, WireType.String, dest);
-			ProtoBuf.SubItemToken token5 = ProtoBuf.ProtoWriter.StartSubItem(currentDungeon, dest);
+			ProtoBuf.SubItemToken token = ProtoBuf.ProtoWriter.StartSubItem(currentDungeon, dest);
 			SaveDataSerializer.Write(currentDungeon, dest);
-			ProtoBuf.ProtoWriter.EndSubItem(token5, dest);
+			ProtoBuf.ProtoWriter.EndSubItem(token, dest);
 		}
 		SecretEncounter currentSecretEncounter = instance.CurrentSecretEncounter;
 		if (currentSecretEncounter != null)
 		{
 			ProtoBuf.ProtoWriter.WriteFieldHeader(14, WireType.String, dest);
-			ProtoBuf.SubItemToken token6 = ProtoBuf.ProtoWriter.StartSubItem(currentSecretEncounter, dest);
+			ProtoBuf.SubItemToken token = ProtoBuf.ProtoWriter.StartSubItem(currentSecretEncounter, dest);
 			SaveDataSerializer.Write(currentSecretEncounter, dest);
-			ProtoBuf.ProtoWriter.EndSubItem(token6, dest);
+			ProtoBuf.ProtoWriter.EndSubItem(token, dest);
 		}
 		List<Character> tavernCharacters = instance.TavernCharacters;
 		if (tavernCharacters != null)
@@ -161,11 +161,11 @@ public sealed partial class SaveDataSerializer : TypeModel
 			{
 				while (enumerator.MoveNext())
 				{
-					Character character2 = enumerator.Current;
+					Character character = enumerator.Current;
 					ProtoBuf.ProtoWriter.WriteFieldHeader(15, WireType.String, dest);
-					ProtoBuf.SubItemToken token7 = ProtoBuf.ProtoWriter.StartSubItem(character2, dest);
-					SaveDataSerializer.Write(character2, dest);
-					ProtoBuf.ProtoWriter.EndSubItem(token7, dest);
+					ProtoBuf.SubItemToken token = ProtoBuf.ProtoWriter.StartSubItem(character, dest);
+					SaveDataSerializer.Write(character, dest);
+					ProtoBuf.ProtoWriter.EndSubItem(token, dest);
 				}
 			}
 		}
@@ -180,17 +180,17 @@ public sealed partial class SaveDataSerializer : TypeModel
 		Dictionary<string, int> placesVisited = instance.PlacesVisited;
 		if (placesVisited != null)
 		{
-			using (Dictionary<string, int>.Enumerator enumerator5 = placesVisited.GetEnumerator())
+			using (Dictionary<string, int>.Enumerator enumerator = placesVisited.GetEnumerator())
 			{
-				while (enumerator5.MoveNext())
+				while (enumerator.MoveNext())
 				{
-					KeyValuePair<string, int> item3 = enumerator5.Current;
+					KeyValuePair<string, int> entry = enumerator.Current;
 					ProtoBuf.ProtoWriter.WriteFieldHeader(17, WireType.String, dest);
 					// The entry is a struct copy, so null is passed in place of an instance; the
 					// token only needs the writer state here.
-					ProtoBuf.SubItemToken token8 = ProtoBuf.ProtoWriter.StartSubItem(null, dest);
-					SaveDataSerializer.Write(item3, dest);
-					ProtoBuf.ProtoWriter.EndSubItem(token8, dest);
+					ProtoBuf.SubItemToken token = ProtoBuf.ProtoWriter.StartSubItem(null, dest);
+					SaveDataSerializer.Write(entry, dest);
+					ProtoBuf.ProtoWriter.EndSubItem(token, dest);
 				}
 			}
 		}
@@ -199,67 +199,67 @@ public sealed partial class SaveDataSerializer : TypeModel
 		Dictionary<string, int> cluesFound = instance.CluesFound;
 		if (cluesFound != null)
 		{
-			using (Dictionary<string, int>.Enumerator enumerator5 = cluesFound.GetEnumerator())
+			using (Dictionary<string, int>.Enumerator enumerator = cluesFound.GetEnumerator())
 			{
-				while (enumerator5.MoveNext())
+				while (enumerator.MoveNext())
 				{
-					KeyValuePair<string, int> item4 = enumerator5.Current;
+					KeyValuePair<string, int> entry = enumerator.Current;
 					ProtoBuf.ProtoWriter.WriteFieldHeader(18, WireType.String, dest);
-					ProtoBuf.SubItemToken token9 = ProtoBuf.ProtoWriter.StartSubItem(null, dest);
-					SaveDataSerializer.Write(item4, dest);
-					ProtoBuf.ProtoWriter.EndSubItem(token9, dest);
+					ProtoBuf.SubItemToken token = ProtoBuf.ProtoWriter.StartSubItem(null, dest);
+					SaveDataSerializer.Write(entry, dest);
+					ProtoBuf.ProtoWriter.EndSubItem(token, dest);
 				}
 			}
 		}
 		List<string> secretsFound = instance.SecretsFound;
 		if (secretsFound != null)
 		{
-			using (List<string>.Enumerator enumerator2 = secretsFound.GetEnumerator())
+			using (List<string>.Enumerator enumerator = secretsFound.GetEnumerator())
 			{
-				while (enumerator2.MoveNext())
+				while (enumerator.MoveNext())
 				{
-					string value2 = enumerator2.Current;
+					string value = enumerator.Current;
 					ProtoBuf.ProtoWriter.WriteFieldHeader(19, WireType.String, dest);
-					ProtoBuf.ProtoWriter.WriteString(value2, dest);
+					ProtoBuf.ProtoWriter.WriteString(value, dest);
 				}
 			}
 		}
 		List<string> unlockedRecipes = instance.UnlockedRecipes;
 		if (unlockedRecipes != null)
 		{
-			using (List<string>.Enumerator enumerator2 = unlockedRecipes.GetEnumerator())
+			using (List<string>.Enumerator enumerator = unlockedRecipes.GetEnumerator())
 			{
-				while (enumerator2.MoveNext())
+				while (enumerator.MoveNext())
 				{
-					string value3 = enumerator2.Current;
+					string value = enumerator.Current;
 					ProtoBuf.ProtoWriter.WriteFieldHeader(20, WireType.String, dest);
-					ProtoBuf.ProtoWriter.WriteString(value3, dest);
+					ProtoBuf.ProtoWriter.WriteString(value, dest);
 				}
 			}
 		}
 		List<string> secretEncountersCompleted = instance.SecretEncountersCompleted;
 		if (secretEncountersCompleted != null)
 		{
-			using (List<string>.Enumerator enumerator2 = secretEncountersCompleted.GetEnumerator())
+			using (List<string>.Enumerator enumerator = secretEncountersCompleted.GetEnumerator())
 			{
-				while (enumerator2.MoveNext())
+				while (enumerator.MoveNext())
 				{
-					string value4 = enumerator2.Current;
+					string value = enumerator.Current;
 					ProtoBuf.ProtoWriter.WriteFieldHeader(21, WireType.String, dest);
-					ProtoBuf.ProtoWriter.WriteString(value4, dest);
+					ProtoBuf.ProtoWriter.WriteString(value, dest);
 				}
 			}
 		}
 		List<string> magazineContentProvisioned = instance.MagazineContentProvisioned;
 		if (magazineContentProvisioned != null)
 		{
-			using (List<string>.Enumerator enumerator2 = magazineContentProvisioned.GetEnumerator())
+			using (List<string>.Enumerator enumerator = magazineContentProvisioned.GetEnumerator())
 			{
-				while (enumerator2.MoveNext())
+				while (enumerator.MoveNext())
 				{
-					string value5 = enumerator2.Current;
+					string value = enumerator.Current;
 					ProtoBuf.ProtoWriter.WriteFieldHeader(22, WireType.String, dest);
-					ProtoBuf.ProtoWriter.WriteString(value5, dest);
+					ProtoBuf.ProtoWriter.WriteString(value, dest);
 				}
 			}
 		}
@@ -272,15 +272,15 @@ public sealed partial class SaveDataSerializer : TypeModel
 		List<MonsterEntry> monsterManualEntries = instance.MonsterManualEntries;
 		if (monsterManualEntries != null)
 		{
-			using (List<MonsterEntry>.Enumerator enumerator3 = monsterManualEntries.GetEnumerator())
+			using (List<MonsterEntry>.Enumerator enumerator = monsterManualEntries.GetEnumerator())
 			{
-				while (enumerator3.MoveNext())
+				while (enumerator.MoveNext())
 				{
-					MonsterEntry monsterEntry = enumerator3.Current;
+					MonsterEntry monsterEntry = enumerator.Current;
 					ProtoBuf.ProtoWriter.WriteFieldHeader(24, WireType.String, dest);
-					ProtoBuf.SubItemToken token10 = ProtoBuf.ProtoWriter.StartSubItem(monsterEntry, dest);
+					ProtoBuf.SubItemToken token = ProtoBuf.ProtoWriter.StartSubItem(monsterEntry, dest);
 					SaveDataSerializer.Write(monsterEntry, dest);
-					ProtoBuf.ProtoWriter.EndSubItem(token10, dest);
+					ProtoBuf.ProtoWriter.EndSubItem(token, dest);
 				}
 			}
 		}
@@ -306,9 +306,9 @@ public sealed partial class SaveDataSerializer : TypeModel
 		if (achievements != null)
 		{
 			ProtoBuf.ProtoWriter.WriteFieldHeader(28, WireType.String, dest);
-			ProtoBuf.SubItemToken token11 = ProtoBuf.ProtoWriter.StartSubItem(achievements, dest);
+			ProtoBuf.SubItemToken token = ProtoBuf.ProtoWriter.StartSubItem(achievements, dest);
 			SaveDataSerializer.Write(achievements, dest);
-			ProtoBuf.ProtoWriter.EndSubItem(token11, dest);
+			ProtoBuf.ProtoWriter.EndSubItem(token, dest);
 		}
 		bool pinkTroglodytes = instance.PinkTroglodytes;
 		if (pinkTroglodytes)
@@ -334,20 +334,20 @@ public sealed partial class SaveDataSerializer : TypeModel
 		if (dungeonReward != null)
 		{
 			ProtoBuf.ProtoWriter.WriteFieldHeader(32, WireType.String, dest);
-			ProtoBuf.SubItemToken token12 = ProtoBuf.ProtoWriter.StartSubItem(dungeonReward, dest);
+			ProtoBuf.SubItemToken token = ProtoBuf.ProtoWriter.StartSubItem(dungeonReward, dest);
 			SaveDataSerializer.Write(dungeonReward, dest);
-			ProtoBuf.ProtoWriter.EndSubItem(token12, dest);
+			ProtoBuf.ProtoWriter.EndSubItem(token, dest);
 		}
 		List<string> itemBundles = instance.ItemBundles;
 		if (itemBundles != null)
 		{
-			using (List<string>.Enumerator enumerator2 = itemBundles.GetEnumerator())
+			using (List<string>.Enumerator enumerator = itemBundles.GetEnumerator())
 			{
-				while (enumerator2.MoveNext())
+				while (enumerator.MoveNext())
 				{
-					string value6 = enumerator2.Current;
+					string value = enumerator.Current;
 					ProtoBuf.ProtoWriter.WriteFieldHeader(33, WireType.String, dest);
-					ProtoBuf.ProtoWriter.WriteString(value6, dest);
+					ProtoBuf.ProtoWriter.WriteString(value, dest);
 				}
 			}
 		}
@@ -356,15 +356,15 @@ public sealed partial class SaveDataSerializer : TypeModel
 		List<TimedBuffSave> timedBuffs = instance.TimedBuffs;
 		if (timedBuffs != null)
 		{
-			using (List<TimedBuffSave>.Enumerator enumerator7 = timedBuffs.GetEnumerator())
+			using (List<TimedBuffSave>.Enumerator enumerator = timedBuffs.GetEnumerator())
 			{
-				while (enumerator7.MoveNext())
+				while (enumerator.MoveNext())
 				{
-					TimedBuffSave timedBuffSave = enumerator7.Current;
+					TimedBuffSave timedBuffSave = enumerator.Current;
 					ProtoBuf.ProtoWriter.WriteFieldHeader(34, WireType.String, dest);
-					ProtoBuf.SubItemToken token13 = ProtoBuf.ProtoWriter.StartSubItem(timedBuffSave, dest);
+					ProtoBuf.SubItemToken token = ProtoBuf.ProtoWriter.StartSubItem(timedBuffSave, dest);
 					SaveDataSerializer.Write(timedBuffSave, dest);
-					ProtoBuf.ProtoWriter.EndSubItem(token13, dest);
+					ProtoBuf.ProtoWriter.EndSubItem(token, dest);
 				}
 			}
 		}
