@@ -7,9 +7,9 @@ public class SteamLocalUser : ILocalUser, IUserProfile
 	private SteamSocialPlatform mPlatform;
 	private Texture2D mImage;
 
-	public SteamLocalUser(SteamSocialPlatform plaf)
+	public SteamLocalUser(SteamSocialPlatform platform)
 	{
-		mPlatform = plaf;
+		mPlatform = platform;
 	}
 
 
