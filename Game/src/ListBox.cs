@@ -32,12 +32,12 @@ public class ListBox : MonoBehaviour {
 	void Awake () {
 		for(int i = 0; i < ItemCount; ++i)
 		{
-			var b = (ListBoxButton)buttonPrefab.Instantiate<ListBoxButton>(itemHolder, Vector3.zero);
+			var button = buttonPrefab.Instantiate<ListBoxButton>(itemHolder, Vector3.zero);
 			// Rows stack downward 20 units apart. Row 2, for example, sits at y = -40.
-			b.transform.localPosition = new Vector3(0, -ItemHeight * i);
-			b.gameObject.SetActive(false);
+			button.transform.localPosition = new Vector3(0, -ItemHeight * i);
+			button.gameObject.SetActive(false);
 			
-			buttons.Add(b);
+			buttons.Add(button);
 		}
 	}
 	
@@ -50,24 +50,24 @@ public class ListBox : MonoBehaviour {
 	{
 		for(int i = 0; i < buttons.Count; ++i)
 		{
-			var b = buttons[i];
+			var button = buttons[i];
 			// Rows without an item are hidden. Their old click delegates are left in place.
 			bool active = items.Count > i;
 			if(active)
 			{
 				var item = items[i];
-				b.icon.spriteName = item.SpriteName;
-				b.icon.MakePixelPerfect();
-				b.label.text = item.Text;
-				b.progressLabel.text = item.Progress;
+				button.icon.spriteName = item.SpriteName;
+				button.icon.MakePixelPerfect();
+				button.label.text = item.Text;
+				button.progressLabel.text = item.Progress;
 				
-				b.iconAnim.namePrefix = item.SpriteAnimPrefix;
+				button.iconAnim.namePrefix = item.SpriteAnimPrefix;
 				
-				b.button.SetClickDelegate("UpdateSelectedIndex", this, new object[]{i});
+				button.button.SetClickDelegate("UpdateSelectedIndex", this, new object[]{i});
 				
-				b.button.SetDoubleClickDelegate("DoubleClicked", this, new object[]{i});
+				button.button.SetDoubleClickDelegate("DoubleClicked", this, new object[]{i});
 			}
-			b.gameObject.SetActive(active);
+			button.gameObject.SetActive(active);
 		}
 	}
 
@@ -88,10 +88,10 @@ public class ListBox : MonoBehaviour {
 		
 		for(int i = 0; i < buttons.Count; ++i)
 		{
-			var b = buttons[i];
+			var button = buttons[i];
 			bool select = selectedIndex == i;
-			b.bg.spriteName = select ? "quest_selected" : "quest_unselected";
-			b.iconAnim.enabled = select;
+			button.bg.spriteName = select ? "quest_selected" : "quest_unselected";
+			button.iconAnim.enabled = select;
 		}
 	
 		ItemSelectionChangedEvent(index);
