@@ -40,12 +40,12 @@ public class GoToNextChat : MonoBehaviour, IInputKeyListener
 	{
 		switch (evt)
 		{
-			case "Accept / Confirm":
+			case InputEvents.Confirm:
 			{
 				ChatManager.Instance.GoToNextChat ();
 				break;
 			}
-			case "Cancel / Close":
+			case InputEvents.Close:
 				ScreenHelper.Instance.ShowQuitConfirmation ();
 				break;
 

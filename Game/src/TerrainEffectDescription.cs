@@ -33,7 +33,7 @@ public class TerrainEffectDescription : MonoBehaviour, IInputKeyListener
 	{
 		switch (evt)
 		{
-        case "Cancel / Close":
+        case InputEvents.Close:
             //Hide the description panel
             manager.ToggleDescriptionContainer();
             break;
