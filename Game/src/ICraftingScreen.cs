@@ -42,7 +42,7 @@ public interface IShopScreen
 
     void UpdateScreen();
 
-	void ChangeTab(int par);
+	void ChangeTab(int index);
 
     bool somethingWasBought { get; set; }
 
@@ -58,7 +58,7 @@ public interface ICraftingScreen
 	/// The first argument indexes the inventory, the second the ingredient slot; ReturnToInventory
 	/// takes only the slot.
 	/// </summary>
-	void SetIngredientSlotItem(int inventroyIndex, int slotIndex);
+	void SetIngredientSlotItem(int inventoryIndex, int slotIndex);
 	void ReturnToInventory(int slotIndex);
 
 }
