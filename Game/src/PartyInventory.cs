@@ -288,15 +288,15 @@ public class PartyInventory : MonoBehaviour
 
             if (playerSheet != null && playerSheet.gameObject.activeInHierarchy)
             {
-                playerSheet.HighlighMouseOver(inventorySlots[i].StashSlotType, i);
+                playerSheet.HighlightMouseOver(inventorySlots[i].StashSlotType, i);
             }
             else if (playerStash != null && playerStash.gameObject.activeInHierarchy)
             {
-                playerStash.HighlighMouseOver(inventorySlots[i].StashSlotType, i);
+                playerStash.HighlightMouseOver(inventorySlots[i].StashSlotType, i);
             }
             else if (shop != null && shop.gameObject.activeInHierarchy)
             {
-                shop.HighlighMouseOver(inventorySlots[i].StashSlotType, i);
+                shop.HighlightMouseOver(inventorySlots[i].StashSlotType, i);
             }
         }
         else

@@ -7,7 +7,7 @@ public class PlayerSheetWide : MonoBehaviour
 {
 	public int highlightedIndex = -1;
 
-	public void HighlighMouseOver(PlayerStash.SlotType type, int index)
+	public void HighlightMouseOver(PlayerStash.SlotType type, int index)
 	{
 		highlightedIndex = index;
 	}

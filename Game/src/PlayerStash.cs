@@ -21,7 +21,7 @@ public class PlayerStash : MonoBehaviour
 		inventory.UpdateInventory();
 	}
 
-	public void HighlighMouseOver(SlotType type, int index)
+	public void HighlightMouseOver(SlotType type, int index)
 	{
 		highlightedIndex = index;
 	}
