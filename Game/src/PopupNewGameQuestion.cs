@@ -22,12 +22,12 @@ public class PopupNewGameQuestion : Popup
 	public static PopupNewGameQuestion Show(Popup.Options options)
 	{
 		Popup.NewGameQuestionOptions newOptions = options as Popup.NewGameQuestionOptions;
-		GameObject prefab = null;
+		GameObject go = null;
 		// Loads the prefab from Resources by name, so renaming or moving "Panel-NewGameQuestion"
 		// breaks this at runtime.
-		prefab = (GameObject)Instantiate(Resources.Load("Panel-NewGameQuestion"), Vector3.zero, Quaternion.identity);
-		prefab.transform.SetParentKeepingLocalScale (ScreenHelper.Instance.transform);
-		PopupNewGameQuestion popup = prefab.GetComponent <PopupNewGameQuestion> ();
+		go = (GameObject)Instantiate(Resources.Load("Panel-NewGameQuestion"), Vector3.zero, Quaternion.identity);
+		go.transform.SetParentKeepingLocalScale (ScreenHelper.Instance.transform);
+		PopupNewGameQuestion popup = go.GetComponent <PopupNewGameQuestion> ();
 		popup.Initialize (newOptions);
 		return popup;
 	}
@@ -43,15 +43,15 @@ public class PopupNewGameQuestion : Popup
 	protected void Initialize (Popup.NewGameQuestionOptions options)
 	{
 		base.Initialize (options);
-		SaveData.Campaign cmp = SaveManager.Instance.GetCampaignSave (options.selectedSave);
+		SaveData.Campaign campaign = SaveManager.Instance.GetCampaignSave (options.selectedSave);
 
 		// Each entry becomes a tick icon when the quest ID is in the save's completed list and a
 		// cross otherwise; IDs must match exactly.
-		string MQ01 = cmp.CompletedQuests.Contains("C6MQ01_Battle_FollowUp2")?"[icon_symbol_tick]":"[icon_symbol_x]";
-		string MQ02 = cmp.CompletedQuests.Contains("E1C7MQ01_Follow")?"[icon_symbol_tick]":"[icon_symbol_x]";
-		string MQ03 = cmp.CompletedQuests.Contains("EndGameQ09_Fight")?"[icon_symbol_tick]":"[icon_symbol_x]";
-		string MQ04 = cmp.CompletedQuests.Contains("E2C9MQ09")?"[icon_symbol_tick]":"[icon_symbol_x]";
-		string MQ05 = cmp.CompletedQuests.Contains("E3C3MQ01")?"[icon_symbol_tick]":"[icon_symbol_x]";
+		string MQ01 = campaign.CompletedQuests.Contains("C6MQ01_Battle_FollowUp2")?"[icon_symbol_tick]":"[icon_symbol_x]";
+		string MQ02 = campaign.CompletedQuests.Contains("E1C7MQ01_Follow")?"[icon_symbol_tick]":"[icon_symbol_x]";
+		string MQ03 = campaign.CompletedQuests.Contains("EndGameQ09_Fight")?"[icon_symbol_tick]":"[icon_symbol_x]";
+		string MQ04 = campaign.CompletedQuests.Contains("E2C9MQ09")?"[icon_symbol_tick]":"[icon_symbol_x]";
+		string MQ05 = campaign.CompletedQuests.Contains("E3C3MQ01")?"[icon_symbol_tick]":"[icon_symbol_x]";
 
 		// Five localized lines, one per quest and in the same order as the checks above, joined
 		// with newlines so the last line has no trailing break.
