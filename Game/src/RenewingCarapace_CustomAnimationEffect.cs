@@ -9,7 +9,7 @@ public class RenewingCarapace_CustomAnimationEffect : MonoBehaviour, ICustomAnim
 {
     private UISprite sprite;
     private UISpriteAnimation anim;
-    private Character targetc;
+    private Character targetCharacter;
     private Effect effect;
 
     public int loopStart = 4;
@@ -19,7 +19,7 @@ public class RenewingCarapace_CustomAnimationEffect : MonoBehaviour, ICustomAnim
     {
         sprite = GetComponent<UISprite>();
         anim = GetComponent<UISpriteAnimation>();
-        targetc = target;
+        targetCharacter = target;
         this.effect = effect;
         StartCoroutine(UpdatePosition(effect.gameObject, target.transform, effect.offset));
         yield return 0;
@@ -30,11 +30,11 @@ public class RenewingCarapace_CustomAnimationEffect : MonoBehaviour, ICustomAnim
         while (go != null)
         {
             // Only toggles on a change of fear state, so the sprite is not re-enabled every frame.
-            if (sprite.enabled && targetc.isFeared)
+            if (sprite.enabled && targetCharacter.isFeared)
             {
                 sprite.enabled = false;
             }
-            else if (!sprite.enabled && !targetc.isFeared)
+            else if (!sprite.enabled && !targetCharacter.isFeared)
             {
                 sprite.enabled = true;
             }
