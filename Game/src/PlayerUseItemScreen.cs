@@ -169,11 +169,11 @@ public class PlayerUseItemScreen : MonoBehaviour, IFullInputListener {
 
 	public void OnKeyPress(string evt, bool isPressed) {
 		switch (evt) {
-		case "Accept / Confirm":
+		case InputEvents.Confirm:
 			ControllerSelector.Instance.Select();
 			break;
-		case "Cancel / Close":
-		case "Action2":
+		case InputEvents.Close:
+		case InputEvents.Action2:
 			var PCTscreen = ScreenHelper.Instance.GetScreen("Panel-PlayerChooseTarget");
 			var pct = PCTscreen.GetComponent<PlayerChooseTarget>();
 			// Back first closes an open target chooser; only with no chooser open does it close
@@ -184,18 +184,18 @@ public class PlayerUseItemScreen : MonoBehaviour, IFullInputListener {
 				Cancel();
 			}
 			break;
-		case "Consumables":
+		case InputEvents.BattleConsumables:
 			if(MasterManager.Instance.IsInBattleMode) {			// Toggle close screen
 				Cancel();
 			}
 			break;
 		// Battle action keys close this screen and are forwarded so the action runs straight away.
-		case "Attack":
-		case "Skill #1":
-		case "Skill #2":
-		case "Skill #3":
-		case "Shield / Cover":
-		case "Chicken":
+		case InputEvents.BattleAttack:
+		case InputEvents.BattleSkill1:
+		case InputEvents.BattleSkill2:
+		case InputEvents.BattleSkill3:
+		case InputEvents.BattleShield:
+		case InputEvents.BattleChicken:
 			if(MasterManager.Instance.IsInBattleMode) {
 				var battleScreen = ScreenHelper.Instance.GetScreen<PlayerBattleScreen>("Panel-PlayerBattle");
 				if(battleScreen != null) {
@@ -213,7 +213,7 @@ public class PlayerUseItemScreen : MonoBehaviour, IFullInputListener {
 	
 	public void OnAxisMovement(string evt, Vector2 movement) {
 		switch(evt) {
-		case "leftstick": 
+		case InputEvents.LeftStick: 
 			// Once an item is picked in battle the stick drives target selection on the battle
 			// screen rather than the list.
 			if(MasterManager.Instance.IsInBattleMode && this.selectedItem != null) {
