@@ -63,7 +63,7 @@ public class PlayerUseItemScreen : MonoBehaviour, IFullInputListener {
 			
 			j++;
 			
-			GameObject prefab = Instantiate(this._listItemPrefab) as GameObject;
+			GameObject prefab = Instantiate(this._listItemPrefab);
 			prefab.transform.parent = this._nest.transform;
 			prefab.transform.localPosition = new Vector3(0, i, 0);
 			prefab.transform.localScale = Vector3.one;
@@ -111,7 +111,7 @@ public class PlayerUseItemScreen : MonoBehaviour, IFullInputListener {
 		// Thumb height scales with the visible share of the list, e.g. a 300 view over 600 of rows
 		// gives 0.5 * 300 = 150, clamped to 16..viewSize. With i at 0 the ratio is infinite and
 		// the clamp yields viewSize.
-		float sizeRatio = viewSize / (float)i;
+		float sizeRatio = viewSize / i;
 		int thumbSize = (int)Mathf.Clamp(sizeRatio * viewSize, 16, viewSize);
 		SliderThumb.height = thumbSize;
 		SliderThumb.Update();
@@ -125,7 +125,7 @@ public class PlayerUseItemScreen : MonoBehaviour, IFullInputListener {
 			// The close button is a copy of the button that opened this screen, laid over it, with
 			// its click rewired to Cancel; it is built once and only repositioned later.
 			if(this._closeButton == null) {
-				this._closeButton = Instantiate(pbsScript.useItemsButton.gameObject) as GameObject;
+				this._closeButton = Instantiate(pbsScript.useItemsButton.gameObject);
 				this._closeButton.transform.SetParentKeepingLocalScale(this.transform);
 				this._closeButton.transform.position = pbsScript.useItemsButton.transform.position;
 				Destroy(this._closeButton.GetComponent<JalririaSimpleButton>());
@@ -141,7 +141,7 @@ public class PlayerUseItemScreen : MonoBehaviour, IFullInputListener {
 			var pSheetScript = sheetScreen.GetComponent<PlayerSheet>();
 			
 			if(this._closeButton == null) {
-				this._closeButton = Instantiate(pSheetScript.useItemButton) as GameObject;
+				this._closeButton = Instantiate(pSheetScript.useItemButton);
 				this._closeButton.transform.SetParentKeepingLocalScale(this.transform);
 				this._closeButton.transform.position = pSheetScript.useItemButton.transform.position;
 				Destroy(this._closeButton.GetComponent<JalririaSimpleButton>());
