@@ -63,15 +63,15 @@ public class PlayerUseItemScreen : MonoBehaviour, IFullInputListener {
 			
 			j++;
 			
-			GameObject prefab = Instantiate(this._listItemPrefab);
-			prefab.transform.parent = this._nest.transform;
-			prefab.transform.localPosition = new Vector3(0, i, 0);
-			prefab.transform.localScale = Vector3.one;
+			GameObject row = Instantiate(this._listItemPrefab);
+			row.transform.parent = this._nest.transform;
+			row.transform.localPosition = new Vector3(0, i, 0);
+			row.transform.localScale = Vector3.one;
 			
-			UIDragScrollView uiDrag = prefab.AddComponent<UIDragScrollView>();
+			UIDragScrollView uiDrag = row.AddComponent<UIDragScrollView>();
 			uiDrag.scrollView = _scrollView;
 			
-			UseItemListPrefab ui = prefab.GetComponent<UseItemListPrefab>();
+			UseItemListPrefab ui = row.GetComponent<UseItemListPrefab>();
 			ui.SetItem(item);
 
 			if(MasterManager.Instance.IsInBattleMode) {
@@ -401,8 +401,8 @@ public class PlayerUseItemScreen : MonoBehaviour, IFullInputListener {
 	
 	public void _ChooseMonster(MessageChooseMonster msg) {
 		if(msg.index >= 0) {
-			var mm = GameManager.Instance.monsterManager;
-			this.target = mm.GetMonster(msg.index);
+			var monsterManager = GameManager.Instance.monsterManager;
+			this.target = monsterManager.GetMonster(msg.index);
 		} else {
 			this.target = null;
 		}
