@@ -90,10 +90,10 @@ public class PartyInventory : MonoBehaviour
         int curIndex = 0;
 
         currentInventory = new List<Item>();
-        foreach (var i in GameManager.Instance.itemInventory)
+        foreach (var entry in GameManager.Instance.itemInventory)
         {
-            Item currentItem = i.Key;
-            int currentQuantity = i.Value;
+            Item currentItem = entry.Key;
+            int currentQuantity = entry.Value;
 
             int quantityExcluded = 0;
             // Walks backwards so RemoveAt does not shift entries not yet visited. An item with
@@ -385,10 +385,10 @@ public class PartyInventory : MonoBehaviour
 
         if (selectedIndex < inventorySlots.Count && SelectedIndex > -1)
         {
-            var obj = inventorySlots[selectedIndex].gameObject;
+            var slotObj = inventorySlots[selectedIndex].gameObject;
 
-            if (obj != null)
-                return obj.GetComponentInChildren<JalririaSimpleButton>().gameObject;
+            if (slotObj != null)
+                return slotObj.GetComponentInChildren<JalririaSimpleButton>().gameObject;
         }
 
         return null;
