@@ -131,14 +131,14 @@ public static class KoPP2Achievements
     	{
 			if(achievement ==  AchievementID.DRUID)
             {
-                var degenerated = GameLibrary.Instance.playersClass.Find(x => x.className == "Druid");
-                if (degenerated != null && degenerated.IsUnlocked)
+                var druidClass = GameLibrary.Instance.playersClass.Find(x => x.className == "Druid");
+                if (druidClass != null && druidClass.IsUnlocked)
                     IncrementAchievementProgress(AchievementID.DRUID, 1);
             }
             else if(achievement == AchievementID.PSION_UNLOCKED)
             {
-                var degenerated = GameLibrary.Instance.playersClass.Find(x => x.className == "Psion");
-                if (degenerated != null && degenerated.IsUnlocked)
+                var psionClass = GameLibrary.Instance.playersClass.Find(x => x.className == "Psion");
+                if (psionClass != null && psionClass.IsUnlocked)
                     IncrementAchievementProgress(AchievementID.PSION_UNLOCKED, 1);
             }
             // This is a separate if, not part of the class chain above, so the KING check also
