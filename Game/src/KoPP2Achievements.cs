@@ -283,7 +283,7 @@ public static class KoPP2Achievements
     	}
     }
 
-    static void StatsCenter_UnlockedGoodieEvent(Goodie obj)
+    static void StatsCenter_UnlockedGoodieEvent(Goodie goodie)
     {
     	IncrementAchievementProgress(AchievementID.FENG_SHUI_MASTER, 1);
     	if(GetAchievementProgress(AchievementID.FENG_SHUI_MASTER, ProgressType.Global) >= 5)
@@ -473,20 +473,20 @@ public static class KoPP2Achievements
     	}
     }
 
-    static void StatsCenter_SuddenDeathEvent(Character obj)
+    static void StatsCenter_SuddenDeathEvent(Character character)
     {
-    	if(obj is MonsterCharacter)
+    	if(character is MonsterCharacter)
     	{
     		IncrementAchievementProgress(AchievementID.SUDDEN_DEATH, 1);
     		ReportAchievement(AchievementID.SUDDEN_DEATH);
     	}
     }
 
-    static void StatsCenter_CharacterLeveledEvent(PlayerCharacter c)
+    static void StatsCenter_CharacterLeveledEvent(PlayerCharacter character)
     {
     	// Only these exact levels fire. KING at 40 is also caught retroactively in
     	// CheckNewAchievements.
-    	switch(c.Level)
+    	switch(character.Level)
     	{
     		case 10:
     			IncrementAchievementProgress(AchievementID.SQUIRE, 1);
