@@ -47,7 +47,7 @@ public class Popup : MonoBehaviour, IInputKeyListener
 		public List<ItemBundle.BundledItem> bundleditems = new List<ItemBundle.BundledItem>();
 		public List<TimedGlobalBuff> buffs = new List<TimedGlobalBuff>();
 		public bool overrideBgPos;
-		public Vector3 bgPostion;
+		public Vector3 bgPosition;
 
 		public BundleOptions Title(string text) { title = text; return this; }
 		public BundleOptions Message(string text) { message = text; return this; }

@@ -50,7 +50,7 @@ public class PopupChestItem : Popup
 		// This runs before base.Initialize, so whatever the base does to the background runs after
 		// the override.
 		if (options.overrideBgPos)
-			_buttonBg.transform.localPosition = options.bgPostion;
+			_buttonBg.transform.localPosition = options.bgPosition;
 		
 		base.Initialize(options);
 
