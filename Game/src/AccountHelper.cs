@@ -106,7 +106,7 @@ public class AccountHelper : MonoBehaviour {
 		StatsCenter.LoginGreeting("login_screen", "login_cancel_pressed");
 	}
 
-	public static void LoginSucces()
+	public static void LoginSuccess()
 	{
 		// Returns silently if no instance exists, unlike ShowPrivacy and ShowLoginOptions, which
 		// need one.
@@ -123,7 +123,7 @@ public class AccountHelper : MonoBehaviour {
 		register.SetActive(false);
 		StatsCenter.LoginGreeting("register_screen", "register_cancel_pressed");
 	}
-	public static void RegisterSucces()
+	public static void RegisterSuccess()
 	{
 		if(instance != null)
 		{

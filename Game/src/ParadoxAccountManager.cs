@@ -80,8 +80,8 @@ public class ParadoxAccountManager : MonoBehaviour
 		}
 		StoreAccount();
 		if (register)
-			AccountHelper.RegisterSucces();
-		AccountHelper.LoginSucces();
+			AccountHelper.RegisterSuccess();
+		AccountHelper.LoginSuccess();
 	}
 
 	// Each login retires the session's auth token, so the one the service gives now is stored.
