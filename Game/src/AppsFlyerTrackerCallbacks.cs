@@ -122,9 +122,9 @@ public class AppsFlyerTrackerCallbacks : MonoBehaviour
     }
     
 	// Unity calls it when app open with deep linking
-    public void onAppOpenAttribution(string validateResult) {
-        ParseDeeplink(validateResult);
-        print("AppsFlyerTrackerCallbacks:: got onAppOpenAttribution  = " + validateResult);
+    public void onAppOpenAttribution(string attributionData) {
+        ParseDeeplink(attributionData);
+        print("AppsFlyerTrackerCallbacks:: got onAppOpenAttribution  = " + attributionData);
     }
 
 	// Unity calls it when app open with deep linking fail with any error
