@@ -148,15 +148,15 @@ public class UpdateTimer : MonoBehaviour
 
 	public static IEnumerator ResetTimer()
 	{
-		int item;
+		int resetMinutes;
 
-		if (!GameSparksManager.TryGetConfigValue("bundleButtonResetTime", out item))
+		if (!GameSparksManager.TryGetConfigValue("bundleButtonResetTime", out resetMinutes))
 		{
-			item = 1;
+			resetMinutes = 1;
 		}
 
 		resetTime = System.DateTime.Now;
-		resetTime = resetTime.AddMinutes(item);
+		resetTime = resetTime.AddMinutes(resetMinutes);
 		show = false;
 
 		// Checked every 60 seconds, so show can turn back on up to a minute after resetTime.
