@@ -191,7 +191,7 @@ namespace PopsApi
     #region BeginAccountLogIn
 
     [DllImport("pops_api", CallingConvention = CallingConvention.Cdecl)]
-    private static extern void POPS_AccountCreate(IntPtr cxt, ref POPS_SCreateAccountDesc pDesc, IntPtr pUserData, AccountCreateCallback ResultFn);
+    private static extern void POPS_AccountCreate(IntPtr ctx, ref POPS_SCreateAccountDesc pDesc, IntPtr pUserData, AccountCreateCallback ResultFn);
     [DllImport("pops_api", CallingConvention = CallingConvention.Cdecl)]
     private static extern void POPS_AccountLogIn(IntPtr ctx,
       [MarshalAs(UnmanagedType.LPStr)] string userName,
@@ -204,9 +204,9 @@ namespace PopsApi
     private static extern void POPS_AccountLogInWithAuthToken(IntPtr ctx,
       [MarshalAs(UnmanagedType.LPStr)] string authToken, IntPtr userData, AccountLoginCallback callback);
     [DllImport("pops_api", CallingConvention = CallingConvention.Cdecl)]
-    private static extern void POPS_AccountGetGuid(IntPtr cxt, IntPtr tokenBufferOut);
+    private static extern void POPS_AccountGetGuid(IntPtr ctx, IntPtr tokenBufferOut);
     [DllImport("pops_api", CallingConvention = CallingConvention.Cdecl)]
-    private static extern void POPS_TokenRetrieveCurrent(IntPtr cxt, IntPtr tokenBufferOut);
+    private static extern void POPS_TokenRetrieveCurrent(IntPtr ctx, IntPtr tokenBufferOut);
 
     [StructLayout(LayoutKind.Sequential)]
     private struct POPS_SCreateAccountDesc
@@ -500,7 +500,7 @@ namespace PopsApi
     #region EndInvalidateLoginToken
 
     [DllImport("pops_api", CallingConvention = CallingConvention.Cdecl)]
-    private static extern void POPS_AccountCreateShadow(IntPtr cxt, ref POPS_SCreateShadowAccountDesc pDesc, IntPtr pUserData, AccountCreateCallback ResultFn);
+    private static extern void POPS_AccountCreateShadow(IntPtr ctx, ref POPS_SCreateShadowAccountDesc pDesc, IntPtr pUserData, AccountCreateCallback ResultFn);
 
     [StructLayout(LayoutKind.Sequential)]
     private struct POPS_SCreateShadowAccountDesc
@@ -2488,7 +2488,7 @@ namespace PopsApi
     delegate void AccountMergeShadowCallback(IntPtr ctx, IntPtr userData, ref POPS_SAccountMergeShadowResult result);
 
     [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-    delegate void AccountGetMergeStatusCallback(IntPtr ctxt, IntPtr pUserData, ref POPS_SAccountGetMergeStatusResult pResult);
+    delegate void AccountGetMergeStatusCallback(IntPtr ctx, IntPtr pUserData, ref POPS_SAccountGetMergeStatusResult pResult);
 
     public struct AccountGetMergeStatusResult
     {
