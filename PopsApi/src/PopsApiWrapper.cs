@@ -1520,8 +1520,8 @@ namespace PopsApi
     {
       var operation = (PopsApiAsyncResult)PopTask(taskId);
       if (result._Success == 1) {
-        POPS_SInventoryProduct[] temp = PtrToArrayOfStructs<POPS_SInventoryProduct>(products, productsCount);
-        OwnedProduct[] extResult = Map(temp, IntToExtProduct);
+        POPS_SInventoryProduct[] ownedProducts = PtrToArrayOfStructs<POPS_SInventoryProduct>(products, productsCount);
+        OwnedProduct[] extResult = Map(ownedProducts, IntToExtProduct);
         operation.Result = extResult;
       } else {
         var message = Marshal.PtrToStringAnsi(result._pMessage);
@@ -1537,9 +1537,9 @@ namespace PopsApi
       product.ProductType = toConvert._pProductType;
       product.SKUID = toConvert._pSku;
       product.Title = toConvert._pTitle;
-      POPS_SInventoryPlatform[] tmp = PtrToArrayOfStructs<POPS_SInventoryPlatform>(toConvert._pPlatforms, toConvert._pPlatformsCount);
-      Platform[] extTemp = Map(tmp, IntToExtPlatform);
-      product.Platforms = extTemp;
+      POPS_SInventoryPlatform[] platforms = PtrToArrayOfStructs<POPS_SInventoryPlatform>(toConvert._pPlatforms, toConvert._pPlatformsCount);
+      Platform[] extPlatforms = Map(platforms, IntToExtPlatform);
+      product.Platforms = extPlatforms;
       return product;
     }
     private static Platform IntToExtPlatform(POPS_SInventoryPlatform toConvert) {
@@ -1594,8 +1594,8 @@ namespace PopsApi
       var operation = (PopsApiAsyncResult)PopTask(taskId);
       if (result._Success == 1)
       {
-        POPS_SInventoryDownloadsEntry[] temp = PtrToArrayOfStructs<POPS_SInventoryDownloadsEntry>(itemList._pDownloads, itemList._nDownloadsCount);
-        DownloadsEntry[] extResult = Map(temp, IntToExtDownload);
+        POPS_SInventoryDownloadsEntry[] downloads = PtrToArrayOfStructs<POPS_SInventoryDownloadsEntry>(itemList._pDownloads, itemList._nDownloadsCount);
+        DownloadsEntry[] extResult = Map(downloads, IntToExtDownload);
         operation.Result = extResult;
       }
       else
@@ -3028,17 +3028,17 @@ namespace PopsApi
             // Type 0 becomes textual; every other type is treated as numerical.
             if (pair._Type == 0)
             {
-              var tmp = new FeedItemTextual();
-              tmp.Key = pair._pKey;
-              tmp.Value = pair.GetString();
-              convertedEntry.AddItem(tmp);
+              var item = new FeedItemTextual();
+              item.Key = pair._pKey;
+              item.Value = pair.GetString();
+              convertedEntry.AddItem(item);
             }
             else
             {
-              var tmp = new FeedItemNumerical();
-              tmp.Key = pair._pKey;
-              tmp.Value = pair._nNumber;
-              convertedEntry.AddItem(tmp);
+              var item = new FeedItemNumerical();
+              item.Key = pair._pKey;
+              item.Value = pair._nNumber;
+              convertedEntry.AddItem(item);
             }
           }
           toRet.Add(convertedEntry);
@@ -3371,8 +3371,8 @@ namespace PopsApi
       var operation = (PopsApiAsyncResult)PopTask(taskId);
       if (result._Success == 1)
       {
-        var temp = PtrToArrayOfStructs<POPS_SFriendRequest>(pEntries, nEntriesCount);
-        var extResult = Map(temp, IntToExtFriendRequest);
+        var friendRequests = PtrToArrayOfStructs<POPS_SFriendRequest>(pEntries, nEntriesCount);
+        var extResult = Map(friendRequests, IntToExtFriendRequest);
         operation.Result = extResult;
       }
       else
@@ -3431,8 +3431,8 @@ namespace PopsApi
       var operation = (PopsApiAsyncResult)PopTask(taskId);
       if (result._Success == 1)
       {
-        var temp = PtrToArrayOfStructs<POPS_SFriendsListEntry>(pEntries, nEntriesCount);
-        var extResult = Map(temp, IntToExtFriendsListEntry);
+        var friends = PtrToArrayOfStructs<POPS_SFriendsListEntry>(pEntries, nEntriesCount);
+        var extResult = Map(friends, IntToExtFriendsListEntry);
         operation.Result = extResult;
       }
       else
