@@ -1831,14 +1831,14 @@ namespace PopsApi
     /// once. A second callback with the same id, or one whose id was never pushed, throws
     /// KeyNotFoundException inside the native callback.
     /// </summary>
-    private static object PopTask(IntPtr ptr)
+    private static object PopTask(IntPtr taskId)
     {
       // ToInt32 is enough for logging because ids come from an int counter.
-      Log("Popping task: " + ptr.ToInt32());
+      Log("Popping task: " + taskId.ToInt32());
       lock (semaphor)
       {
-        var result = outstandingTasks[ptr];
-        outstandingTasks.Remove(ptr);
+        var result = outstandingTasks[taskId];
+        outstandingTasks.Remove(taskId);
         return result;
       }
     }
