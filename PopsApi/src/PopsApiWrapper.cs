@@ -204,7 +204,7 @@ namespace PopsApi
     private static extern void POPS_AccountLogInWithAuthToken(IntPtr ctx,
       [MarshalAs(UnmanagedType.LPStr)] string authToken, IntPtr userData, AccountLoginCallback callback);
     [DllImport("pops_api", CallingConvention = CallingConvention.Cdecl)]
-    private static extern void POPS_AccountGetGuid(IntPtr ctx, IntPtr tokenBufferOut);
+    private static extern void POPS_AccountGetGuid(IntPtr ctx, IntPtr guidBufferOut);
     [DllImport("pops_api", CallingConvention = CallingConvention.Cdecl)]
     private static extern void POPS_TokenRetrieveCurrent(IntPtr ctx, IntPtr tokenBufferOut);
 
@@ -352,16 +352,16 @@ namespace PopsApi
     /// </summary>
     public string AccountGuidRetrieve()
     {
-      var tokenBuffer = Marshal.AllocHGlobal(1024);
-      POPS_AccountGetGuid(ctx, tokenBuffer);
-      string token = Marshal.PtrToStringAnsi(tokenBuffer);
-      if (string.IsNullOrEmpty(token))
+      var guidBuffer = Marshal.AllocHGlobal(1024);
+      POPS_AccountGetGuid(ctx, guidBuffer);
+      string guid = Marshal.PtrToStringAnsi(guidBuffer);
+      if (string.IsNullOrEmpty(guid))
       {
-        Marshal.FreeHGlobal(tokenBuffer);
+        Marshal.FreeHGlobal(guidBuffer);
         throw new ApplicationException("Guid retrieve failed. No valid session token available. User not logged in.");
       }
-      Marshal.FreeHGlobal(tokenBuffer);
-      return token;
+      Marshal.FreeHGlobal(guidBuffer);
+      return guid;
     }
 
     /// <summary>
