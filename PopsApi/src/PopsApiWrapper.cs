@@ -35,22 +35,22 @@ namespace PopsApi
     [StructLayout(LayoutKind.Sequential)]
     struct POPS_SConfig
     {
-      [MarshalAs(UnmanagedType.ByValArray, SizeConst = 256)]
+      [MarshalAs(UnmanagedType.ByValArray, SizeConst = PopsApiWrapper.POPS_MAX_NAME)]
       public Byte[] _GameName;
 
-      [MarshalAs(UnmanagedType.ByValArray, SizeConst = 256)]
+      [MarshalAs(UnmanagedType.ByValArray, SizeConst = PopsApiWrapper.POPS_MAX_NAME)]
       public Byte[] _GameVersion;
 
-      [MarshalAs(UnmanagedType.ByValArray, SizeConst = 256)]
+      [MarshalAs(UnmanagedType.ByValArray, SizeConst = PopsApiWrapper.POPS_MAX_NAME)]
       public Byte[] _UserName;
 
-      [MarshalAs(UnmanagedType.ByValArray, SizeConst = 256)]
+      [MarshalAs(UnmanagedType.ByValArray, SizeConst = PopsApiWrapper.POPS_MAX_NAME)]
       public Byte[] _Password;
 
-      [MarshalAs(UnmanagedType.ByValArray, SizeConst = 256)]
+      [MarshalAs(UnmanagedType.ByValArray, SizeConst = PopsApiWrapper.POPS_MAX_NAME)]
       public Byte[] _Universe;
 
-      [MarshalAs(UnmanagedType.ByValArray, SizeConst = 256)]
+      [MarshalAs(UnmanagedType.ByValArray, SizeConst = PopsApiWrapper.POPS_MAX_NAME)]
       public Byte[] _UniverseID;
 
       public InternalLogCallback logger;
@@ -2062,7 +2062,7 @@ namespace PopsApi
     /// Converts a string into a fixed 256-byte, zero-padded UTF-8 buffer for ByValArray fields. A
     /// null or empty string gives null instead of a buffer.
     /// </summary>
-    private static byte[] makeArray(string s, int len = 256)
+    private static byte[] makeArray(string s, int len = POPS_MAX_NAME)
     {
       if (s == null || s.Length == 0) return null;
       byte[] arr = new byte[len];
