@@ -15,7 +15,7 @@ namespace PopsApi
             /// <summary>
             /// A fresh Guid object, so no outside code holds a reference to this lock object.
             /// </summary>
-            private object semaphor = Guid.NewGuid();
+            private object semaphore = Guid.NewGuid();
         #endregion
     }
 }

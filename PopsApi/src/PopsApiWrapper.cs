@@ -1798,7 +1798,7 @@ namespace PopsApi
     /// One lock object guards outstandingTasks for every wrapper instance, because the dictionary
     /// is static and native callbacks reach it through static methods.
     /// </summary>
-    private static object semaphor = Guid.NewGuid();
+    private static object semaphore = Guid.NewGuid();
     /// <summary>
     /// Maps each task id handed to the native library as user data to the PopsApiAsyncResult
     /// waiting for that reply. Entries are added by PushTask and removed by PopTask.
@@ -1815,7 +1815,7 @@ namespace PopsApi
     /// </summary>
     private IntPtr PushTask(object toPush)
     {
-      lock (semaphor)
+      lock (semaphore)
       {
         taskCounter++;
         Log("Pushing task: " + taskCounter);
@@ -1835,7 +1835,7 @@ namespace PopsApi
     {
       // ToInt32 is enough for logging because ids come from an int counter.
       Log("Popping task: " + taskId.ToInt32());
-      lock (semaphor)
+      lock (semaphore)
       {
         var result = outstandingTasks[taskId];
         outstandingTasks.Remove(taskId);
