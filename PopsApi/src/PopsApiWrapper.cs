@@ -2062,11 +2062,11 @@ namespace PopsApi
     /// Converts a string into a fixed 256-byte, zero-padded UTF-8 buffer for ByValArray fields. A
     /// null or empty string gives null instead of a buffer.
     /// </summary>
-    private static byte[] makeArray(string s, int len = POPS_MAX_NAME)
+    private static byte[] makeArray(string text, int len = POPS_MAX_NAME)
     {
-      if (s == null || s.Length == 0) return null;
+      if (text == null || text.Length == 0) return null;
       byte[] arr = new byte[len];
-      var bytes = enc.GetBytes(s);
+      var bytes = enc.GetBytes(text);
       // At most len - 1 bytes are copied, so the last byte always stays zero as a terminator. A
       // 300-byte UTF-8 string keeps its first 255 bytes and byte 255 stays 0. The cut is by bytes,
       // so a multi-byte character at the boundary can be split.
