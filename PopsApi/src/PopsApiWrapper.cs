@@ -2092,7 +2092,7 @@ namespace PopsApi
     /// Receives native log lines. It does nothing when no external logger was supplied.
     /// </summary>
     [MonoPInvokeCallback(typeof(InternalLogCallback))]
-    static void LogCallbackImpl(IntPtr userData, IntPtr returnCtx, string message)
+    static void LogCallbackImpl(IntPtr userData, IntPtr ctx, string message)
     {
       if (extLogger == null) return;
       extLogger(message);
@@ -3008,7 +3008,7 @@ namespace PopsApi
     /// an empty list.
     /// </summary>
     [MonoPInvokeCallback(typeof(FeedCallback))]
-    static void FeedCallbackImpl(IntPtr returnCtx, IntPtr taskId, IntPtr feedEntries, int noOfEntries)
+    static void FeedCallbackImpl(IntPtr ctx, IntPtr taskId, IntPtr feedEntries, int noOfEntries)
     {
       var operation = (PopsApiAsyncResult)PopTask(taskId);
 
