@@ -138,7 +138,7 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
     {
         if(SaveManager.Instance.CampaignSave != null)
         {
-            var counter = 0;
+            var row = 0;
             // Old buttons are destroyed and the scroll is reset before and after filling, so the
             // new list starts at the top.
             nest.transform.DestroyAllChildren();
@@ -152,14 +152,14 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
                 {
                     // Only visited places are listed, in one column of wide buttons, 20 units per
                     // row.
-                    var k = buttonPrefab.gameObject.Instantiate<JalririaSimpleButton>(nest.transform, new Vector3(0, (float)(-20 * counter), 0f));
+                    var k = buttonPrefab.gameObject.Instantiate<JalririaSimpleButton>(nest.transform, new Vector3(0, (float)(-20 * row), 0f));
                     k.ButtonSprite.width = 160;
                     k.Label.width = 152;
                     // "[-]" closes any NGUI colour tag opened inside placeName before the
                     // completion text.
                     k.Label.text = s.placeName + "[-] " + Language.GetWithParams("Map_QuestCompletionPct", "Interface", (s.QuestCompletedPercentage*100).ToString("0"));
                     k.SetClickDelegate("Cheat", this, "place="+s.name);
-                    counter++;
+                    row++;
                 }
             }
             scrollview.verticalScrollBar.value = 0f;
@@ -169,8 +169,8 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
 
     public void PopulatePlaces()
     {
-        var counter = 0;
-        var counter2 = 0;
+        var row = 0;
+        var column = 0;
         nest.transform.DestroyAllChildren();
         scrollview.verticalScrollBar.value = 0f;
         scrollview.ResetPosition();
@@ -180,16 +180,16 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
         {
             // Buttons form a 3-column grid: x is -60, 0 or 60 and each row is 20 units lower. For
             // example, the seventh entry (index 6) sits at (-60, -40).
-            var k = buttonPrefab.gameObject.Instantiate<JalririaSimpleButton>(nest.transform, new Vector3(-60 + (60 * counter2), (float)(-20 * counter), 0f));
+            var k = buttonPrefab.gameObject.Instantiate<JalririaSimpleButton>(nest.transform, new Vector3(-60 + (60 * column), (float)(-20 * row), 0f));
             k.ButtonSprite.width = 60;
             k.Label.width = 56;
             k.Label.text = s.placeName;
             k.SetClickDelegate("Cheat", this, "place=" + s.name);
-            counter2++;
-            if(counter2 == 3)
+            column++;
+            if(column == 3)
             {
-                counter2 = 0;
-                counter++;
+                column = 0;
+                row++;
             }
         }
         scrollview.verticalScrollBar.value = 0f;
@@ -198,8 +198,8 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
 
     public void PopulateMainQuestUndone()
     {
-        var counter = 0;
-        var counter2 = 0;
+        var row = 0;
+        var column = 0;
         nest.transform.DestroyAllChildren();
         scrollview.verticalScrollBar.value = 0f;
         scrollview.ResetPosition();
@@ -207,7 +207,7 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
         all.Sort((Quest h, Quest k) => h.name.CompareTo(k.name));
         foreach(var s in all)
         {
-            var k = buttonPrefab.gameObject.Instantiate<JalririaSimpleButton>(nest.transform, new Vector3(-60 + (60 * counter2), (float)(-20 * counter), 0f));
+            var k = buttonPrefab.gameObject.Instantiate<JalririaSimpleButton>(nest.transform, new Vector3(-60 + (60 * column), (float)(-20 * row), 0f));
             k.ButtonSprite.width = 60;
             k.Label.width = 56;
             // A name whose underscore sits past index 8 is labelled with the whole part before it.
@@ -223,11 +223,11 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
                 k.Label.text = s.name.Substring(0, s.name.Length > 8 ? 8 : s.name.Length);
             }
             k.SetClickDelegate("Cheat", this, "undone="+s.name);
-            counter2++;
-            if(counter2 == 3)
+            column++;
+            if(column == 3)
             {
-                counter2 = 0;
-                counter++;
+                column = 0;
+                row++;
             }
         }
         scrollview.verticalScrollBar.value = 0f;
@@ -236,8 +236,8 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
 
     public void PopulateMainQuestDone()
     {
-        var counter = 0;
-        var counter2 = 0;
+        var row = 0;
+        var column = 0;
         nest.transform.DestroyAllChildren();
         scrollview.verticalScrollBar.value = 0f;
         scrollview.ResetPosition();
@@ -245,7 +245,7 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
         all.Sort((Quest h, Quest k) => h.name.CompareTo(k.name));
         foreach(var s in all)
         {
-            var k = buttonPrefab.gameObject.Instantiate<JalririaSimpleButton>(nest.transform, new Vector3(-60 + (60 * counter2), (float)(-20 * counter), 0f));
+            var k = buttonPrefab.gameObject.Instantiate<JalririaSimpleButton>(nest.transform, new Vector3(-60 + (60 * column), (float)(-20 * row), 0f));
             k.ButtonSprite.width = 60;
             k.Label.width = 56;
             if(s.name.IndexOf("_") > 8)
@@ -257,11 +257,11 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
                 k.Label.text = s.name.Substring(0, s.name.Length > 8 ? 8 : s.name.Length);
             }
             k.SetClickDelegate("Cheat", this, "done=" + s.name);
-            counter2++;
-            if(counter2 == 3)
+            column++;
+            if(column == 3)
             {
-                counter2 = 0;
-                counter++;
+                column = 0;
+                row++;
             }
         }
         scrollview.verticalScrollBar.value = 0f;
@@ -270,8 +270,8 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
 
     public void PopulateSetQuestActive()
     {
-        var counter = 0;
-        var counter2 = 0;
+        var row = 0;
+        var column = 0;
         nest.transform.DestroyAllChildren();
         scrollview.verticalScrollBar.value = 0f;
         scrollview.ResetPosition();
@@ -279,7 +279,7 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
         all.Sort((Quest h, Quest k) => h.name.CompareTo(k.name));
         foreach(var s in all)
         {
-            var k = buttonPrefab.gameObject.Instantiate<JalririaSimpleButton>(nest.transform, new Vector3(-60 + (60 * counter2), (float)(-20 * counter), 0f));
+            var k = buttonPrefab.gameObject.Instantiate<JalririaSimpleButton>(nest.transform, new Vector3(-60 + (60 * column), (float)(-20 * row), 0f));
             k.ButtonSprite.width = 60;
             k.Label.width = 56;
             if(s.name.IndexOf("_") > 8)
@@ -291,11 +291,11 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
                 k.Label.text = s.name.Substring(0, s.name.Length > 8 ? 8 : s.name.Length);
             }
             k.SetClickDelegate("SetQuestActive", this, s.name);
-            counter2++;
-            if(counter2 == 3)
+            column++;
+            if(column == 3)
             {
-                counter2 = 0;
-                counter++;
+                column = 0;
+                row++;
             }
         }
         scrollview.verticalScrollBar.value = 0f;
@@ -304,8 +304,8 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
 
     public void PopulateIncrementMonsters()
     {
-        var counter = 0;
-        var counter2 = 0;
+        var row = 0;
+        var column = 0;
         nest.transform.DestroyAllChildren();
         scrollview.verticalScrollBar.value = 0f;
         scrollview.ResetPosition();
@@ -316,16 +316,16 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
         list.Sort((Character h, Character k) => h.Level.CompareTo(k.Level));
         foreach(var s in list)
         {
-            var k = buttonPrefab.gameObject.Instantiate<JalririaSimpleButton>(nest.transform, new Vector3(-60 + (60 * counter2), (float)(-20 * counter), 0f));
+            var k = buttonPrefab.gameObject.Instantiate<JalririaSimpleButton>(nest.transform, new Vector3(-60 + (60 * column), (float)(-20 * row), 0f));
             k.ButtonSprite.width = 60;
             k.Label.width = 56;
             k.Label.text = s.name;
             k.SetClickDelegate("MonsterManualIncrement", this, s.name);
-            counter2++;
-            if(counter2 == 3)
+            column++;
+            if(column == 3)
             {
-                counter2 = 0;
-                counter++;
+                column = 0;
+                row++;
             }
         }
         scrollview.verticalScrollBar.value = 0f;
@@ -334,8 +334,8 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
 
     public void PopulateDecrementMonsters()
     {
-        var counter = 0;
-        var counter2 = 0;
+        var row = 0;
+        var column = 0;
         nest.transform.DestroyAllChildren();
         scrollview.verticalScrollBar.value = 0f;
         scrollview.ResetPosition();
@@ -346,16 +346,16 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
         list.Sort((Character h, Character k) => h.Level.CompareTo(k.Level));
         foreach(var s in list)
         {
-            var k = buttonPrefab.gameObject.Instantiate<JalririaSimpleButton>(nest.transform, new Vector3(-60 + (60 * counter2), (float)(-20 * counter), 0f));
+            var k = buttonPrefab.gameObject.Instantiate<JalririaSimpleButton>(nest.transform, new Vector3(-60 + (60 * column), (float)(-20 * row), 0f));
             k.ButtonSprite.width = 60;
             k.Label.width = 56;
             k.Label.text = s.name;
             k.SetClickDelegate("MonsterManualDecrement", this, s.name);
-            counter2++;
-            if(counter2 == 3)
+            column++;
+            if(column == 3)
             {
-                counter2 = 0;
-                counter++;
+                column = 0;
+                row++;
             }
         }
         scrollview.verticalScrollBar.value = 0f;
