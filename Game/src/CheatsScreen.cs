@@ -152,13 +152,13 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
                 {
                     // Only visited places are listed, in one column of wide buttons, 20 units per
                     // row.
-                    var k = buttonPrefab.gameObject.Instantiate<JalririaSimpleButton>(nest.transform, new Vector3(0, (float)(-20 * row), 0f));
-                    k.ButtonSprite.width = 160;
-                    k.Label.width = 152;
+                    var button = buttonPrefab.gameObject.Instantiate<JalririaSimpleButton>(nest.transform, new Vector3(0, (float)(-20 * row), 0f));
+                    button.ButtonSprite.width = 160;
+                    button.Label.width = 152;
                     // "[-]" closes any NGUI colour tag opened inside placeName before the
                     // completion text.
-                    k.Label.text = s.placeName + "[-] " + Language.GetWithParams("Map_QuestCompletionPct", "Interface", (s.QuestCompletedPercentage*100).ToString("0"));
-                    k.SetClickDelegate("Cheat", this, "place="+s.name);
+                    button.Label.text = s.placeName + "[-] " + Language.GetWithParams("Map_QuestCompletionPct", "Interface", (s.QuestCompletedPercentage*100).ToString("0"));
+                    button.SetClickDelegate("Cheat", this, "place="+s.name);
                     row++;
                 }
             }
@@ -180,11 +180,11 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
         {
             // Buttons form a 3-column grid: x is -60, 0 or 60 and each row is 20 units lower. For
             // example, the seventh entry (index 6) sits at (-60, -40).
-            var k = buttonPrefab.gameObject.Instantiate<JalririaSimpleButton>(nest.transform, new Vector3(-60 + (60 * column), (float)(-20 * row), 0f));
-            k.ButtonSprite.width = 60;
-            k.Label.width = 56;
-            k.Label.text = s.placeName;
-            k.SetClickDelegate("Cheat", this, "place=" + s.name);
+            var button = buttonPrefab.gameObject.Instantiate<JalririaSimpleButton>(nest.transform, new Vector3(-60 + (60 * column), (float)(-20 * row), 0f));
+            button.ButtonSprite.width = 60;
+            button.Label.width = 56;
+            button.Label.text = s.placeName;
+            button.SetClickDelegate("Cheat", this, "place=" + s.name);
             column++;
             if(column == 3)
             {
@@ -207,22 +207,22 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
         all.Sort((Quest h, Quest k) => h.name.CompareTo(k.name));
         foreach(var s in all)
         {
-            var k = buttonPrefab.gameObject.Instantiate<JalririaSimpleButton>(nest.transform, new Vector3(-60 + (60 * column), (float)(-20 * row), 0f));
-            k.ButtonSprite.width = 60;
-            k.Label.width = 56;
+            var button = buttonPrefab.gameObject.Instantiate<JalririaSimpleButton>(nest.transform, new Vector3(-60 + (60 * column), (float)(-20 * row), 0f));
+            button.ButtonSprite.width = 60;
+            button.Label.width = 56;
             // A name whose underscore sits past index 8 is labelled with the whole part before it.
             // Otherwise the label is the first 8 characters. For example, "abcdefghij_x" gives
             // "abcdefghij" and "quest_01" gives "quest_01". With no underscore, IndexOf returns -1
             // and the 8-character cut applies.
             if(s.name.IndexOf("_") > 8)
             {
-                k.Label.text = s.name.Substring(0, s.name.IndexOf("_"));
+                button.Label.text = s.name.Substring(0, s.name.IndexOf("_"));
             }
             else
             {
-                k.Label.text = s.name.Substring(0, s.name.Length > 8 ? 8 : s.name.Length);
+                button.Label.text = s.name.Substring(0, s.name.Length > 8 ? 8 : s.name.Length);
             }
-            k.SetClickDelegate("Cheat", this, "undone="+s.name);
+            button.SetClickDelegate("Cheat", this, "undone="+s.name);
             column++;
             if(column == 3)
             {
@@ -245,18 +245,18 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
         all.Sort((Quest h, Quest k) => h.name.CompareTo(k.name));
         foreach(var s in all)
         {
-            var k = buttonPrefab.gameObject.Instantiate<JalririaSimpleButton>(nest.transform, new Vector3(-60 + (60 * column), (float)(-20 * row), 0f));
-            k.ButtonSprite.width = 60;
-            k.Label.width = 56;
+            var button = buttonPrefab.gameObject.Instantiate<JalririaSimpleButton>(nest.transform, new Vector3(-60 + (60 * column), (float)(-20 * row), 0f));
+            button.ButtonSprite.width = 60;
+            button.Label.width = 56;
             if(s.name.IndexOf("_") > 8)
             {
-                k.Label.text = s.name.Substring(0, s.name.IndexOf("_"));
+                button.Label.text = s.name.Substring(0, s.name.IndexOf("_"));
             }
             else
             {
-                k.Label.text = s.name.Substring(0, s.name.Length > 8 ? 8 : s.name.Length);
+                button.Label.text = s.name.Substring(0, s.name.Length > 8 ? 8 : s.name.Length);
             }
-            k.SetClickDelegate("Cheat", this, "done=" + s.name);
+            button.SetClickDelegate("Cheat", this, "done=" + s.name);
             column++;
             if(column == 3)
             {
@@ -279,18 +279,18 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
         all.Sort((Quest h, Quest k) => h.name.CompareTo(k.name));
         foreach(var s in all)
         {
-            var k = buttonPrefab.gameObject.Instantiate<JalririaSimpleButton>(nest.transform, new Vector3(-60 + (60 * column), (float)(-20 * row), 0f));
-            k.ButtonSprite.width = 60;
-            k.Label.width = 56;
+            var button = buttonPrefab.gameObject.Instantiate<JalririaSimpleButton>(nest.transform, new Vector3(-60 + (60 * column), (float)(-20 * row), 0f));
+            button.ButtonSprite.width = 60;
+            button.Label.width = 56;
             if(s.name.IndexOf("_") > 8)
             {
-                k.Label.text = s.name.Substring(0, s.name.IndexOf("_"));
+                button.Label.text = s.name.Substring(0, s.name.IndexOf("_"));
             }
             else
             {
-                k.Label.text = s.name.Substring(0, s.name.Length > 8 ? 8 : s.name.Length);
+                button.Label.text = s.name.Substring(0, s.name.Length > 8 ? 8 : s.name.Length);
             }
-            k.SetClickDelegate("SetQuestActive", this, s.name);
+            button.SetClickDelegate("SetQuestActive", this, s.name);
             column++;
             if(column == 3)
             {
@@ -316,11 +316,11 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
         list.Sort((Character h, Character k) => h.Level.CompareTo(k.Level));
         foreach(var s in list)
         {
-            var k = buttonPrefab.gameObject.Instantiate<JalririaSimpleButton>(nest.transform, new Vector3(-60 + (60 * column), (float)(-20 * row), 0f));
-            k.ButtonSprite.width = 60;
-            k.Label.width = 56;
-            k.Label.text = s.name;
-            k.SetClickDelegate("MonsterManualIncrement", this, s.name);
+            var button = buttonPrefab.gameObject.Instantiate<JalririaSimpleButton>(nest.transform, new Vector3(-60 + (60 * column), (float)(-20 * row), 0f));
+            button.ButtonSprite.width = 60;
+            button.Label.width = 56;
+            button.Label.text = s.name;
+            button.SetClickDelegate("MonsterManualIncrement", this, s.name);
             column++;
             if(column == 3)
             {
@@ -346,11 +346,11 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
         list.Sort((Character h, Character k) => h.Level.CompareTo(k.Level));
         foreach(var s in list)
         {
-            var k = buttonPrefab.gameObject.Instantiate<JalririaSimpleButton>(nest.transform, new Vector3(-60 + (60 * column), (float)(-20 * row), 0f));
-            k.ButtonSprite.width = 60;
-            k.Label.width = 56;
-            k.Label.text = s.name;
-            k.SetClickDelegate("MonsterManualDecrement", this, s.name);
+            var button = buttonPrefab.gameObject.Instantiate<JalririaSimpleButton>(nest.transform, new Vector3(-60 + (60 * column), (float)(-20 * row), 0f));
+            button.ButtonSprite.width = 60;
+            button.Label.width = 56;
+            button.Label.text = s.name;
+            button.SetClickDelegate("MonsterManualDecrement", this, s.name);
             column++;
             if(column == 3)
             {
