@@ -152,7 +152,7 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
                 {
                     // Only visited places are listed, in one column of wide buttons, 20 units per
                     // row.
-                    var button = buttonPrefab.gameObject.Instantiate<JalririaSimpleButton>(nest.transform, new Vector3(0, (float)(-20 * row), 0f));
+                    var button = buttonPrefab.gameObject.Instantiate<JalririaSimpleButton>(nest.transform, new Vector3(0, -20 * row, 0f));
                     button.ButtonSprite.width = 160;
                     button.Label.width = 152;
                     // "[-]" closes any NGUI colour tag opened inside placeName before the
@@ -180,7 +180,7 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
         {
             // Buttons form a 3-column grid: x is -60, 0 or 60 and each row is 20 units lower. For
             // example, the seventh entry (index 6) sits at (-60, -40).
-            var button = buttonPrefab.gameObject.Instantiate<JalririaSimpleButton>(nest.transform, new Vector3(-60 + (60 * column), (float)(-20 * row), 0f));
+            var button = buttonPrefab.gameObject.Instantiate<JalririaSimpleButton>(nest.transform, new Vector3(-60 + (60 * column), -20 * row, 0f));
             button.ButtonSprite.width = 60;
             button.Label.width = 56;
             button.Label.text = s.placeName;
@@ -207,7 +207,7 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
         all.Sort((Quest h, Quest k) => h.name.CompareTo(k.name));
         foreach(var s in all)
         {
-            var button = buttonPrefab.gameObject.Instantiate<JalririaSimpleButton>(nest.transform, new Vector3(-60 + (60 * column), (float)(-20 * row), 0f));
+            var button = buttonPrefab.gameObject.Instantiate<JalririaSimpleButton>(nest.transform, new Vector3(-60 + (60 * column), -20 * row, 0f));
             button.ButtonSprite.width = 60;
             button.Label.width = 56;
             // A name whose underscore sits past index 8 is labelled with the whole part before it.
@@ -245,7 +245,7 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
         all.Sort((Quest h, Quest k) => h.name.CompareTo(k.name));
         foreach(var s in all)
         {
-            var button = buttonPrefab.gameObject.Instantiate<JalririaSimpleButton>(nest.transform, new Vector3(-60 + (60 * column), (float)(-20 * row), 0f));
+            var button = buttonPrefab.gameObject.Instantiate<JalririaSimpleButton>(nest.transform, new Vector3(-60 + (60 * column), -20 * row, 0f));
             button.ButtonSprite.width = 60;
             button.Label.width = 56;
             if(s.name.IndexOf("_") > 8)
@@ -279,7 +279,7 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
         all.Sort((Quest h, Quest k) => h.name.CompareTo(k.name));
         foreach(var s in all)
         {
-            var button = buttonPrefab.gameObject.Instantiate<JalririaSimpleButton>(nest.transform, new Vector3(-60 + (60 * column), (float)(-20 * row), 0f));
+            var button = buttonPrefab.gameObject.Instantiate<JalririaSimpleButton>(nest.transform, new Vector3(-60 + (60 * column), -20 * row, 0f));
             button.ButtonSprite.width = 60;
             button.Label.width = 56;
             if(s.name.IndexOf("_") > 8)
@@ -316,7 +316,7 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
         list.Sort((Character h, Character k) => h.Level.CompareTo(k.Level));
         foreach(var s in list)
         {
-            var button = buttonPrefab.gameObject.Instantiate<JalririaSimpleButton>(nest.transform, new Vector3(-60 + (60 * column), (float)(-20 * row), 0f));
+            var button = buttonPrefab.gameObject.Instantiate<JalririaSimpleButton>(nest.transform, new Vector3(-60 + (60 * column), -20 * row, 0f));
             button.ButtonSprite.width = 60;
             button.Label.width = 56;
             button.Label.text = s.name;
@@ -346,7 +346,7 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
         list.Sort((Character h, Character k) => h.Level.CompareTo(k.Level));
         foreach(var s in list)
         {
-            var button = buttonPrefab.gameObject.Instantiate<JalririaSimpleButton>(nest.transform, new Vector3(-60 + (60 * column), (float)(-20 * row), 0f));
+            var button = buttonPrefab.gameObject.Instantiate<JalririaSimpleButton>(nest.transform, new Vector3(-60 + (60 * column), -20 * row, 0f));
             button.ButtonSprite.width = 60;
             button.Label.width = 56;
             button.Label.text = s.name;
