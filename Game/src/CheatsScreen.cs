@@ -144,11 +144,11 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
             nest.transform.DestroyAllChildren();
             scrollview.verticalScrollBar.value = 0f;
             scrollview.ResetPosition();
-            List<Place> rots = new List<Place>(GameLibrary.Instance.places);
-            rots.Sort((Place h, Place k) => h.name.CompareTo(k.name));
-            foreach(var s in rots)
+            List<Place> places = new List<Place>(GameLibrary.Instance.places);
+            places.Sort((Place h, Place k) => h.name.CompareTo(k.name));
+            foreach(var place in places)
             {
-                if(SaveManager.Instance.CampaignSave.PlacesVisited.ContainsKey(s.name))
+                if(SaveManager.Instance.CampaignSave.PlacesVisited.ContainsKey(place.name))
                 {
                     // Only visited places are listed, in one column of wide buttons, 20 units per
                     // row.
@@ -157,8 +157,8 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
                     button.Label.width = 152;
                     // "[-]" closes any NGUI colour tag opened inside placeName before the
                     // completion text.
-                    button.Label.text = s.placeName + "[-] " + Language.GetWithParams("Map_QuestCompletionPct", "Interface", (s.QuestCompletedPercentage*100).ToString("0"));
-                    button.SetClickDelegate("Cheat", this, "place="+s.name);
+                    button.Label.text = place.placeName + "[-] " + Language.GetWithParams("Map_QuestCompletionPct", "Interface", (place.QuestCompletedPercentage*100).ToString("0"));
+                    button.SetClickDelegate("Cheat", this, "place="+place.name);
                     row++;
                 }
             }
@@ -174,17 +174,17 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
         nest.transform.DestroyAllChildren();
         scrollview.verticalScrollBar.value = 0f;
         scrollview.ResetPosition();
-        List<Place> rots = new List<Place>(GameLibrary.Instance.places);
-        rots.Sort((Place h, Place k) => h.name.CompareTo(k.name));
-        foreach(var s in rots)
+        List<Place> places = new List<Place>(GameLibrary.Instance.places);
+        places.Sort((Place h, Place k) => h.name.CompareTo(k.name));
+        foreach(var place in places)
         {
             // Buttons form a 3-column grid: x is -60, 0 or 60 and each row is 20 units lower. For
             // example, the seventh entry (index 6) sits at (-60, -40).
             var button = buttonPrefab.gameObject.Instantiate<JalririaSimpleButton>(nest.transform, new Vector3(-60 + (60 * column), -20 * row, 0f));
             button.ButtonSprite.width = 60;
             button.Label.width = 56;
-            button.Label.text = s.placeName;
-            button.SetClickDelegate("Cheat", this, "place=" + s.name);
+            button.Label.text = place.placeName;
+            button.SetClickDelegate("Cheat", this, "place=" + place.name);
             column++;
             if(column == 3)
             {
@@ -205,7 +205,7 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
         scrollview.ResetPosition();
         List<Quest> all = GameLibrary.Instance.GetAllQuests();
         all.Sort((Quest h, Quest k) => h.name.CompareTo(k.name));
-        foreach(var s in all)
+        foreach(var quest in all)
         {
             var button = buttonPrefab.gameObject.Instantiate<JalririaSimpleButton>(nest.transform, new Vector3(-60 + (60 * column), -20 * row, 0f));
             button.ButtonSprite.width = 60;
@@ -214,15 +214,15 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
             // Otherwise the label is the first 8 characters. For example, "abcdefghij_x" gives
             // "abcdefghij" and "quest_01" gives "quest_01". With no underscore, IndexOf returns -1
             // and the 8-character cut applies.
-            if(s.name.IndexOf("_") > 8)
+            if(quest.name.IndexOf("_") > 8)
             {
-                button.Label.text = s.name.Substring(0, s.name.IndexOf("_"));
+                button.Label.text = quest.name.Substring(0, quest.name.IndexOf("_"));
             }
             else
             {
-                button.Label.text = s.name.Substring(0, s.name.Length > 8 ? 8 : s.name.Length);
+                button.Label.text = quest.name.Substring(0, quest.name.Length > 8 ? 8 : quest.name.Length);
             }
-            button.SetClickDelegate("Cheat", this, "undone="+s.name);
+            button.SetClickDelegate("Cheat", this, "undone="+quest.name);
             column++;
             if(column == 3)
             {
@@ -243,20 +243,20 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
         scrollview.ResetPosition();
         List<Quest> all = GameLibrary.Instance.GetAllQuests();
         all.Sort((Quest h, Quest k) => h.name.CompareTo(k.name));
-        foreach(var s in all)
+        foreach(var quest in all)
         {
             var button = buttonPrefab.gameObject.Instantiate<JalririaSimpleButton>(nest.transform, new Vector3(-60 + (60 * column), -20 * row, 0f));
             button.ButtonSprite.width = 60;
             button.Label.width = 56;
-            if(s.name.IndexOf("_") > 8)
+            if(quest.name.IndexOf("_") > 8)
             {
-                button.Label.text = s.name.Substring(0, s.name.IndexOf("_"));
+                button.Label.text = quest.name.Substring(0, quest.name.IndexOf("_"));
             }
             else
             {
-                button.Label.text = s.name.Substring(0, s.name.Length > 8 ? 8 : s.name.Length);
+                button.Label.text = quest.name.Substring(0, quest.name.Length > 8 ? 8 : quest.name.Length);
             }
-            button.SetClickDelegate("Cheat", this, "done=" + s.name);
+            button.SetClickDelegate("Cheat", this, "done=" + quest.name);
             column++;
             if(column == 3)
             {
@@ -277,20 +277,20 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
         scrollview.ResetPosition();
         List<Quest> all = GameLibrary.Instance.GetAllQuests();
         all.Sort((Quest h, Quest k) => h.name.CompareTo(k.name));
-        foreach(var s in all)
+        foreach(var quest in all)
         {
             var button = buttonPrefab.gameObject.Instantiate<JalririaSimpleButton>(nest.transform, new Vector3(-60 + (60 * column), -20 * row, 0f));
             button.ButtonSprite.width = 60;
             button.Label.width = 56;
-            if(s.name.IndexOf("_") > 8)
+            if(quest.name.IndexOf("_") > 8)
             {
-                button.Label.text = s.name.Substring(0, s.name.IndexOf("_"));
+                button.Label.text = quest.name.Substring(0, quest.name.IndexOf("_"));
             }
             else
             {
-                button.Label.text = s.name.Substring(0, s.name.Length > 8 ? 8 : s.name.Length);
+                button.Label.text = quest.name.Substring(0, quest.name.Length > 8 ? 8 : quest.name.Length);
             }
-            button.SetClickDelegate("SetQuestActive", this, s.name);
+            button.SetClickDelegate("SetQuestActive", this, quest.name);
             column++;
             if(column == 3)
             {
@@ -314,13 +314,13 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
         list.Sort((Character h, Character k) => h.CharacterName(1).CompareTo(k.CharacterName(1)));
         // Level
         list.Sort((Character h, Character k) => h.Level.CompareTo(k.Level));
-        foreach(var s in list)
+        foreach(var monster in list)
         {
             var button = buttonPrefab.gameObject.Instantiate<JalririaSimpleButton>(nest.transform, new Vector3(-60 + (60 * column), -20 * row, 0f));
             button.ButtonSprite.width = 60;
             button.Label.width = 56;
-            button.Label.text = s.name;
-            button.SetClickDelegate("MonsterManualIncrement", this, s.name);
+            button.Label.text = monster.name;
+            button.SetClickDelegate("MonsterManualIncrement", this, monster.name);
             column++;
             if(column == 3)
             {
@@ -344,13 +344,13 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
         list.Sort((Character h, Character k) => h.CharacterName(1).CompareTo(k.CharacterName(1)));
         // Level
         list.Sort((Character h, Character k) => h.Level.CompareTo(k.Level));
-        foreach(var s in list)
+        foreach(var monster in list)
         {
             var button = buttonPrefab.gameObject.Instantiate<JalririaSimpleButton>(nest.transform, new Vector3(-60 + (60 * column), -20 * row, 0f));
             button.ButtonSprite.width = 60;
             button.Label.width = 56;
-            button.Label.text = s.name;
-            button.SetClickDelegate("MonsterManualDecrement", this, s.name);
+            button.Label.text = monster.name;
+            button.SetClickDelegate("MonsterManualDecrement", this, monster.name);
             column++;
             if(column == 3)
             {
