@@ -385,11 +385,11 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
         {
             MasterManager.Instance.AbandonQuest();
         }
-        var q = GameLibrary.Instance.GetQuest(questname);
-        var qInst = GameObject.Instantiate(q.gameObject).GetComponent<Quest>();
+        var quest = GameLibrary.Instance.GetQuest(questname);
+        var qInst = GameObject.Instantiate(quest.gameObject).GetComponent<Quest>();
         // Unity appends "(Clone)" to instantiated names. The library name is copied back so
         // lookups by quest name still match.
-        qInst.name = q.name;
+        qInst.name = quest.name;
         GameManager.Instance.CurrentQuest = qInst;
         GameManager.Instance.CurrentQuest.Startup();
     }
@@ -428,23 +428,23 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
     /// check returns before recursing, so a prerequisite reached by two paths, or a cycle, is
     /// handled only once.
     /// </summary>
-    private void MarkAsDone(Quest q)
+    private void MarkAsDone(Quest quest)
     {
-        if(markedAsDone.Contains(q))
+        if(markedAsDone.Contains(quest))
         {
             return;
         }
-        markedAsDone.Add(q);
-        if(q.preRequisites != null && q.preRequisites.Count > 0)
+        markedAsDone.Add(quest);
+        if(quest.preRequisites != null && quest.preRequisites.Count > 0)
         {
-            q.preRequisites.ForEach(X =>
+            quest.preRequisites.ForEach(X =>
             {
                 MarkAsDone(X);
             });
         }
         // The quest is added after its prerequisites, so completions are recorded from the deepest
         // prerequisite upward.
-        GameManager.Instance.AddQuestCompleted(q.name);
+        GameManager.Instance.AddQuestCompleted(quest.name);
     }
 
     /// <summary>
@@ -574,10 +574,10 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
             {
                 // The place name is matched exactly, ignoring case. An unknown name still reports
                 // success without moving anywhere.
-                var a = GameLibrary.Instance.places.Find(X => X.name.ToLower() == split[1].ToLower());
-                if(a != null)
+                var place = GameLibrary.Instance.places.Find(X => X.name.ToLower() == split[1].ToLower());
+                if(place != null)
                 {
-                    GameManager.Instance.ChangePlace(a.name, true, false);
+                    GameManager.Instance.ChangePlace(place.name, true, false);
                 }
                 return RedeemResult.Cheat;
             }
@@ -596,16 +596,16 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
                 }
                 else
                 {
-                    foreach(var q in quests)
+                    foreach(var quest in quests)
                     {
-                        GameManager.Instance.RemoveQuestCompleted(q.name);
+                        GameManager.Instance.RemoveQuestCompleted(quest.name);
                         // Walking previousQuest back to the start also un-completes every earlier
                         // quest in the chain. This lets the chosen quest become reachable again.
-                        Quest temp = q.previousQuest;
-                        while(temp != null)
+                        Quest previous = quest.previousQuest;
+                        while(previous != null)
                         {
-                            GameManager.Instance.RemoveQuestCompleted(temp.name);
-                            temp = temp.previousQuest;
+                            GameManager.Instance.RemoveQuestCompleted(previous.name);
+                            previous = previous.previousQuest;
                         }
                     }
                     return RedeemResult.Cheat;
@@ -635,11 +635,11 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
                     // Only the first quest in the filtered list has its followUp chain walked. The
                     // loop marks each quest that still has a followUp, so the last quest of the
                     // chain is added only if the filter already included it.
-                    Quest endqqq = quests[0];
-                    while(endqqq.followUp != null)
+                    Quest quest = quests[0];
+                    while(quest.followUp != null)
                     {
-                        GameManager.Instance.AddQuestCompleted(endqqq.name);
-                        endqqq = endqqq.followUp;
+                        GameManager.Instance.AddQuestCompleted(quest.name);
+                        quest = quest.followUp;
                     }
                     return RedeemResult.Cheat;
                 }
@@ -730,15 +730,15 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
             else if(Compare(code, "itemcode"))
             {
                 String itemname = split[1];
-                int am = 1;
+                int amount = 1;
                 // The whole text after "itemcode=" is handed to StringToItem, which supplies both
                 // the item and the amount. Because it is split on '=', any further '=' in the code
                 // is cut off.
-                Item itemitem = SaveManager.Instance.StringToItem(itemname, out am);
-                if(itemitem != null)
+                Item item = SaveManager.Instance.StringToItem(itemname, out amount);
+                if(item != null)
                 {
-                    GameManager.Instance.AddItemToInventory(itemitem, am);
-                    StatsCenter.PartyGainedNewItem(itemitem, am);
+                    GameManager.Instance.AddItemToInventory(item, amount);
+                    StatsCenter.PartyGainedNewItem(item, amount);
                 }
                 return RedeemResult.Cheat;
             }
@@ -772,10 +772,10 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
             }
             else if(Compare(code, "timescale"))
             {
-                String dicerolls = split[1];
+                String timeScale = split[1];
                 // float.Parse uses the current culture, so the decimal separator expected depends
                 // on the device locale.
-                Time.timeScale = float.Parse(dicerolls);
+                Time.timeScale = float.Parse(timeScale);
                 return RedeemResult.Cheat;
             }
             else if(Compare(code, "chairs"))
@@ -811,15 +811,15 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
             }
             else if(Compare(code, "targetquest"))
             {
-                var q = GameLibrary.Instance.GetAllQuests().Find(X => X.name.ToLower().Contains(split[1].ToLower()));
-                if(q == null)
+                var quest = GameLibrary.Instance.GetAllQuests().Find(X => X.name.ToLower().Contains(split[1].ToLower()));
+                if(quest == null)
                 {
                     return RedeemResult.None;
                 }
                 // The visited list is cleared per call, so each targetquest starts fresh. Inside
                 // one call it stops MarkAsDone from revisiting a shared prerequisite.
                 markedAsDone.Clear();
-                MarkAsDone(q);
+                MarkAsDone(quest);
                 return RedeemResult.Cheat;
             }
             else if(Compare(code, "achievements"))
