@@ -526,8 +526,7 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
         {
             if(Compare(code, "credits"))
             {
-                string strnew = split[1];
-                if(strnew.Contains("show"))
+                if(split[1].Contains("show"))
                 {
                     Quest endq = GameManager.Instance.currentCampaign.endQuest;
                     if(endq == null)
