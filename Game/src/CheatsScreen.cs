@@ -85,7 +85,7 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
     {
         switch(evt)
         {
-            case "leftstick":
+            case InputEvents.LeftStick:
                 // The selector is built lazily from the buttons active at the first stick
                 // movement. If a list is repopulated while it stays initialised, it keeps the old
                 // button set.
@@ -111,10 +111,10 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
     {
         switch(evt)
         {
-            case "Cancel / Close":
+            case InputEvents.Close:
                 Close();
                 break;
-            case "Accept / Confirm":
+            case InputEvents.Confirm:
                 if(!string.IsNullOrEmpty(codeField.value))
                 {
                     RedeemCode();
