@@ -1025,7 +1025,7 @@ public class CheatsScreen : MonoBehaviour, IFullInputListener, IInputKeyListener
             }
             else if (Compare(code, "gachatest2"))
             {
-                int id = 4;
+                int id = LocalNotifications.GachaFreerollId;
                 string title = Language.Get("LocalNotification_Gacha_Title", "Interface");
                 string message = Language.Get("LocalNotification_Gacha_Message", "Interface");
 
