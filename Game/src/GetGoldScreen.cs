@@ -259,7 +259,7 @@ public class GetGoldScreen : MonoBehaviour
 
 			// First pass counts layout slots; a bundle counts as two because it spans a full row.
 			// AddButton uses this total to centre an odd last gold button.
-			int count2 = 0;
+			int slotCount = 0;
 			for (int i = 0; i < itemBundles.Count(); i++)
 			{
 				bool available = itemBundles.ElementAt(i).AvailableToPurchase;
@@ -287,10 +287,10 @@ public class GetGoldScreen : MonoBehaviour
 
 				if (available && isDisabled)
 				{
-					count2++;
+					slotCount++;
 					if (InAppDetails.IsItemBundle(itemBundles.ElementAt(i).Id))
 					{
-						count2++;
+						slotCount++;
 					}
 				}
 			}
@@ -324,9 +324,9 @@ public class GetGoldScreen : MonoBehaviour
 				{
 					if (InAppDetails.IsGoldPurchase(unity_purchase.Id) || InAppDetails.IsItemBundle(unity_purchase.Id))
 					{
-						// count is the slot index of this button and count2 the total slots, used
+						// count is the slot index of this button and slotCount the total slots, used
 						// to pair gold buttons into two columns.
-						AddButton(unity_purchase.Id, unity_purchase.localizedPriceString, false, count, count2, unity_purchase.priceInLocalCurrency);
+						AddButton(unity_purchase.Id, unity_purchase.localizedPriceString, false, count, slotCount, unity_purchase.priceInLocalCurrency);
 
 						if (InAppDetails.IsItemBundle(unity_purchase.Id))
 						{
