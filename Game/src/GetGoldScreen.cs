@@ -175,10 +175,10 @@ public class GetGoldScreen : MonoBehaviour
 
 			restoreButton.SetActive(false);
 
-			PurchasableItem[] purchaceablesUnordered = Unibiller.AllConsumablePurchasableItems;
+			PurchasableItem[] purchasablesUnordered = Unibiller.AllConsumablePurchasableItems;
 
 			//order list by price
-			var purchaceables = (from x in purchaceablesUnordered orderby x.priceInLocalCurrency select x);
+			var purchasables = (from x in purchasablesUnordered orderby x.priceInLocalCurrency select x);
 
 			List<PurchasableItem> itemBundles = new List<PurchasableItem>();
 
@@ -252,7 +252,7 @@ public class GetGoldScreen : MonoBehaviour
 				}
 			}
 
-			var goldbuttons = purchaceables.ToList().FindAll(x => InAppDetails.IsGoldPurchase(x.Id));
+			var goldbuttons = purchasables.ToList().FindAll(x => InAppDetails.IsGoldPurchase(x.Id));
 
 			// The bundle, if any, goes first, so it is placed before the gold packs.
 			itemBundles.AddRange(goldbuttons);
@@ -578,12 +578,12 @@ public class GetGoldScreen : MonoBehaviour
 					}
 				}
 
-				int salePrecent = InAppDetails.GetSalePrecent(id);
+				int salePercent = InAppDetails.GetSalePrecent(id);
 
 				//DEAL WITH STARTER BUNDLE
 				if (id == "starter_bundle_03" || id == "starter_bundle_04")
 				{
-					if (priceNumber <= 0 || salePrecent == 0)
+					if (priceNumber <= 0 || salePercent == 0)
 					{
 						button.slashedPrice.text = string.Empty;
 						button.slashedPrice.gameObject.SetActive(false);
@@ -597,14 +597,14 @@ public class GetGoldScreen : MonoBehaviour
 							// subtracted; e.g. 4.99 at 50% off gives 9.98, ceiling 10, shown as
 							// 9.99.
 							button.slashedPrice.text = currency +
-								(Mathf.Ceil((float)priceNumber / (float)((100 - salePrecent) / 100.0f)) - 0.01f).ToString();
+								(Mathf.Ceil((float)priceNumber / (float)((100 - salePercent) / 100.0f)) - 0.01f).ToString();
 						}
 						else
 						{
 							button.slashedPrice.text =
-								(Mathf.Ceil((float)priceNumber / (float)((100 - salePrecent) / 100.0f)) - 0.01f).ToString() + currency;
+								(Mathf.Ceil((float)priceNumber / (float)((100 - salePercent) / 100.0f)) - 0.01f).ToString() + currency;
 						}
-						button.salePrecent.text = Language.GetWithParams("BundleDiscount", "Interface", salePrecent);
+						button.salePrecent.text = Language.GetWithParams("BundleDiscount", "Interface", salePercent);
 					}
 
 					button.productName.text =
@@ -614,7 +614,7 @@ public class GetGoldScreen : MonoBehaviour
 				//DEAL WITH ADVANCED BUNDLE
 				if (id == "advanced_bundle_03" || id == "advanced_bundle_04")
 				{
-					if (priceNumber <= 0 || salePrecent == 0)
+					if (priceNumber <= 0 || salePercent == 0)
 					{
 						button.slashedPrice.text = string.Empty;
 						button.slashedPrice.gameObject.SetActive(false);
@@ -625,14 +625,14 @@ public class GetGoldScreen : MonoBehaviour
 						if (currencyInFront)
 						{
 							button.slashedPrice.text = currency +
-							(Mathf.Ceil((float)priceNumber / (float)((100 - salePrecent) / 100.0f)) - 0.01f).ToString();
+							(Mathf.Ceil((float)priceNumber / (float)((100 - salePercent) / 100.0f)) - 0.01f).ToString();
 						}
 						else
 						{
 							button.slashedPrice.text =
-								(Mathf.Ceil((float)priceNumber / (float)((100 - salePrecent) / 100.0f)) - 0.01f).ToString() + currency;
+								(Mathf.Ceil((float)priceNumber / (float)((100 - salePercent) / 100.0f)) - 0.01f).ToString() + currency;
 						}
-						button.salePrecent.text = Language.GetWithParams("BundleDiscount", "Interface", salePrecent);
+						button.salePrecent.text = Language.GetWithParams("BundleDiscount", "Interface", salePercent);
 					}
 
 					button.productName.text =
