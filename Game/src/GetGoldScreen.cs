@@ -597,12 +597,12 @@ public class GetGoldScreen : MonoBehaviour
 							// subtracted; e.g. 4.99 at 50% off gives 9.98, ceiling 10, shown as
 							// 9.99.
 							button.slashedPrice.text = currency +
-								(Mathf.Ceil((float)priceNumber / (float)((100 - salePercent) / 100.0f)) - 0.01f).ToString();
+								(Mathf.Ceil((float)priceNumber / ((100 - salePercent) / 100.0f)) - 0.01f).ToString();
 						}
 						else
 						{
 							button.slashedPrice.text =
-								(Mathf.Ceil((float)priceNumber / (float)((100 - salePercent) / 100.0f)) - 0.01f).ToString() + currency;
+								(Mathf.Ceil((float)priceNumber / ((100 - salePercent) / 100.0f)) - 0.01f).ToString() + currency;
 						}
 						button.salePrecent.text = Language.GetWithParams("BundleDiscount", "Interface", salePercent);
 					}
@@ -625,12 +625,12 @@ public class GetGoldScreen : MonoBehaviour
 						if (currencyInFront)
 						{
 							button.slashedPrice.text = currency +
-							(Mathf.Ceil((float)priceNumber / (float)((100 - salePercent) / 100.0f)) - 0.01f).ToString();
+							(Mathf.Ceil((float)priceNumber / ((100 - salePercent) / 100.0f)) - 0.01f).ToString();
 						}
 						else
 						{
 							button.slashedPrice.text =
-								(Mathf.Ceil((float)priceNumber / (float)((100 - salePercent) / 100.0f)) - 0.01f).ToString() + currency;
+								(Mathf.Ceil((float)priceNumber / ((100 - salePercent) / 100.0f)) - 0.01f).ToString() + currency;
 						}
 						button.salePrecent.text = Language.GetWithParams("BundleDiscount", "Interface", salePercent);
 					}
