@@ -627,8 +627,8 @@ public static class StatsCenter
 		{
 			try
 			{
-				var a = (Action<T1, T2, T3, T4>)act;
-				a(param1, param2, param3, param4);
+				var action = (Action<T1, T2, T3, T4>)act;
+				action(param1, param2, param3, param4);
 			}
 			catch (System.Exception) // prevent failing analytics to disturb game
 			{
@@ -643,8 +643,8 @@ public static class StatsCenter
 		{
 			try
 			{
-				var a = (Action<T1, T2, T3>)act;
-				a(param1, param2, param3);
+				var action = (Action<T1, T2, T3>)act;
+				action(param1, param2, param3);
 			}
 			catch (System.Exception) // prevent failing analytics to disturb game
 			{
@@ -659,8 +659,8 @@ public static class StatsCenter
 		{
 			try
 			{
-				var a = (Action<T1, T2>)act;
-				a(param1, param2);
+				var action = (Action<T1, T2>)act;
+				action(param1, param2);
 			}
 			catch (System.Exception) // prevent failing analytics to disturb game
 			{
@@ -675,8 +675,8 @@ public static class StatsCenter
 		{
 			try
 			{
-				var a = (Action<T1>)act;
-				a(param1);
+				var action = (Action<T1>)act;
+				action(param1);
 			}
 			catch (System.Exception) // prevent failing analytics to disturb game
 			{
@@ -690,8 +690,8 @@ public static class StatsCenter
 		{
 			try
 			{
-				var a = (Action)act;
-				a();
+				var action = (Action)act;
+				action();
 			}
 			catch (System.Exception) // prevent failing analytics to disturb game
 			{
