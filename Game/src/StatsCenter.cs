@@ -480,7 +480,7 @@ public static class StatsCenter
     
     public static event Action<string> GameLanguageEvent = delegate { };
 
-    public static void LangeageSet(string language)
+    public static void LanguageSet(string language)
     {
         RaiseEvent(GameLanguageEvent, language);
     }
@@ -580,11 +580,11 @@ public static class StatsCenter
         RaiseEvent(VipTokensChangedEvent, change, total, reason, reason2);
     }
 
-    public static event Action<string, string, string, string> MallStoreTrackkingEvent = delegate { };
+    public static event Action<string, string, string, string> MallStoreTrackingEvent = delegate { };
 
     public static void MallStoreEvent(string action, string product, string currency, string currencyAmount)
     {
-        RaiseEvent(MallStoreTrackkingEvent, action, product, currency, currencyAmount);
+        RaiseEvent(MallStoreTrackingEvent, action, product, currency, currencyAmount);
     }
 
     public static event Action<int, string> RateWindowEvent = delegate { };
