@@ -568,16 +568,16 @@ public static class FileFunctions
             RijndaelManaged rijndael = new RijndaelManaged();
             ICryptoTransform transform = rijndael.CreateDecryptor(cryptoKey, cryptoVector);
 
-            using (var miStream = new CryptoStream(stream, transform, CryptoStreamMode.Read))
+            using (var cryptoStream = new CryptoStream(stream, transform, CryptoStreamMode.Read))
             {
                 if (first)
                 {
-                    collection.general = (General)model.Deserialize(miStream, null, typeof(General));
+                    collection.general = (General)model.Deserialize(cryptoStream, null, typeof(General));
                     first = false;
                 }
                 else
                 {
-                    collection.campaigns.Add((Campaign)model.Deserialize(miStream, null, typeof(Campaign)));
+                    collection.campaigns.Add((Campaign)model.Deserialize(cryptoStream, null, typeof(Campaign)));
                 }
             }
         }
